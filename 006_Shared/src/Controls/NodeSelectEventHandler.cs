@@ -1,0 +1,14 @@
+using System.Resources;
+using System.Windows.Forms;
+
+using Shared;
+using Shared.Controls;
+
+
+namespace Shared.Controls
+{
+	/// <summary>
+	/// Handler for node selection.
+	/// </summary>
+	public delegate void NodeSelectEventHandler();
+}
