@@ -73,20 +73,20 @@ namespace FUtilities
 		public static extern bool GetCharWidthFloat(IntPtr hdc,
 			uint iFirstChar,
 			uint iLastChar,
-			out float[] pxBuffer);
+			[Out] float[] pxBuffer);
 
 		[DllImport("gdi32.dll")]
 		public static extern bool GetCharWidth32(IntPtr hdc,
 		    uint iFirstChar,
 		    uint iLastChar,
-		    out int[] lpBuffer);
+		    [Out] int[] lpBuffer);
 
 		[DllImport("gdi32.dll")]
 		private static extern bool GetCharABCWidthsFloat(
 			IntPtr hdc,
 			uint iFirstChar,
 			uint iLastChar,
-			out ABCFLOAT[] lpABCF);
+			[Out] ABCFLOAT[] lpABCF);
 
 		[DllImport("GDI32.dll",SetLastError=true)]
 		private static extern bool GetTextMetrics(
@@ -668,7 +668,7 @@ namespace FUtilities
 						hDC, 
 						'A', 
 						'D',
-						out lpABCF);
+						lpABCF);
 
 
 					SelectObject(hDC, hDCPrevFont);

@@ -14,7 +14,6 @@ using System.Drawing;
 using Shared.Controls;
 using Shared.Miscellenous;
 using MessageManager = Shared.Miscellenous.Messages.MessageManager;
-using Shared.Miscellenous.Exceptions;
 using System.Collections;
 using Shared.Dynamics;
 

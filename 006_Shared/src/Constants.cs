@@ -196,6 +196,7 @@ namespace Shared
 		public static ImageList menuIconsList;
 		// Menu Icons
 		public static Hashtable htMenuIcons;
+		public static Hashtable previewTable = null;
 		#endregion
 
 		#region Node System Variables

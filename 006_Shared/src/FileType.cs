@@ -15,6 +15,7 @@ namespace Shared
 	public enum FileType
 	{
 		External=0,
-		Embeded=1
+		Embeded=1,
+		Internal=2
 	}
 }

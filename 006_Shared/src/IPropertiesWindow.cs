@@ -11,7 +11,6 @@ using System.Xml;
 
 using Shared.Dynamics;
 using Shared.Controls;
-using UtilityLibrary;
 
 namespace Shared
 {

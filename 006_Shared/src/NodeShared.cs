@@ -20,8 +20,6 @@ using Shared;
 using Shared.DAL;
 using Shared.Globalization;
 using Shared.Dynamics;
-using MagicLibrary;
-using UtilityLibrary;
 
 namespace Shared
 {

@@ -17,7 +17,9 @@ namespace Shared
 		Image=1,
 		Flash=2,
 		Audio=4,
-		Video=8
+		Video=8,
+		ImageNFlash=Image | Flash,
+		Unkhown=None
 	}
 	#endregion
 }

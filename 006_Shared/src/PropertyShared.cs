@@ -13,7 +13,6 @@ using System.Data;
 using System.Xml;
 using System.Drawing;
 
-using UtilityLibrary;
 using Shared.Dynamics;
 using Shared.Controls;
 

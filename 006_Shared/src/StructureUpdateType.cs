@@ -17,6 +17,10 @@ namespace Shared
 		All=1,
 		Font=2,
 		ScoreReference=4,
-		References=8
+		References=8,
+		UpdateAll=All,
+		UpdateXslPaths=16,
+		ConfiguredTheme=32,
+		FileChange=Font
 	}
 }

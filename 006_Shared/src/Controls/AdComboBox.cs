@@ -56,7 +56,7 @@ namespace Shared.Controls
 
 		private void ComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			PropertyShared.SaveValue((IPropertyChild) this);
+			PropertyShared.SaveValue(this);
 		}
 
 		public string GetValueToSave()

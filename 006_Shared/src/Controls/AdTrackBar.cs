@@ -42,7 +42,7 @@ namespace Shared.Controls
 		
 		public void PrePopulate()
 		{
-			string [] args = ((Shared.Dynamics.PropertyRow) Tag).GetArguments.Split(';');
+			string [] args = ((System.Data.DataRow) Tag)["Arguments"].ToString().Split(';');
 			if (args.Length >= 2)
 			{
 				this.Minimum = int.Parse(args[0]);

@@ -12,7 +12,6 @@ using System.Drawing.Imaging;
 
 using System.Windows.Forms;
 using System.Xml.XPath;
-using Utility;
 using Shared.Dynamics;
 using System.ComponentModel;
 

@@ -17,7 +17,7 @@ namespace Shared.Controls
 	/// <summary>
     /// Summary description for FillInTheBlank.
 	/// </summary>
-	public class FillInTheBlank : Shared.BaseComponent
+	public class FillInTheBlank : BaseComponent
 	{
 		private MyGrid grid;
 		/// <summary> 

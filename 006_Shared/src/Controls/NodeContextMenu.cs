@@ -16,7 +16,7 @@ using System.Windows.Forms;
 using Crownwood.Magic.Menus;
 
 using Shared.Miscellenous;
-using Shared.Miscellenous.Messages;
+using static Shared.Miscellenous.Messages;
 using Shared.DAL;
 
 using Shared;

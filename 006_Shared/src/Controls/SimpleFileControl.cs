@@ -39,7 +39,7 @@ namespace Shared.Controls
 		/// Holds the PictureBox that Preview added last to Controls, or null after a Flash preview;
 		/// Preview removes the last control whenever this is non-null.
 		/// </summary>
-		protected object objPreview								= null;
+		protected PictureBox objPreview							= null;
 		private string lastFile									= "";
 		protected System.Windows.Forms.Button btnDefaultAction;
 		protected AxShockwaveFlashObjects.AxShockwaveFlash shock;

@@ -60,6 +60,11 @@ namespace Shared.Controls
 		private System.Windows.Forms.PictureBox pbPreview;
 
 
+		public SimpleFileControlCB()
+		{
+			InitializeComponent();
+		}
+
 		/* IPropertyChild methods */
 		public string PropertyName
 		{
@@ -281,7 +286,7 @@ namespace Shared.Controls
 			// The dialog hosts a ComplexFileControl that shares this control's Tag and property
 			// name and is loaded from the window's current XML node, so it opens on the stored
 			// value.
-			IPropertiesWindow ipw = (IPropertiesWindow) Parent.Parent.Parent;
+			IPropertiesWindow ipw = (IPropertiesWindow) Parent.Parent;
 
 			// Create ImageForm
 			ChildPropertyBaseForm cpbf = new ChildPropertyBaseForm();

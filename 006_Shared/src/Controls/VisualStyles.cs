@@ -3,7 +3,6 @@
  */
 using System.Windows.Forms;
 
-using UtilityLibrary;
 
 namespace Shared.Controls
 {

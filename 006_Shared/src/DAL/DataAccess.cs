@@ -10,7 +10,6 @@ using System.Data;
 using Shared.Xml;
 using System.Collections;
 using System.Windows.Forms;
-using Shared.Miscellenous.Messages;
 using Shared.Miscellenous;
 
 namespace Shared.DAL
@@ -118,7 +117,7 @@ namespace Shared.DAL
 
 		public static DataAccessObjects InitializeDataAccessObjects()
 		{
-			DataAccessObjects dataAccessObjTemp = null;
+			DataAccessObjects dataAccessObjTemp = new DataAccessObjects();
 			return dataAccessObjTemp;
 		}
 

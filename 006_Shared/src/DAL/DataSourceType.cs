@@ -12,6 +12,7 @@ namespace Shared.DAL
 	public enum DataSourceType
 	{
 		RelationalDatabase,
-		XML
+		XML,
+		OLEDB
 	}
 }

@@ -6,7 +6,7 @@
  */
 using System.Windows.Forms;
 using System.Data;
-using Shared.Miscellenous.Messages;
+using static Shared.Miscellenous.Messages;
 using Shared.Miscellenous;
 using Shared.Controls;
 

@@ -16,8 +16,7 @@ using System.Xml;
 
 using Shared.DAL;
 using Shared.Miscellenous;
-using Shared.Nodes;
-using Shared.Miscellenous.Messages;
+using static Shared.Miscellenous.Messages;
 
 namespace Shared.Dynamics
 {

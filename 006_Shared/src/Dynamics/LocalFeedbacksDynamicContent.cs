@@ -11,7 +11,6 @@ using System.Xml;
 
 using Shared.DAL;
 using Shared.Miscellenous;
-using Shared.Nodes;
 
 namespace Shared.Dynamics
 {

@@ -9,7 +9,6 @@ using System.Xml.XPath;
 
 using Shared;
 using Shared.Controls;
-using Shared.Managers;
 using Shared.DAL;
 using Shared.Xml;
 using Shared.BaseForms;

@@ -10,7 +10,6 @@ using System.Xml;
 using System.Data;
 using System.Reflection;
 
-using Shared.IO;
 using Shared.DAL;
 using Shared.Xml;
 
@@ -56,6 +55,10 @@ namespace Shared.Globalization
 
 		public static void InitializeToolTip(ToolTip toolTip, int width)
 		{
+			// The native tooltip window and user32 exist on Windows only; elsewhere the default
+			// width stays.
+			if(Environment.OSVersion.Platform != PlatformID.Win32NT)
+				return;
 			// ToolTip does not expose its window handle publicly, so the handle is read through
 			// reflection.
 			Object o = typeof(ToolTip).InvokeMember("Handle",

@@ -7,7 +7,7 @@ using System.Collections;
 using System.Resources;
 using System.Data;
 using Shared.DAL;
-using Messages;
+using static Shared.Miscellenous.Messages;
 using Shared.Miscellenous;
 using System.Security.Cryptography;
 using System.Text;
