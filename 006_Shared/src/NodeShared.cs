@@ -1296,7 +1296,8 @@ namespace Shared
 					foreach(DataRow pfRow in propFamilyRows)
 					{
 						subPropRow = DataAccess.dsNodeSystem.Properties.Rows.Find(pfRow["ChildPropertyID"]);
-						if(subPropRow["InitialValue"] != System.DBNull.Value && subPropRow["InitialValue"].ToString().Length > 0)
+						if(subPropRow["InitialValue"] != System.DBNull.Value && subPropRow["InitialValue"].ToString().Length > 0
+							&& xmlNode.SelectSingleNode(String.Format("Properties/Property[@Name='{0}']", subPropRow["PropertyName"])) == null)
 						{
 							XmlNode newPropNode = PropertyShared.CreatePropertyNode(xmlNode.OwnerDocument, subPropRow["PropertyName"].ToString());
 							newPropNode.Attributes["value"].Value = subPropRow["InitialValue"].ToString();

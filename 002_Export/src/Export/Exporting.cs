@@ -15,12 +15,10 @@ using System.Text;
 using System.Windows.Forms ;
 using System.Xml;
 using System.Data;
-using Flaunt;
 using Shared ;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using Shared.DAL;
-using Shared.XmlHelper;
 
 namespace Export
 {

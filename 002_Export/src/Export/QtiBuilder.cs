@@ -26,7 +26,7 @@ namespace Export
     using Shared.Dynamics;
     using Shared.Miscellenous;
     using Shared.Controls;
-    using Shared.Controls.CheckAnswerControl;
+    using static Shared.Controls.CheckAnswerControl;
 
     /// <summary>
     /// Builds the export XML for a quiz from its node structure.
@@ -62,7 +62,7 @@ namespace Export
         /// Maps each character that EscapeString replaces to its entity form. It is static and is
         /// filled once by the static constructor.
         /// </summary>
-        private static Hashtable htCharacters;
+        private static System.Collections.Specialized.ListDictionary htCharacters;
         private string fileName;
         /// <summary>
         /// Non-null only while Build runs on a document that had no BackgroundNode directly under
@@ -183,13 +183,13 @@ namespace Export
         /// </summary>
         static QtiBuilder()
         {
-            QtiBuilder.htCharacters = new Hashtable();
+            QtiBuilder.htCharacters = new System.Collections.Specialized.ListDictionary();
             QtiBuilder.InitializeHashtable();
         }
 
         /// <summary>
         /// Replaces every occurrence of each table key with its entity, one key at a time in the
-        /// hashtable's enumeration order, and returns the new string. A null target makes the
+        /// order the keys were added, '&' first, and returns the new string. A null target makes the
         /// StringBuilder start empty, so the result is an empty string; callers rely on this when
         /// they test Length right after escaping.
         /// </summary>
@@ -1987,7 +1987,7 @@ namespace Export
                     }
                     actionXml = string.Format("<displayfeedback linkrefid=\"{0}\"/>", EscapeString(ident));
                 }
-                else if (actionType == ActionType.Jump)
+                else if (actionType == ActionType.BranchToPage)
                 {
                     // QtiExport gets no branch element. Otherwise only the last '.' segment of the
                     // argument is translated, so "4.9.12" branches to the ident found for "12".
@@ -2042,11 +2042,11 @@ namespace Export
                     {
                         // A static operand becomes the element's text: action "Add", name "s" and
                         // operand "2" give <setvar action="Add" varname="s">2</setvar>.
-                        case SetScoreType.StaticValue:
+                        case SetScoreType.Constant:
                             string staticValue = EscapeString(values[3]);
                             actionXml = string.Format("<setvar action=\"{0}\" varname=\"{1}\">{2}</setvar>", varOp, varname, staticValue);
                             break;
-                        case SetScoreType.Index:
+                        case SetScoreType.Question:
                             if (this.buildType == BuildType.QtiExport)
                             {
                                 actionXml = "";
@@ -2096,7 +2096,7 @@ namespace Export
                             }
                             actionXml = string.Format("<setvar action=\"{0}\" varname=\"{1}\" respident=\"{2}\" {3}/>", varOp, varname, index2, indexValue);
                             break;
-                        case SetScoreType.Variable:
+                        case SetScoreType.Score:
                             if (this.buildType == BuildType.QtiExport)
                             {
                                 actionXml = "";
@@ -2219,9 +2219,9 @@ namespace Export
                     }
                 }
 
-                // Match compares the answer with a second item given in field 1, also translated
+                // Option compares the answer with a second item given in field 1, also translated
                 // to an ident chain; an empty field writes no condition.
-                if (checkType == CheckType.Match)
+                if (checkType == CheckType.Option)
                 {
                     idVariable2 = actionParsed[1];
                     idVariable2 = EscapeString(idVariable2);
@@ -2460,7 +2460,7 @@ namespace Export
             string actionData = displayData.Substring(displayData.IndexOf("-") + 1);
             string sourceAttributeXml = "";
 
-            if (actionType == ActionType.Variable)
+            if (actionType == ActionType.DisplayScore)
             {
                 string varname = actionData;
                 string[] actionValue = varname.Split(new char [] {'.'});
@@ -2480,7 +2480,7 @@ namespace Export
 
                 sourceAttributeXml = string.Format("varname=\"{0}\"", varname);
             }
-            else if (actionType == ActionType.Index)
+            else if (actionType == ActionType.DisplayQuestion)
             {
                 // Index data is "flag-chain". With flag "I" the last segment minus its first
                 // character is the index and the rest is the chain, so "I-4.6.r3" gives index="3"

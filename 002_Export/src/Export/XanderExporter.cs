@@ -17,11 +17,9 @@ using System.Data;
 using System.IO;
 using Shared;
 using System.Threading;
-using Shared.Compilation;
-using Shared.Miscellenous.Messages;
+using static Shared.Miscellenous.Messages;
 using System.Reflection;
 using Shared.Miscellenous;
-using QTIApp.Builder.Node;
 using com.prividex.compatibility;
 
 namespace Export
@@ -37,6 +35,8 @@ namespace Export
         PagePreview,
         QMLExport,
         Qti2Export,
+        // The name QtiBuilder uses for the Flash build.
+        XanderExport = FlashCompiler,
     };
 
     public class XanderExporter

@@ -8,7 +8,6 @@ using System.Drawing.Imaging;
 using Shared;
 using Shared.BaseForms;
 using Shared.Miscellenous;
-using Shared.SharedResources;
 #endregion Using Directives
 
 namespace QuestionWriter

@@ -426,12 +426,10 @@ namespace QuestionWriter
                             // afterwards.
                             showDialogs = false;
                             loadExternalFileMethod(inputArguments[1]);
-                            MessageBox.Show("test1");
                             // Relies on the load above having made the new document the active
                             // child; if nothing opened, scf is null and the resulting failure is
                             // caught below.
                             SimpleChildForm scf = (SimpleChildForm)this.ActiveMdiChild;
-                            MessageBox.Show("test2");
                             if (inputArguments.Length >= 3 && File.Exists(inputArguments[2]))
                             {
                                 scf.switchTheme(inputArguments[2]);

@@ -908,7 +908,7 @@ namespace QuestionWriter
 				
 				this.fileNameAddendum = " - SCORM With SumTotal Extensions";
 
-				Exporting.PublishToSCORM(SimpleView.NodeTreeView.FilePath, simpleView1.NodeTreeView.XmlDocument, SimpleView.NodeTreeView.StylesNamespaceManager, this.frmCompilationProgress, " - SCORM with SumTotal Extensions", "Publishing\\SUMTOTAL\\", new CompilationCompleteCallback(this.ScormPublishComplete));
+				Exporting.PublishToSCORM(SimpleView.NodeTreeView.FilePath, simpleView1.NodeTreeView.XmlDocument, SimpleView.NodeTreeView.StylesNamespaceManager, this.frmCompilationProgress, this.fileNameAddendum, "Publishing\\SUMTOTAL\\", new CompilationCompleteCallback(this.ScormPublishComplete));
 			}
 			catch (Exception ex) 
 			{

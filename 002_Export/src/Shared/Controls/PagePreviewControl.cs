@@ -13,9 +13,7 @@ using System.Xml ;
 using System.IO ;
 using Shared ;
 using Shared.DAL ;
-using Shared.XmlHelper;
 using Shared.Miscellenous;
-using Shared.GeneralTool;
 
 namespace Shared.Controls
 {
