@@ -330,7 +330,7 @@ namespace Export
         private void copySingleResource( string resourceName, string resourceDestination )
         {
             // The resource is read from the entry executable's manifest, not from this assembly's.
-            Stream resStream = System.Reflection.Assembly.GetEntryAssembly().GetManifestResourceStream(resourceName);
+            Stream resStream = (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.Load("QuestionWriter")).GetManifestResourceStream(resourceName);
             Byte[] myByteArray = new Byte[resStream.Length];
             resStream.Read(myByteArray, 0, myByteArray.Length);
             resStream.Close();

@@ -96,12 +96,11 @@ namespace Shared.Controls
 			// 
 			// btnOK
 			// 
-			this.btnOK.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
 			this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnOK.Font = Constants.fntLbl;
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size(Constants.buttonWidth, Constants.buttonHeight);
-			this.btnOK.Location = new System.Drawing.Point(Constants.panelWidth - Constants.buttonWidth - Constants.space, Constants.space);
+			this.btnOK.Dock = System.Windows.Forms.DockStyle.Right;
 			this.btnOK.TabIndex = 0;
 			this.btnOK.Text = "OK";
 			// 
@@ -109,6 +108,7 @@ namespace Shared.Controls
 			// 
 			this.pnlButtons.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.pnlButtons.Name = "pnlButtons";
+			this.pnlButtons.Padding = new System.Windows.Forms.Padding(Constants.space);
 			this.pnlButtons.Size = new System.Drawing.Size(Constants.panelWidth, Constants.buttonHeight + 2 * Constants.space);
 			this.pnlButtons.Controls.Add(this.btnOK);
 			this.pnlButtons.TabIndex = 2;

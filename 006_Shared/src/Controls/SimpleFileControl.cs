@@ -60,6 +60,11 @@ namespace Shared.Controls
 			get { return propertyName; }
 		}
 
+		public SimpleFileControl()
+		{
+			InitializeComponent();
+		}
+
 		public string FileName
 		{
 			set{ fileName = value; }

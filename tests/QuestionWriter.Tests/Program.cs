@@ -1,0 +1,132 @@
+/*
+ * What MainForm.Main does after its licence check, for the tests: the data files beside the test
+ * assembly stand where the program keeps them beside its executable, ApplicationInitializer reads
+ * them, the licence fields are filled as a licence would fill them, and the compiler is
+ * initialised. Every form runs on one UI thread with its own message loop (Ui.Run); message
+ * boxes are answered from a queue (Ui.Answer) and their texts kept (Ui.Messages).
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using QuestionWriter;
+using Shared;
+
+public static class Ui
+{
+	static Control invoker;
+	static readonly Queue<DialogResult> answers = new Queue<DialogResult>();
+	public static readonly List<string> Messages = new List<string>();
+	public static string Dir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
+
+	static void Start()
+	{
+		ManualResetEvent ready = new ManualResetEvent(false);
+		Thread thread = new Thread(() =>
+		{
+			invoker = new Control();
+			invoker.CreateControl();
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+			timer.Tick += delegate { AnswerMessageBoxes(); };
+			timer.Start();
+			ready.Set();
+			Application.Run();
+		});
+		thread.SetApartmentState(ApartmentState.STA);
+		thread.IsBackground = true;
+		thread.Start();
+		ready.WaitOne();
+		Run(StartBehindTheLicenceCheck);
+	}
+
+	static readonly object gate = new object();
+
+	static void StartBehindTheLicenceCheck()
+	{
+		Constants.strPath = Dir;
+		Constants.strSettingsFilePath = Dir + Constants.strSettingsFileName;
+		Constants.strNodeSystemFilePath = Dir + Constants.strNodeSystemFileName;
+		Constants.nodeIconPath = Dir + @"Skins\NodeIcons.resx";
+		Constants.menuIconPath = Dir + @"Skins\MenuIcons.resx";
+		Constants.contextNodeIconPath = Dir + @"Skins\ContextNodeIcons.resx";
+		Constants.cacheFolder = Dir + @"Cache\";
+		Directory.CreateDirectory(Constants.cacheFolder);
+		new ApplicationInitializer(Constants.strSettingsFilePath);
+		Constants.licenseOrganization = "Test Organisation";
+		Constants.licenseUser = "Test User";
+		Constants.licenseSerialNumber = "0000-0000";
+		Constants.licenseType = "Publisher";
+		Export.XanderExporter.InitializeCompiler();
+		Shared.Miscellenous.Utilities.DeleteOldCacheFiles();
+		Constants.loadingComplete = true;
+	}
+
+	/// <summary>Runs the action on the UI thread and waits for it; its exception is thrown here.</summary>
+	public static void Run(Action action)
+	{
+		lock (gate)
+			if (invoker == null)
+				Start();
+		Exception error = null;
+		invoker.Invoke((MethodInvoker)delegate
+		{
+			try { action(); }
+			catch (Exception e) { error = e; }
+		});
+		if (error != null)
+			throw new Exception(error.Message, error);
+	}
+
+	/// <summary>The next message boxes are answered with these results; unanswered ones get Cancel/No/OK.</summary>
+	public static void Answer(params DialogResult[] results)
+	{
+		lock (answers)
+			foreach (DialogResult r in results)
+				answers.Enqueue(r);
+	}
+
+	/// <summary>Lets the UI thread work until the condition holds (or the time runs out).</summary>
+	public static bool WaitFor(Func<bool> condition, int milliseconds = 20000)
+	{
+		DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+		while (!condition() && DateTime.Now < end)
+		{
+			Application.DoEvents();
+			Thread.Sleep(20);
+		}
+		return condition();
+	}
+
+	static void AnswerMessageBoxes()
+	{
+		foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
+		{
+			if (form.GetType().Name != "MessageBoxForm" || !form.Visible)
+				continue;
+			object text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+			Messages.Add(form.Text + ": " + text);
+			DialogResult result = DialogResult.Cancel;
+			lock (answers)
+				if (answers.Count > 0)
+					result = answers.Dequeue();
+			form.DialogResult = result;
+		}
+	}
+
+	static IEnumerable<Form> Cast(this FormCollection forms)
+	{
+		foreach (Form f in forms)
+			yield return f;
+	}
+
+	/// <summary>A main window as Main makes it, shown, with the given command line.</summary>
+	public static MainForm NewMainForm(params string[] arguments)
+	{
+		MainForm form = new MainForm();
+		typeof(MainForm).GetField("inputArguments", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(form, arguments);
+		form.Show();
+		Application.DoEvents();
+		return form;
+	}
+}
