@@ -61,7 +61,7 @@ namespace Shared.Miscellenous
 				newString+=Char.ToUpper(word[0]);
 				newString+=word.Substring(1,word.Length-1)+' ';
 			}
-			return newString;
+			return newString.Substring(0, newString.Length - 1);
 		}
 		#endregion
 	}

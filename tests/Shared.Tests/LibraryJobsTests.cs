@@ -1,0 +1,170 @@
+/*
+ * Shared's library calls that nothing in the program calls yet, driven as a caller would: the
+ * settings file editor (J26) and the control-to-row binding (J27). User actions the forms only
+ * handle privately (a double-click, leaving a field) are raised through the controls' own On...
+ * methods; the modal boxes are answered from a timer.
+ */
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Shared.Controls;
+using Shared.DAL;
+using Shared.Xml;
+using Xunit;
+
+public class LibraryJobsTests
+{
+	static T Find<T>(Control parent) where T : Control
+	{
+		foreach (Control c in parent.Controls)
+		{
+			if (c is T)
+				return (T) c;
+			T inner = Find<T>(c);
+			if (inner != null)
+				return inner;
+		}
+		return null;
+	}
+
+	static void Raise(Control c, string eventName)
+	{
+		typeof(Control).GetMethod("On" + eventName, BindingFlags.Instance | BindingFlags.NonPublic)
+			.Invoke(c, new object[] { EventArgs.Empty });
+	}
+
+	/// <summary>
+	/// Answers the next message box with the given result once it is open.
+	/// </summary>
+	static void Answer(DialogResult result)
+	{
+		Timer timer = new Timer();
+		timer.Interval = 100;
+		timer.Tick += delegate
+		{
+			Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+			if (box != null)
+			{
+				timer.Stop();
+				box.DialogResult = result;
+			}
+		};
+		timer.Start();
+	}
+
+	[Fact]
+	public void J26_XmlEditor_EditsATextBoxAndADropDown_AndSavesTheFile()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+		Directory.CreateDirectory(dir);
+		string settings = Path.Combine(dir, "Host.xml");
+		File.WriteAllText(settings, "<Settings><Host><Type>Textbox</Type><Text>localhost</Text></Host>"
+			+ "<Mode><Type>Combobox</Type><Items><Item>Fast</Item><Item>Slow</Item></Items><Text>Fast</Text></Mode></Settings>");
+		string index = Path.Combine(dir, "EditorFiles.xml");
+		File.WriteAllText(index, "<EditorFiles><Host><Name>Host settings</Name><Path>" + settings + "</Path></Host></EditorFiles>");
+
+		using (XmlEditor editor = new XmlEditor(index))
+		{
+			editor.Show();
+			ListBox files = Find<ListBox>(editor);
+			Assert.Equal("Host settings", files.Items[0]);
+			files.SelectedIndex = 0;
+			Raise(files, "DoubleClick");
+
+			TextBox host = Find<TextBox>(editor.Controls.Cast<Control>().Single(c => c.Text == "Editor"));
+			ComboBox mode = Find<ComboBox>(editor);
+			Assert.Equal("localhost", host.Text);
+			host.Text = "example.org";
+			mode.SelectedIndex = 1;
+			editor.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>())
+				.OfType<Button>().Single(b => b.Text == "Save Changes").PerformClick();
+		}
+
+		XmlDocument saved = new XmlDocument();
+		saved.Load(settings);
+		Assert.Equal("example.org", saved.SelectSingleNode("Settings/Host/Text").InnerText);
+		Assert.Equal("Slow", saved.SelectSingleNode("Settings/Mode/Text").InnerText);
+		Directory.Delete(dir, true);
+	}
+
+	class Record
+	{
+		public DataTable table = new DataTable("People");
+		public Form form = new Form();
+		public TextBox name = new TextBox();
+		public TextBox city = new TextBox();
+		public CheckBox active = new CheckBox();
+
+		public Record()
+		{
+			table.Columns.Add("Name");
+			table.Columns.Add("City");
+			table.Columns.Add("Active", typeof(bool)).DefaultValue = false;
+			table.Rows.Add("Ann", "Oslo", true);
+			table.Rows.Add("Bob", "Rome", false);
+			new DataSet().Tables.Add(table);
+			name.Tag = "Name";
+			city.Tag = "City";
+			active.Tag = "Active";
+			form.Controls.AddRange(new Control[] { name, city, active });
+		}
+
+		public UIDisconnectedControlAutomation Bind(ManipulationType manType)
+		{
+			return new UIDisconnectedControlAutomation(form, table.DataSet, "People", new Control[] { name },
+				new Control[] { city }, name, manType, null, true, true, true, false, false);
+		}
+	}
+
+	[Fact]
+	public void J27_Binding_NavigatesEditsCasesInsertsAndDeletes()
+	{
+		Record r = new Record();
+		UIDisconnectedControlAutomation edit = r.Bind(ManipulationType.Edit);
+
+		edit.Move(MoveType.MoveLast);
+		Assert.Equal("Bob", r.name.Text);
+		edit.Move(MoveType.MovePrevious);
+		Assert.Equal("Oslo", r.city.Text);
+		Assert.True(r.active.Checked);
+
+		r.city.Text = "new york";
+		Raise(r.city, "Leave");
+		Assert.Equal("New York", r.city.Text);
+		Assert.Equal("New York", r.table.Rows[0]["City"]);
+		r.active.Checked = false;
+		Assert.False((bool) r.table.Rows[0]["Active"]);
+
+		Answer(DialogResult.Yes);
+		edit.Delete();
+		Assert.Equal("Bob", r.table.Rows.Cast<DataRow>().Single()["Name"]);
+	}
+
+	[Fact]
+	public void J27_Insert_IsRefusedWithARequiredMark_UntilTheRequiredFieldIsFilled()
+	{
+		Record r = new Record();
+		UIDisconnectedControlAutomation add = r.Bind(ManipulationType.Add);
+		ErrorProvider marks = (ErrorProvider) typeof(UIDisconnectedControlAutomation)
+			.GetField("errorProvider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(add);
+
+		r.city.Text = "Paris";
+		Answer(DialogResult.OK);
+		add.InsertRow();
+		Assert.Equal(2, r.table.Rows.Count);
+		Assert.NotEqual("", marks.GetError(r.name));
+
+		r.name.Text = "Cy";
+		r.active.Checked = true;
+		add.InsertRow();
+		Assert.Equal(3, r.table.Rows.Count);
+		Assert.Equal(new object[] { "Cy", "Paris", true }, r.table.Rows[2].ItemArray);
+		Assert.Equal("", marks.GetError(r.name));
+		Assert.Equal("", r.name.Text);
+		Assert.False(r.active.Checked);
+	}
+}
