@@ -250,9 +250,10 @@ namespace Shared
 
 				try{
 					// The FontFamily constructor throws ArgumentException when no installed family
-					// has this name.
+					// has this name; under Mono it gives the nearest installed family instead.
 					FontFamily goodFont = new FontFamily(fontName);
-					return true;
+					if(string.Compare(goodFont.Name, fontName, true) == 0)
+						return true;
 				}catch(ArgumentException)
 				{
 					/*If font not available, ask the user for a replacement. A common
