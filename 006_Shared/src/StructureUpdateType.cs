@@ -1,5 +1,6 @@
 /*
- * Lists parts of the structure to refresh; values are distinct powers of two.
+ * Lists parts of the structure to refresh; the passes are distinct powers of two. UpdateAll and
+ * FileChange name the pass they run (all, fonts); UpdateXslPaths has no pass of its own.
  */
 using System.Resources;
 using System.Windows.Forms;
