@@ -115,6 +115,12 @@ namespace Export
 		/// Until the first question page is built it stays false.
 		/// </summary>
 		private bool treatAsHTML = false;
+        /// <summary>
+        /// Counts the question pages built so far. Each question page takes the count as its
+        /// question number before it is raised, so the first question is number 0; the report page
+        /// receives the final count.
+        /// </summary>
+        private int numberOfQuestions = 0;
 
         /// <summary>
         /// Stores the document and output path and picks the resource base name for the build type;
@@ -516,6 +522,14 @@ namespace Export
             h.Add("CheckScoreNode", 25);
             h.Add("DisplayScoreNode", 26);
             h.Add("FeedbackNode", 27);
+            h.Add("QEMultipleChoiceQuestion", 28);
+            h.Add("QEMultipleResponseQuestion", 29);
+            h.Add("QEFIBQuestion", 30);
+            h.Add("QESequencingQuestion", 31);
+            h.Add("QEMatchingQuestion", 32);
+            h.Add("QETrueFalseQuestion", 33);
+            h.Add("QEPartialCreditQuestion", 34);
+            h.Add("QEEssayQuestion", 35);
 
             // An unknown type gives null from the Hashtable indexer and becomes -1, which no case
             // matches.
@@ -553,6 +567,14 @@ namespace Export
                 case 25 : AddCheckScoreNodeProperties(target, ref rawXml); break;
                 case 26 : AddDisplayScoreNodeProperties(target, ref rawXml); break;
                 case 27 : AddFeedbackNodeProperties(target, ref rawXml); break;
+                case 28 :
+                case 29 :
+                case 30 :
+                case 31 :
+                case 32 :
+                case 33 :
+                case 34 :
+                case 35 : AddQuestionNodeProperties(target, ref rawXml); break;
             }
             
             // Doubles every brace so the parent's string.Format turns them back into single
@@ -608,9 +630,28 @@ namespace Export
                 durationsXml = string.Format("<duration>PT{0}S</duration>", durationInSeconds);
             }
 
+            // The children are expanded before this runs, so every question page has added its
+            // score calculations, and in End Of Quiz mode its feedback, by now. The report page
+            // and those feedback items go in the hidden section after the questions; the
+            // questions' random selection is read from that section too. A preview computes the
+            // scores without showing the report.
+            if (this.numberOfQuestions > 0)
+            {
+                string hiddenSectionLocation = this.assessmentID + this.hiddenSectionIdent;
+                calculatorXml = generateReportPage(styleNode, target.SelectNodes("descendant::Node[@NID >= 42 and @NID <= 49]"), this.numberOfQuestions, hiddenSectionLocation, hiddenSectionLocation, hiddenSectionLocation, hiddenSectionLocation, this.buildType == BuildType.PagePreview);
+                evaluateXml = this.endOfQuiz;
+            }
+
+            // The quiz's own font overrides go beside the movie's other styles.
+            if (this.buildType == BuildType.XanderExport || this.buildType == BuildType.PagePreview)
+            {
+                QuizAddOverridenStyles(styleNode);
+            }
+
             // Placeholders in order: {0} title, {1} assessmentID, {2} node id, {3} title, {4}
             // hiddenSectionIdent2, {5} duration element or empty, {6} and {7} the style values of
-            // properties 33 and 32, and {8} to {11} empty strings.
+            // properties 33 and 32, {9} the report page and {10} the End Of Quiz feedback items
+            // (both empty without questions), and {8} and {11} empty strings.
             rawXml = string.Format(rawXml, 
                 title,
                 this.assessmentID, 
@@ -2571,6 +2612,216 @@ namespace Export
                 ignoredNodes = true;
             }
         }
+
+        #region Add Question Node Properties.
+        /// <summary>
+        /// Builds a question's page, and its feedback item, with getQuestionPage from the question's
+        /// properties and from its answers as the answer editors store them: "flag;tick;text;
+        /// feedback;..." (MultipleChoice, MultipleResponse, TrueFalse), "answer;answer;..."
+        /// (FillInTheBlank), "left;right;..." (Matching) and the essay's model answer as plain text.
+        /// Placeholders: {0} the page ident, {1} the node id, {2} the page text.
+        /// </summary>
+        /// <param name="target">The question node to extract property values from.</param>
+        /// <param name="rawXml">The xml to insert the property values into.</param>
+        private void AddQuestionNodeProperties(XmlNode target, ref string rawXml)
+        {
+            XmlNode styleNode  = xmlDoc.DocumentElement.SelectSingleNode("Style");
+            string id = target.Attributes["id"].Value;
+            string type = target.Attributes["Type"].Value;
+            // Read as getQuestionPage reads it, because the answer texts are read before that runs.
+            this.treatAsHTML = getEscapedValueForAssessment(styleNode, 410, false, ";", 0).ToLower().Equals("true");
+
+            // The page ident is built from the question text (property 340) like the other idents.
+            // Its full path is the id chain from the assessment down to the question, named as
+            // the answer checks name theirs, with the hidden section put after the assessment. The
+            // response on the page takes the page ident, so its full path is one segment longer.
+            string pageID = EscapeString(DynamicContent.GetIdentName(getValueFor(target, styleNode, 340), id));
+            string idChain = "";
+            foreach (XmlNode ancestor in target.SelectNodes("ancestor::Node[@Type!='ExternalReference']"))
+            {
+                idChain = idChain + ancestor.Attributes["id"].Value + ".";
+            }
+            string fullPageID = DynamicContent.GetIdentChainFromIDChain(idChain + id, this.xmlDoc, styleNode, xmlnsmgr);
+            fullPageID = EscapeString(fullPageID.Insert(fullPageID.IndexOf("."), this.hiddenSectionIdent));
+            string questionIDfullPath = fullPageID + "." + pageID;
+            // As in the answer checks, QtiExport names the response by its last segment only.
+            string respIdent = (this.buildType == BuildType.QtiExport) ? pageID : questionIDfullPath;
+            string randomID = this.assessmentID + this.hiddenSectionIdent;
+            string maxPoints = getMaxPoints(target, styleNode);
+            string setMaxPoints = "<setvar varname=\"SCORE\" action=\"Set\">" + maxPoints + "</setvar>";
+
+            // The answer element is written twice, named by the page ident on the page and by the
+            // page response's path in the feedback item, which thus shows the answer given.
+            string answerElement = "response_lid";
+            string answerAttributes = "";
+            string answerContent = "";
+            string responseCondition = "";
+            string answerSummary = "";
+            string selectedAnswers = "";
+            string answerFeedbacks = "";
+            string feedbackConditions = "";
+            bool isPartialCredit = type.Equals("QEPartialCreditQuestion");
+
+            if (type.Equals("QEFIBQuestion") || type.Equals("QEEssayQuestion"))
+            {
+                // A typed answer. Each accepted answer scores the points; an essay has no rule,
+                // it is marked by hand, and its model answer is shown as the correct answer.
+                answerElement = "response_str";
+                answerContent = "<render_fib/>";
+                if (type.Equals("QEEssayQuestion"))
+                {
+                    answerSummary = "<material><mattext texttype=\"text/html\">" + getHTMLEscapedXMLEscapedValueFor(target, styleNode, 559, this.treatAsHTML) + "</mattext></material>";
+                }
+                else
+                {
+                    string answers = getValueFor(target, styleNode, 552);
+                    int count = (answers.Length > 0) ? answers.Split(';').Length : 0;
+                    for (int i = 0; i < count; i++)
+                    {
+                        responseCondition = responseCondition + "<respcondition continue=\"No\"><conditionvar><varequal respident=\"" + respIdent + "\">" + getEscapedValueFor(target, styleNode, 552, ";", i) + "</varequal></conditionvar>" + setMaxPoints + "</respcondition>";
+                        answerSummary = answerSummary + "<material><mattext texttype=\"text/html\">" + getHTMLEscapedXMLEscapedValueFor(target, styleNode, 552, ";", i, this.treatAsHTML) + "</mattext><matbreak/></material>";
+                    }
+                }
+            }
+            else if (type.Equals("QESequencingQuestion"))
+            {
+                // The items are stored in their right order and shown shuffled; the points go to
+                // the answer that has every item in its stored place.
+                string items = getValueFor(target, styleNode, 554);
+                int count = (items.Length > 0) ? items.Split(';').Length : 0;
+                string labels = "";
+                string order = "";
+                for (int i = 0; i < count; i++)
+                {
+                    string text = getHTMLEscapedXMLEscapedValueFor(target, styleNode, 554, ";", i, this.treatAsHTML);
+                    labels = labels + "<response_label ident=\"A" + (i + 1) + "\"><material><mattext texttype=\"text/html\">" + text + "</mattext></material></response_label>";
+                    order = order + "<varequal respident=\"" + respIdent + "\" index=\"" + (i + 1) + "\">A" + (i + 1) + "</varequal>";
+                    answerSummary = answerSummary + "<material><mattext texttype=\"text/html\">" + text + "</mattext><matbreak/></material>";
+                }
+                answerAttributes = " rcardinality=\"Ordered\"";
+                answerContent = "<render_choice shuffle=\"Yes\">" + labels + "</render_choice>";
+                responseCondition = "<respcondition continue=\"No\"><conditionvar><and>" + order + "</and></conditionvar>" + setMaxPoints + "</respcondition>";
+            }
+            else if (type.Equals("QEMatchingQuestion"))
+            {
+                // Each left item is matched with one right item; the points go to the answer that
+                // pairs every left item with the right item stored beside it.
+                string pairs = getValueFor(target, styleNode, 553);
+                int count = (pairs.Length > 0) ? pairs.Split(';').Length / 2 : 0;
+                string leftLabels = "";
+                string rightLabels = "";
+                string matches = "";
+                for (int i = 0; i < count; i++)
+                {
+                    string left = getHTMLEscapedXMLEscapedValueFor(target, styleNode, 553, ";", i * 2, this.treatAsHTML);
+                    string right = getHTMLEscapedXMLEscapedValueFor(target, styleNode, 553, ";", i * 2 + 1, this.treatAsHTML);
+                    leftLabels = leftLabels + "<response_label ident=\"L" + (i + 1) + "\" match_max=\"1\"><material><mattext texttype=\"text/html\">" + left + "</mattext></material></response_label>";
+                    rightLabels = rightLabels + "<response_label ident=\"R" + (i + 1) + "\"><material><mattext texttype=\"text/html\">" + right + "</mattext></material></response_label>";
+                    matches = matches + "<varequal respident=\"" + respIdent + "\">L" + (i + 1) + " R" + (i + 1) + "</varequal>";
+                    answerSummary = answerSummary + "<material><mattext texttype=\"text/html\">" + left + " - " + right + "</mattext><matbreak/></material>";
+                }
+                answerElement = "response_grp";
+                answerAttributes = " rcardinality=\"Multiple\"";
+                answerContent = "<render_choice shuffle=\"Yes\">" + leftLabels + rightLabels + "</render_choice>";
+                responseCondition = "<respcondition continue=\"No\"><conditionvar><and>" + matches + "</and></conditionvar>" + setMaxPoints + "</respcondition>";
+            }
+            else
+            {
+                // Choices with ticks for the correct ones. A single choice scores the points when
+                // a ticked answer is chosen. Several choices score them when exactly the ticked
+                // answers are chosen; for partial credit each other answer then adds its share of
+                // the points when ticked and takes it off when not, and the score stays at 0 or
+                // above.
+                int propertyID = 555;
+                string cardinality = "Single";
+                if (type.Equals("QEMultipleResponseQuestion"))
+                {
+                    propertyID = 556;
+                    cardinality = "Multiple";
+                }
+                else if (type.Equals("QETrueFalseQuestion"))
+                {
+                    propertyID = 557;
+                }
+                else if (isPartialCredit)
+                {
+                    propertyID = 558;
+                    cardinality = "Multiple";
+                }
+
+                // Field 0 is the editor's feedback-per-answer switch, then three fields per answer.
+                int count = (getValueFor(target, styleNode, propertyID).Split(';').Length - 1) / 3;
+                bool giveAnswerFeedback = getEscapedValueFor(target, styleNode, propertyID, ";", 0).ToLower().Equals("true");
+                int correctCount = 0;
+                for (int i = 0; i < count; i++)
+                {
+                    if (getEscapedValueFor(target, styleNode, propertyID, ";", i * 3 + 1).ToLower().Equals("true"))
+                    {
+                        correctCount++;
+                    }
+                }
+                string share = (correctCount > 0) ? (double.Parse(maxPoints) / correctCount).ToString() : maxPoints;
+
+                string labels = "";
+                string exactAnswer = "";
+                string partialCredit = "";
+                for (int i = 0; i < count; i++)
+                {
+                    bool correct = getEscapedValueFor(target, styleNode, propertyID, ";", i * 3 + 1).ToLower().Equals("true");
+                    string text = getHTMLEscapedXMLEscapedValueFor(target, styleNode, propertyID, ";", i * 3 + 2, this.treatAsHTML);
+                    string feedback = getHTMLEscapedXMLEscapedValueFor(target, styleNode, propertyID, ";", i * 3 + 3, this.treatAsHTML);
+                    string chosen = "<varequal respident=\"" + respIdent + "\">A" + (i + 1) + "</varequal>";
+
+                    labels = labels + "<response_label ident=\"A" + (i + 1) + "\"><material><mattext texttype=\"text/html\">" + text + "</mattext></material></response_label>";
+
+                    // The chosen answer is shown, with its own feedback when the editor's switch is on.
+                    selectedAnswers = selectedAnswers + createAnswerFeedback(target, styleNode, "Selected Answer " + (i + 1) + " # " + id, "false", "<material><mattext texttype=\"text/html\">" + text + "</mattext></material>");
+                    feedbackConditions = feedbackConditions + "<respcondition continue=\"Yes\"><conditionvar>" + chosen + "</conditionvar><displayfeedback linkrefid=\"Selected Answer " + (i + 1) + " # " + id + "\"/>";
+                    if (giveAnswerFeedback && feedback.Length > 0)
+                    {
+                        answerFeedbacks = answerFeedbacks + createAnswerFeedback(target, styleNode, "Answer Feedback " + (i + 1) + " # " + id, "false", "<material><mattext texttype=\"text/html\">" + feedback + "</mattext></material>");
+                        feedbackConditions = feedbackConditions + "<displayfeedback linkrefid=\"Answer Feedback " + (i + 1) + " # " + id + "\"/>";
+                    }
+                    feedbackConditions = feedbackConditions + "</respcondition>";
+
+                    if (correct)
+                    {
+                        answerSummary = answerSummary + "<material><mattext texttype=\"text/html\">" + text + "</mattext><matbreak/></material>";
+                        exactAnswer = exactAnswer + chosen;
+                    }
+                    else
+                    {
+                        exactAnswer = exactAnswer + "<not>" + chosen + "</not>";
+                    }
+
+                    if (cardinality.Equals("Single") && correct)
+                    {
+                        responseCondition = responseCondition + "<respcondition continue=\"No\"><conditionvar>" + chosen + "</conditionvar>" + setMaxPoints + "</respcondition>";
+                    }
+                    partialCredit = partialCredit + "<respcondition continue=\"Yes\"><conditionvar>" + chosen + "</conditionvar><setvar varname=\"SCORE\" action=\"" + (correct ? "Add" : "Subtract") + "\">" + share + "</setvar></respcondition>";
+                }
+
+                if (cardinality.Equals("Multiple"))
+                {
+                    responseCondition = "<respcondition continue=\"No\"><conditionvar><and>" + exactAnswer + "</and></conditionvar>" + setMaxPoints + "</respcondition>";
+                }
+                if (isPartialCredit)
+                {
+                    responseCondition = responseCondition + partialCredit + "<respcondition continue=\"Yes\"><conditionvar><varlt varname=\"SCORE\">0</varlt></conditionvar><setvar varname=\"SCORE\" action=\"Set\">0</setvar></respcondition>";
+                }
+                answerAttributes = " rcardinality=\"" + cardinality + "\"";
+                answerContent = "<render_choice>" + labels + "</render_choice>";
+            }
+
+            string activeElement = "<" + answerElement + " ident=\"" + pageID + "\"" + answerAttributes + ">" + answerContent + "</" + answerElement + ">";
+            string feedbackActiveElement = "<" + answerElement + " ident=\"" + respIdent + "\"" + answerAttributes + ">" + answerContent + "</" + answerElement + ">";
+
+            string page = getQuestionPage(target, styleNode, id, fullPageID, pageID, randomID, questionIDfullPath, this.numberOfQuestions, activeElement, responseCondition, answerSummary, selectedAnswers, answerFeedbacks, feedbackConditions, feedbackActiveElement, maxPoints, isPartialCredit);
+            this.numberOfQuestions++;
+
+            rawXml = string.Format(rawXml, pageID, id, page);
+        }
+        #endregion
 
         #region Question pages.
         /// <summary>
