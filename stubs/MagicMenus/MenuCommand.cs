@@ -57,7 +57,7 @@ namespace Crownwood.Magic.Menus
 		}
 
 		/// <summary>
-		/// Kept for the callers; the Windows Forms menu draws no icons.
+		/// Shown by the popup menu; the menu bar, a Windows Forms menu, draws no icons.
 		/// </summary>
 		public ImageList ImageList { get; set; }
 

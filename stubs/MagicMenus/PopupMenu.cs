@@ -1,7 +1,7 @@
 /*
- * Stands in for the PopupMenu of the Magic menus library. TrackPopup shows the commands in a
- * Windows Forms ContextMenuStrip at a screen point. The strip stays open after the call and
- * raises the chosen command's Click itself, so TrackPopup returns no command.
+ * Stands in for the PopupMenu of the Magic menus library. TrackPopup shows the commands, each
+ * with its icon, in a Windows Forms ContextMenuStrip at a screen point. The strip stays open after
+ * the call and raises the chosen command's Click itself, so TrackPopup returns no command.
  */
 using System.Drawing;
 using System.Windows.Forms;
@@ -47,6 +47,8 @@ namespace Crownwood.Magic.Menus
 				{
 					ToolStripMenuItem menuItem = new ToolStripMenuItem(command.Text);
 					menuItem.Checked = command.Checked;
+					if (command.ImageList != null && command.ImageIndex >= 0)
+						menuItem.Image = command.ImageList.Images[command.ImageIndex];
 					menuItem.Click += delegate { command.OnClick(); };
 					AddItems(menuItem.DropDownItems, command.MenuCommands);
 					item = menuItem;

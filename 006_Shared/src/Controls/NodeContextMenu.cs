@@ -486,7 +486,7 @@ namespace Shared.Controls
 				// HasChanges is set.
 				NodeShared.RemoveReferences(curTreeView.XmlDocument, xNode);
 				xNode.ParentNode.RemoveChild(xNode);
-				curTreeView.Nodes.Remove(curTreeView.SelectedNode);
+				curTreeView.SelectedNode.Remove();
 				curTreeView.HasChanges = true;
 			}
 		}

@@ -208,10 +208,11 @@ namespace Shared.Controls{
 		}
 
 		/// <summary>
-		/// A right-click selects the node under the pointer, so context menu actions apply to that
-		/// node; other buttons are ignored.
+		/// A right-click selects the node under the pointer and opens the node menu there, so
+		/// context menu actions apply to that node; other buttons only reach the base control.
 		/// </summary>
 		protected override void OnMouseDown(MouseEventArgs e) {
+			base.OnMouseDown(e);
 			if (e.Button!=MouseButtons.Right)
 				return;
 
@@ -221,6 +222,7 @@ namespace Shared.Controls{
 				return;
 
 			SelectedNode = selNode;
+			cmNodeManipulation.TrackPopup(PointToScreen(p));
 		}
 
 		/// <summary>
