@@ -213,6 +213,8 @@ namespace Shared.Controls{
 		/// </summary>
 		protected override void OnMouseDown(MouseEventArgs e) {
 			base.OnMouseDown(e);
+			// Kept for the double-click hit test in WndProc.
+			curPoint = new Point(e.X, e.Y);
 			if (e.Button!=MouseButtons.Right)
 				return;
 
