@@ -322,6 +322,7 @@ namespace QuestionWriter
 			Crownwood.Magic.Menus.MenuCommand cmdPublishSumTotal = new Crownwood.Magic.Menus.MenuCommand(Messages.MenusManager.GetString("PublishSumTotal")); // Publish|SumTotal SCORM
 			Crownwood.Magic.Menus.MenuCommand cmdPublishQMPerception = new Crownwood.Magic.Menus.MenuCommand(Messages.MenusManager.GetString("PublishQuestionmark")); // Publish|Questionmark
 			Crownwood.Magic.Menus.MenuCommand cmdExportQTI = new Crownwood.Magic.Menus.MenuCommand(Messages.MenusManager.GetString("ExportQti")); // Publish|QTI
+			Crownwood.Magic.Menus.MenuCommand cmdExportQTI2 = new Crownwood.Magic.Menus.MenuCommand(Messages.MenusManager.GetString("ExportQti2")); // Publish|QTI 2
 
 			cmdPublishWeb.Click += new EventHandler(this.mnuPublishHtml_Click);
 			cmdPublishWeb.Shortcut = Shortcut.ShiftF12;
@@ -333,6 +334,7 @@ namespace QuestionWriter
 			cmdPublishQMPerception.Shortcut = Shortcut.ShiftF9;
 			cmdExportQTI.Click += new EventHandler(this.mnuExportQTI_Click);
 			cmdExportQTI.Shortcut = Shortcut.ShiftF8;
+			cmdExportQTI2.Click += new EventHandler(this.mnuExportQTI2_Click);
 
 			// Add the top level menus to the base menu control.
 			menuControl.MenuCommands.AddRange( new Crownwood.Magic.Menus.MenuCommand[] {cmdFile,  
@@ -351,7 +353,7 @@ namespace QuestionWriter
 	
 			// Add commands to cmdPublishHTML
 			cmdPublishHTML.MenuCommands.AddRange(new Crownwood.Magic.Menus.MenuCommand[] {cmdPublishWeb, cmdPublishScorm, cmdPublishSumTotal, cmdPublishQMPerception,
-																							  cmdExportQTI}); 
+																							  cmdExportQTI, cmdExportQTI2}); 
 			
 			// Add commands to cmdEdit 
 			cmdEdit.MenuCommands.AddRange(new Crownwood.Magic.Menus.MenuCommand[] {cmdCut, cmdCopy, cmdPaste, cmdDelete});

@@ -72,7 +72,7 @@ namespace Shared.Miscellenous
 			}
 			else
 			{
-				Bitmap bmp=new Bitmap(Application.StartupPath+"\\"+fileName);
+				Bitmap bmp=new Bitmap(Path.Combine(Application.StartupPath, fileName));
 				size=bmp.Size;
 				bmp.Dispose();
 			}
