@@ -73,7 +73,6 @@ namespace Shared.Controls
 		public ComplexFileControl()
 		{
 			this.InitializeComponent();
-			this.btnDefaultAction.Click += new System.EventHandler(this.btnDefaultAction_Click);
 		}
 
 		public string OldValue
