@@ -3,7 +3,8 @@
  * assembly stand where the program keeps them beside its executable, ApplicationInitializer reads
  * them, the licence fields are filled as a licence would fill them, and the compiler is
  * initialised. Every form runs on one UI thread with its own message loop (Ui.Run); message
- * boxes are answered from a queue (Ui.Answer) and their texts kept (Ui.Messages).
+ * boxes are answered from a queue (Ui.Answer) and their texts kept (Ui.Messages); other modal dialogs
+ * are acted on and closed by Ui.Dialog.
  */
 using System;
 using System.Collections.Generic;
@@ -118,6 +119,38 @@ public static class Ui
 	{
 		foreach (Form f in forms)
 			yield return f;
+	}
+
+	/// <summary>Calls open, which shows a modal dialog; acts on that dialog once it is shown, closes it if the
+	/// action left it open, and throws what the action threw, or when no dialog came.</summary>
+	public static void Dialog(Action open, Action<Form> act)
+	{
+		Exception error = null;
+		bool shown = false;
+		List<Form> before = new List<Form>(Application.OpenForms.Cast());
+		System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+		timer.Tick += delegate
+		{
+			foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
+			{
+				if (!form.Modal || !form.Visible || before.Contains(form) || form.GetType().Name == "MessageBoxForm")
+					continue;
+				timer.Stop();
+				shown = true;
+				try { act(form); }
+				catch (Exception e) { error = e; }
+				if (form.Visible && form.DialogResult == DialogResult.None)
+					form.DialogResult = DialogResult.OK;
+				return;
+			}
+		};
+		timer.Start();
+		try { open(); }
+		finally { timer.Dispose(); }
+		if (error != null)
+			throw new Exception(error.Message, error);
+		if (!shown)
+			throw new Exception("No dialog was shown");
 	}
 
 	/// <summary>A main window as Main makes it, shown, with the given command line.</summary>

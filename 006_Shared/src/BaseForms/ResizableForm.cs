@@ -17,6 +17,9 @@ namespace Shared.BaseForms
 		public ResizableForm(bool hasSideBar)
 		{
 			hasTabMenu = hasSideBar;
+			// The saved size is already in pixels: scaling it to a default font wider than the
+			// designer's would widen the window on every opening.
+			AutoScale = false;
 			// set the form's default size according to the last size before it was closed
 			Height = ProgramSettings.propertyWindowHeight;
 			if(hasTabMenu)

@@ -316,10 +316,10 @@ namespace Shared.Controls
 				string resourceName;
 				foreach(string file in openDialog.FileNames)
 				{
-					// The name is the part after the last backslash with single quotes removed; an
+					// The name is the file's name without its folder, with single quotes removed; an
 					// empty or blank result becomes NONAME, and GetResourceName then gives the
 					// name stored on the node.
-					resourceName = file.Substring(file.LastIndexOf("\\") + 1);
+					resourceName = Path.GetFileName(file);
 					fileNode = NodeShared.CreateNewResourceNode(ownerPropWindow.CurXmlNode.OwnerDocument, file);
 					resourceName = resourceName.Replace("'", "");
 					if(resourceName.Trim().Length < 1)
