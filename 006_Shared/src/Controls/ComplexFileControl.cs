@@ -73,6 +73,7 @@ namespace Shared.Controls
 		public ComplexFileControl()
 		{
 			this.InitializeComponent();
+			this.btnDefaultAction.Click += new System.EventHandler(this.btnDefaultAction_Click);
 		}
 
 		public string OldValue
@@ -315,10 +316,10 @@ namespace Shared.Controls
 				string resourceName;
 				foreach(string file in openDialog.FileNames)
 				{
-					// The name is the file's name with single quotes removed; an
+					// The name is the file's name without its folder, with single quotes removed; an
 					// empty or blank result becomes NONAME, and GetResourceName then gives the
 					// name stored on the node.
-					resourceName = System.IO.Path.GetFileName(file);
+					resourceName = Path.GetFileName(file);
 					fileNode = NodeShared.CreateNewResourceNode(ownerPropWindow.CurXmlNode.OwnerDocument, file);
 					resourceName = resourceName.Replace("'", "");
 					if(resourceName.Trim().Length < 1)
