@@ -3,7 +3,9 @@
  * assembly stand where the program keeps them beside its executable, ApplicationInitializer reads
  * them, the licence fields are filled as a licence would fill them, and the compiler is
  * initialised. Every form runs on one UI thread with its own message loop (Ui.Run); message
- * boxes are answered from a queue (Ui.Answer) and their texts kept (Ui.Messages).
+ * boxes are answered from a queue (Ui.Answer) and their texts kept (Ui.Messages), file dialogs from
+ * another (Ui.AnswerFile). The settings are read from a copy, since closing a main window saves
+ * them.
  */
 using System;
 using System.Collections.Generic;
@@ -17,6 +19,8 @@ public static class Ui
 {
 	static Control invoker;
 	static readonly Queue<DialogResult> answers = new Queue<DialogResult>();
+	static readonly Queue<string> fileAnswers = new Queue<string>();
+	static readonly List<KeyValuePair<Type, Action<Form>>> shown = new List<KeyValuePair<Type, Action<Form>>>();
 	public static readonly List<string> Messages = new List<string>();
 	public static string Dir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/";
 
@@ -45,7 +49,8 @@ public static class Ui
 	static void StartBehindTheLicenceCheck()
 	{
 		Constants.strPath = Dir;
-		Constants.strSettingsFilePath = Dir + Constants.strSettingsFileName;
+		Constants.strSettingsFilePath = Path.Combine(NewFolder(), Constants.strSettingsFileName);
+		File.Copy(Dir + Constants.strSettingsFileName, Constants.strSettingsFilePath);
 		Constants.strNodeSystemFilePath = Dir + Constants.strNodeSystemFileName;
 		Constants.nodeIconPath = Dir + @"Skins\NodeIcons.resx";
 		Constants.menuIconPath = Dir + @"Skins\MenuIcons.resx";
@@ -86,6 +91,47 @@ public static class Ui
 				answers.Enqueue(r);
 	}
 
+	/// <summary>The next file dialogs are answered with these file names; unanswered ones are cancelled.</summary>
+	public static void AnswerFile(params string[] fileNames)
+	{
+		lock (answers)
+			foreach (string f in fileNames)
+				fileAnswers.Enqueue(f);
+	}
+
+	/// <summary>The next form of type T that shows is handed to the action (which should close it).</summary>
+	public static void WhenShown<T>(Action<T> action) where T : Form
+	{
+		lock (answers)
+			shown.Add(new KeyValuePair<Type, Action<Form>>(typeof(T), f => action((T)f)));
+	}
+
+	/// <summary>Clicks the menu item reached through these captions (or menu resource keys) in the form's menu bar.</summary>
+	public static void Click(Form form, params string[] captions)
+	{
+		Menu menu = form.Menu;
+		MenuItem item = null;
+		foreach (string caption in captions)
+		{
+			item = null;
+			foreach (MenuItem i in menu.MenuItems)
+				if (i.Text == Shared.Miscellenous.Messages.MenusManager.GetString(caption))
+					item = i;
+			if (item == null)
+				throw new ArgumentException("No menu item " + caption);
+			menu = item;
+		}
+		item.PerformClick();
+	}
+
+	/// <summary>A new empty folder for the files a test makes.</summary>
+	public static string NewFolder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "qwtest-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
 	/// <summary>Lets the UI thread work until the condition holds (or the time runs out).</summary>
 	public static bool WaitFor(Func<bool> condition, int milliseconds = 20000)
 	{
@@ -102,7 +148,22 @@ public static class Ui
 	{
 		foreach (Form form in new List<Form>(Application.OpenForms.Cast()))
 		{
-			if (form.GetType().Name != "MessageBoxForm" || !form.Visible)
+			if (!form.Visible)
+				continue;
+			Action<Form> action = null;
+			lock (answers)
+				foreach (KeyValuePair<Type, Action<Form>> pair in shown)
+					if (pair.Key.IsInstanceOfType(form))
+					{
+						action = pair.Value;
+						shown.Remove(pair);
+						break;
+					}
+			if (action != null)
+				action(form);
+			if (form.GetType().Name == "DialogForm")
+				AnswerFileDialog(form);
+			if (form.GetType().Name != "MessageBoxForm")
 				continue;
 			object text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
 			Messages.Add(form.Text + ": " + text);
@@ -112,6 +173,21 @@ public static class Ui
 					result = answers.Dequeue();
 			form.DialogResult = result;
 		}
+	}
+
+	static void AnswerFileDialog(Form form)
+	{
+		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+		object dialog = form.GetType().GetField("owner", flags).GetValue(form);
+		if (!(dialog is FileDialog))
+			return;
+		string fileName = null;
+		lock (answers)
+			if (fileAnswers.Count > 0)
+				fileName = fileAnswers.Dequeue();
+		if (fileName != null)
+			((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = fileName;
+		((Button)typeof(FileDialog).GetField(fileName != null ? "openSaveButton" : "cancelButton", flags).GetValue(dialog)).PerformClick();
 	}
 
 	static IEnumerable<Form> Cast(this FormCollection forms)

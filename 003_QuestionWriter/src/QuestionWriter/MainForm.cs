@@ -398,6 +398,11 @@ namespace QuestionWriter
             this.toolBar1.ButtonClick += new ToolBarButtonClickEventHandler(toolBar1_ButtonClick);
             this.InitializeMenu();
             Text = Constants.productName;
+            // Mono raises no MdiChildActivate when a child closes; the child leaving the MDI
+            // client stands in for it.
+            foreach (Control control in Controls)
+                if (control is MdiClient)
+                    control.ControlRemoved += delegate { OnMdiChildActivate(EventArgs.Empty); };
         }
 
         void doStartupActions()
@@ -449,8 +454,9 @@ namespace QuestionWriter
                         finally
                         {
                             // Exit runs whether or not publishing succeeded, so a scripted run
-                            // never leaves the window open.
-                            mnuExit_Click(null, null);
+                            // never leaves the window open. It is posted, because under Mono a
+                            // maximized window closed during its load fails to show.
+                            BeginInvoke(new EventHandler(mnuExit_Click), new object[] { null, EventArgs.Empty });
                         }
                     }
                 }
@@ -495,6 +501,7 @@ namespace QuestionWriter
                 SimpleChildForm form = (SimpleChildForm)this.ActiveMdiChild;
                 if (form.menuControl == this.currentMenuControl)
                 {
+                    this.ResumeLayout();
                     return;
                 }
                 this.Controls.Remove(this.currentToolBar1);
@@ -794,7 +801,10 @@ namespace QuestionWriter
 
         public void mnuExit_Click(object sender, EventArgs e) 
         {
-                Application.Exit();
+                // Closing the main window ends the program; Mono's Application.Exit holds its form
+                // list while MainForm_Closing waits for finalizers, and a closed form's finalizer
+                // waits for that list.
+                Close();
         }
 
         public void cmdAbout_Click(object sender, EventArgs e) 
