@@ -175,11 +175,19 @@ public static class Ui
 		}
 	}
 
+	static readonly Dictionary<Form, DateTime> fileDialogSeen = new Dictionary<Form, DateTime>();
+
 	static void AnswerFileDialog(Form form)
 	{
 		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
 		object dialog = form.GetType().GetField("owner", flags).GetValue(form);
 		if (!(dialog is FileDialog))
+			return;
+		// Mono's file dialog fills its file view in the background first: it is answered a second
+		// after it is first seen.
+		if (!fileDialogSeen.ContainsKey(form))
+			fileDialogSeen[form] = DateTime.Now;
+		if (DateTime.Now - fileDialogSeen[form] < TimeSpan.FromSeconds(1))
 			return;
 		string fileName = null;
 		lock (answers)

@@ -186,13 +186,8 @@ public class PropertiesTests
 				Ui.Dialog(() => image.TakeDefaultAction.PerformClick(), picker =>
 				{
 					ComplexFileControl files = picker.Controls.OfType<ComplexFileControl>().Single();
-					Ui.Dialog(() => files.ChangeImageButton.PerformClick(), open =>
-					{
-						// Mono's file dialog fills its file view in the background first.
-						Ui.WaitFor(() => false, 1000);
-						All(open).Last(c => c.GetType() == typeof(ComboBox)).Text = picture;
-						All(open).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
-					});
+					Ui.AnswerFile(picture);
+					files.ChangeImageButton.PerformClick();
 					Assert.Equal("properties-picture.jpg", files.LstImages.SelectedItem);
 					files.btnApply.PerformClick();
 				});
