@@ -15,6 +15,12 @@ public class Flaunt
 	private const int StageHeight = 400;
 
 	/// <summary>
+	/// How long writeSWF works after reading the XML, as a real compile takes time; 0 unless a
+	/// test needs a compile still running.
+	/// </summary>
+	public static int CompileMilliseconds = 0;
+
+	/// <summary>
 	/// The stand-in needs no set-up.
 	/// </summary>
 	public static void init()
@@ -43,6 +49,7 @@ public class Flaunt
 			return false;
 		}
 		string text = File.ReadAllText(exportFile);
+		System.Threading.Thread.Sleep(CompileMilliseconds);
 		XmlDocument document = new XmlDocument();
 		try
 		{

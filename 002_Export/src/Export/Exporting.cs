@@ -246,7 +246,7 @@ namespace Export
 			{
 				// Each file in the template folder is listed by its bare name, in the order
 				// Directory.GetFiles returns them.
-				sb.AppendFormat(template, path.Substring(path.LastIndexOf("\\") + 1));
+				sb.AppendFormat(template, Path.GetFileName(path));
 			}
 
 			// The skin is always exported.

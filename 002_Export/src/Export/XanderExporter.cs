@@ -73,6 +73,12 @@ namespace Export
         private CompilationCompleteCallback callback;
 
         /// <summary>
+        /// The context of the thread that makes the exporter. The compile thread shows its boxes
+        /// and runs the callback there, since forms are used from their own thread.
+        /// </summary>
+        private SynchronizationContext uiContext = SynchronizationContext.Current;
+
+        /// <summary>
         /// When true, the TempExport and CompilerTemp folders under the startup path are removed
         /// recursively, but only after a run in which nothing threw before that point.
         /// </summary>
@@ -220,19 +226,25 @@ namespace Export
             }
             catch (ThreadAbortException e)
             {
-                MessageBox.Show(e.ToString());
-                Messages.ThrowGeneralError(e);
+                ShowError(e);
             }
             catch (Exception e)
             {
-                MessageBox.Show(e.ToString());
-                Messages.ThrowGeneralError(e);
+                ShowError(e);
             }
             finally
             {
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
             }
+        }
+
+        /// <summary>
+        /// Reports an exception of the compile thread in a box and as a general error.
+        /// </summary>
+        private void ShowError(Exception e)
+        {
+            uiContext.Send(delegate { MessageBox.Show(e.ToString()); Messages.ThrowGeneralError(e); }, null);
         }
 
         private void Compile()
@@ -247,7 +259,7 @@ namespace Export
                 // Runs whenever the inner Compile returns, and that includes a failed compile,
                 // because that method catches its own exceptions.
                 if ( callback != null )
-                    callback();
+                    uiContext.Send( delegate { callback(); }, null );
             }
             finally
             {
@@ -259,7 +271,7 @@ namespace Export
         {
             System.IO.Directory.CreateDirectory( Application.StartupPath + "\\CompilerTemp" );
             string compilerTempDir = Application.StartupPath + "\\CompilerTemp\\";
-            bool success = true;
+            bool success = false;
 
             try
             {
@@ -290,21 +302,22 @@ namespace Export
                 Form form = (Form)compilationHandler;
                 if ( !success)
                 {
-                    MessageBox.Show( form, Messages.MessageManager.GetString( "CompileProblem" )
-                                    , Messages.MessageManager.GetString( "CompileProblemTitle" )
-                                    , MessageBoxButtons.OK, MessageBoxIcon.Error
-                                    );
+                    uiContext.Send( delegate
+                    {
+                        MessageBox.Show( form, Messages.MessageManager.GetString( "CompileProblem" )
+                                        , Messages.MessageManager.GetString( "CompileProblemTitle" )
+                                        , MessageBoxButtons.OK, MessageBoxIcon.Error
+                                        );
+                    }, null );
                 }
             }
             catch (ThreadAbortException e)
             {
-                MessageBox.Show(e.ToString());
-                Messages.ThrowGeneralError(e);
+                ShowError(e);
             }
             catch (Exception e)
             {
-                MessageBox.Show(e.ToString());
-                Messages.ThrowGeneralError(e);
+                ShowError(e);
             }
             finally
             {

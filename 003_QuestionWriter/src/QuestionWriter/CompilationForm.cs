@@ -9,6 +9,7 @@
 
 using System.Drawing;
 using System.ComponentModel;
+using System.Threading;
 using System.Windows.Forms;
 using Shared;
 using Shared.Controls;
@@ -27,12 +28,17 @@ namespace QuestionWriter
 		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.Container components = null;
+		/// <summary>
+		/// The context of the thread that made the form, where Hide closes it.
+		/// </summary>
+		private SynchronizationContext uiContext;
 
 		public CompilationForm() {
 			//
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			uiContext = SynchronizationContext.Current;
 		}
 
 		/// <summary>
@@ -151,7 +157,10 @@ namespace QuestionWriter
         /// reference get the base Hide, which only hides the window and leaves it open.
         /// </summary>
         public new void Hide() {
-            Close();
+            // The compile thread calls this, possibly before ShowDialog has made the window, and
+            // a form closed without its window is disposed; on the form's own thread the close
+            // comes once the modal loop runs.
+            uiContext.Post(delegate { Close(); }, null);
         }
       #endregion
     }

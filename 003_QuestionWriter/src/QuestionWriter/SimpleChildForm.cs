@@ -926,7 +926,7 @@ namespace QuestionWriter
 			string qwfPath = SimpleView.NodeTreeView.FilePath; // qwf path is current path
 			string scormPubPath = Exporting.Initialize(qwfPath, this.fileNameAddendum); // scorm pub path calculated
 			
-			int index = qwfPath.LastIndexOf("\\");
+			int index = qwfPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 			string fileDirectory = qwfPath.Substring(0, index);
 			// Drops the last four characters of the name, which assumes an extension of a dot plus
 			// three letters.
