@@ -60,6 +60,12 @@ namespace Shared
 
 		// Style Composition Utility
 		public static string supplementaryResourceName	 = "QuestionWriter.Supplementary.styles.xml";
+		// The program's assembly, which holds the resources named above; a host with no entry
+		// assembly, such as a test runner, finds it by name.
+		public static System.Reflection.Assembly ProgramAssembly
+		{
+			get { return System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.Load("QuestionWriter"); }
+		}
 		
 		// Manual File Path
 		public static string manualPath					 = strPath + "Manual.chm";		

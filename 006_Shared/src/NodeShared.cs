@@ -278,7 +278,7 @@ namespace Shared
 		public static void ExportStyle(XmlDocument sourceDoc, XmlNamespaceManager xmlnsmgr, string styleFileName)
 		{	
 			XmlDocument exportDoc = new XmlDocument();
-			exportDoc.Load((Assembly.GetEntryAssembly() ?? Assembly.Load("QuestionWriter")).GetManifestResourceStream(Constants.styleTemplateResourceName));
+			exportDoc.Load(Constants.ProgramAssembly.GetManifestResourceStream(Constants.styleTemplateResourceName));
 			// The import is a deep copy, so the label changes below affect only the exported file,
 			// not sourceDoc.
 			XmlNode cascadingStyles = exportDoc.ImportNode(sourceDoc.DocumentElement.SelectSingleNode("Style").SelectSingleNode("xsi:cascadingstyles", xmlnsmgr), true);

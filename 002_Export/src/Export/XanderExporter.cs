@@ -342,8 +342,8 @@ namespace Export
 
         private void copySingleResource( string resourceName, string resourceDestination )
         {
-            // The resource is read from the entry executable's manifest, not from this assembly's.
-            Stream resStream = (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.Load("QuestionWriter")).GetManifestResourceStream(resourceName);
+            // The resource is read from the program's manifest, not from this assembly's.
+            Stream resStream = Constants.ProgramAssembly.GetManifestResourceStream(resourceName);
             Byte[] myByteArray = new Byte[resStream.Length];
             resStream.Read(myByteArray, 0, myByteArray.Length);
             resStream.Close();

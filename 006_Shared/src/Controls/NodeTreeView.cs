@@ -113,7 +113,7 @@ namespace Shared.Controls{
 			} else {
 				// With no path, the embedded template is loaded and FilePath keeps its earlier
 				// value.
-				xmlDoc.Load((Assembly.GetEntryAssembly() ?? Assembly.Load("QuestionWriter")).GetManifestResourceStream(Constants.fileTemplateResourceName));
+				xmlDoc.Load(Constants.ProgramAssembly.GetManifestResourceStream(Constants.fileTemplateResourceName));
 			}
 			
 			// create a namespace manager 
