@@ -136,7 +136,7 @@ public class QtiTests
 			NodeTreeView tree = child.SimpleView.NodeTreeView;
 			bool done = false;
 			Exporting.PublishToQMPerception(tree.FilePath, tree.XmlDocument, tree.StylesNamespaceManager, tree.CompilationStatusHandler, delegate { done = true; });
-			Assert.True(Ui.WaitFor(() => done));
+			Assert.True(Ui.WaitFor(() => done && !Constants.currentlyCompiling));
 
 			XmlNode question = Load(Ui.Dir + "Qml/quiz - QMPerceptionExport/quiz.qml").SelectSingleNode("assessment[@title='Rivers']/QML/TOPIC[@NAME='Water']/QUESTION[@DESCRIPTION='Flowing']");
 			Assert.Equal("Rivers meet the sea & the tide", question.SelectSingleNode("CONTENT[@TYPE='text/html']").InnerText);

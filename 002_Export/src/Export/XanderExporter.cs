@@ -5,7 +5,8 @@
  * QtiBuilder produce export.xml, copies non-embedded resources beside the SWF path and then
  * compiles. Compiler status messages reach the dialog through the publisher subscribed in the
  * constructor. While the work runs, the static Constants.compilerHandler and
- * Constants.currentlyCompiling values are shared with other code. The step order matters, because
+ * Constants.currentlyCompiling values are shared with other code; the flag is set when the thread
+ * starts and cleared when it has finished with the work folders. The step order matters, because
  * GenerateOverridenStyles copies the root of the styles document that ExtractStylesXmlFile built.
  */
 using System;
@@ -152,6 +153,7 @@ namespace Export
                 this.compilationHandler.CompilerThread = workerThread;
                 try
                 {
+                    Constants.currentlyCompiling = true;
                     workerThread.Start();
                 }
                 catch (ThreadAbortException e)
@@ -236,6 +238,7 @@ namespace Export
             {
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
+                Constants.currentlyCompiling = false;
             }
         }
 
@@ -249,22 +252,12 @@ namespace Export
 
         private void Compile()
         {
-            try
-            {
-                // Static flag seen by other code while the compiler runs; the finally block resets
-                // it even when compiling throws.
-                Constants.currentlyCompiling = true;
-                this.Compile( buildType);
+            this.Compile( buildType);
 
-                // Runs whenever the inner Compile returns, and that includes a failed compile,
-                // because that method catches its own exceptions.
-                if ( callback != null )
-                    uiContext.Send( delegate { callback(); }, null );
-            }
-            finally
-            {
-                Constants.currentlyCompiling = false;
-            }
+            // Runs whenever the inner Compile returns, and that includes a failed compile,
+            // because that method catches its own exceptions.
+            if ( callback != null )
+                uiContext.Send( delegate { callback(); }, null );
         }
 
         private void Compile( BuildType buildType )

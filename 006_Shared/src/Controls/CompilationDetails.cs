@@ -1,7 +1,7 @@
 /*
  * The body of the compile status window: a list of the compiler's progress lines over a Cancel
- * button. SendMessage is called from the compile thread, so it passes the line to the UI thread
- * once the handle exists. Cancel aborts the compile thread, clears Constants.currentlyCompiling
+ * button. SendMessage is called from the compile thread, so it passes the line to the thread that
+ * made the control. Cancel aborts the compile thread, clears Constants.currentlyCompiling
  * and closes the form that hosts this control; CanAbort enables the button.
  */
 using System;
@@ -17,10 +17,13 @@ namespace Shared.Controls
 		private System.Windows.Forms.Button btnCancel;
 		private Thread compilerThread;
 		private bool canAbort;
+		private Thread uiThread = Thread.CurrentThread;
+		private SynchronizationContext uiContext;
 
 		public CompilationDetails()
 		{
 			InitializeComponent();
+			uiContext = SynchronizationContext.Current;
 		}
 
 		#region Component Designer generated code
@@ -87,14 +90,14 @@ namespace Shared.Controls
 		}
 
 		/// <summary>
-		/// Appends the line and scrolls to it; from another thread the line is queued to the UI
-		/// thread while the handle exists.
+		/// Appends the line and scrolls to it; from another thread the line is queued to the thread
+		/// that made the control, whether or not the list has its handle yet.
 		/// </summary>
 		public void SendMessage(string message)
 		{
-			if (InvokeRequired && IsHandleCreated)
+			if (Thread.CurrentThread != uiThread)
 			{
-				BeginInvoke(new Action<string>(SendMessage), new object[] {message});
+				uiContext.Post(delegate { SendMessage(message); }, null);
 				return;
 			}
 			lstMessages.Items.Add(message);
