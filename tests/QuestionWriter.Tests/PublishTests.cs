@@ -58,6 +58,21 @@ public class PublishTests
 	}
 
 	[Fact]
+	public void ATitleWithMarkupIsEscapedOnceInThePageAndTheManifest()
+	{
+		Document(d =>
+		{
+			((XmlNode)d.Tree.Nodes[0].Tag).SelectSingleNode("Properties/Property[@Name='AssessmentTitle']").Attributes["value"].Value = Shared.Miscellenous.HttpUtility.UrlEncode("Rivers & <Seas>");
+			d.Tree.XmlDocument.Save(d.Tree.FilePath);
+			Compile(() => Click(d.Form, "Publish", "PublishWeb"));
+			Compile(() => Click(d.Form, "Publish", "PublishScorm"));
+			string title = "<title>Rivers &amp; &lt;Seas&gt;</title>";
+			Assert.Contains(title, File.ReadAllText(d.Dir + "quiz - HtmlExport/index.html"));
+			Assert.Contains(title, Encoding.UTF8.GetString(Entries(d.Dir + "quiz - SCORM.zip")["imsmanifest.xml"]));
+		});
+	}
+
+	[Fact]
 	public void J12_PublishSumTotalZipsTheFolder()
 	{
 		Document(d =>

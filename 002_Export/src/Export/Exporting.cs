@@ -160,8 +160,6 @@ namespace Export
 			// Item 0 of the list, which fills placeholder {0} in the templates.
 			string title = getEscapedValueForAssessmentStatic(assessNode, xmlnsmgr, styleNode, 25, false, ";", 0);
 
-			title = QtiBuilder.EscapeString(title);
-
 			replacementList.Add(title);
 
 			/************** Background color ****************/
@@ -274,12 +272,10 @@ namespace Export
 			string flashid = "";
 			// Placeholders {11} and {12}.
 			flashid = getEscapedValueForAssessmentStatic(assessNode, xmlnsmgr, styleNode, 330, false, ";", 0);
-			flashid = QtiBuilder.EscapeString(flashid);
 			replacementList.Add(flashid);
 
 			string email = "";
 			email = getEscapedValueForAssessmentStatic(assessNode, xmlnsmgr, styleNode, 331, false, ";", 0);
-			email = QtiBuilder.EscapeString(email);
 			replacementList.Add(email);
 
 			// The index of each item is its placeholder number, so reordering the Add calls
