@@ -100,12 +100,15 @@ public class StartTests
 		Ui.Run(() =>
 		{
 			string file = DocumentTests.Sample("quiz.qwf");
+			byte[] document = File.ReadAllBytes(file);
 			Ui.Messages.Clear();
-			MainForm form = StartScripted("ACADEMIC SITE LICENSE (50 seats)", "-html", file);
-			Assert.True(Ui.WaitFor(() => form.IsDisposed));
+			// The theme marks the document changed; the scripted run closes it unsaved and unasked.
+			MainForm form = StartScripted("ACADEMIC SITE LICENSE (50 seats)", "-html", file, Ui.Dir + "Themes/Parchment.qws");
+			Assert.True(Ui.WaitFor(() => form.IsDisposed && !Constants.currentlyCompiling));
 			Assert.Equal(file, ProgramSettings.recentFiles[0]);
 			Assert.True(File.Exists(Path.GetDirectoryName(file) + "/quiz - HtmlExport/quiz.swf"));
 			Assert.Empty(Ui.Messages);
+			Assert.Equal(document, File.ReadAllBytes(file));
 		});
 	}
 

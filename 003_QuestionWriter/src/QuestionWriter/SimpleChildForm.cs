@@ -768,12 +768,13 @@ namespace QuestionWriter
 		}
 
 		/// <summary>
-		/// Asks only when the tree reports changes. Yes saves, prompting for a path if the document
-		/// never had one; No closes without saving; Cancel keeps the form open.
+		/// Asks only when the tree reports changes, and never in a scripted run, which leaves the file
+		/// as it was. Yes saves, prompting for a path if the document never had one; No closes without
+		/// saving; Cancel keeps the form open.
 		/// </summary>
 		private void SimpleChildForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			if (simpleView1.NodeTreeView.HasChanges)
+			if (simpleView1.NodeTreeView.HasChanges && !mainForm.suppressDialog())
 			{
 				DialogResult result = MessageBox.Show(String.Format(Messages.MessageManager.GetString("ConfirmSave"), this.Text), Messages.MessageManager.GetString("ConfirmSaveTitle"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 				if (result == DialogResult.Yes)
