@@ -16,6 +16,8 @@ using Shared.DAL;
 using Shared.Xml;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class LibraryJobsTests
 {
 	static T Find<T>(Control parent) where T : Control
@@ -57,37 +59,55 @@ public class LibraryJobsTests
 	}
 
 	[Fact]
-	public void J26_XmlEditor_EditsATextBoxAndADropDown_AndSavesTheFile()
+	public void J26_XmlEditor_EditsATextBoxAndADropDown_AndSavesEachFileItOpens()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		Directory.CreateDirectory(dir);
-		string settings = Path.Combine(dir, "Host.xml");
+		string settings = Path.Combine(dir, "Host.xml"), other = Path.Combine(dir, "Port.xml");
 		File.WriteAllText(settings, "<Settings><Host><Type>Textbox</Type><Text>localhost</Text></Host>"
 			+ "<Mode><Type>Combobox</Type><Items><Item>Fast</Item><Item>Slow</Item></Items><Text>Fast</Text></Mode></Settings>");
+		File.WriteAllText(other, "<Settings><Port><Type>Textbox</Type><Text>80</Text></Port></Settings>");
 		string index = Path.Combine(dir, "EditorFiles.xml");
-		File.WriteAllText(index, "<EditorFiles><Host><Name>Host settings</Name><Path>" + settings + "</Path></Host></EditorFiles>");
+		File.WriteAllText(index, "<EditorFiles><Host><Name>Host settings</Name><Path>" + settings + "</Path></Host>"
+			+ "<Port><Name>Port settings</Name><Path>" + other + "</Path></Port></EditorFiles>");
 
 		using (XmlEditor editor = new XmlEditor(index))
 		{
 			editor.Show();
 			ListBox files = Find<ListBox>(editor);
-			Assert.Equal("Host settings", files.Items[0]);
-			files.SelectedIndex = 0;
-			Raise(files, "DoubleClick");
+			Control group = editor.Controls.Cast<Control>().Single(c => c.Text == "Editor");
+			Action<string> open = name =>
+			{
+				files.SelectedIndex = files.Items.IndexOf(name);
+				Raise(files, "DoubleClick");
+			};
+			Action save = () => group.Controls.OfType<Button>().Single(b => b.Text == "Save Changes").PerformClick();
 
-			TextBox host = Find<TextBox>(editor.Controls.Cast<Control>().Single(c => c.Text == "Editor"));
-			ComboBox mode = Find<ComboBox>(editor);
+			open("Host settings");
+			TextBox host = Find<TextBox>(group);
 			Assert.Equal("localhost", host.Text);
-			host.Text = "example.org";
-			mode.SelectedIndex = 1;
-			editor.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>())
-				.OfType<Button>().Single(b => b.Text == "Save Changes").PerformClick();
+			host.Text = "";
+			Find<ComboBox>(group).SelectedIndex = 1;
+			save();
+
+			// A second file replaces the first one's boxes.
+			open("Port settings");
+			TextBox port = group.Controls.OfType<TextBox>().Single();
+			Assert.Equal("80", port.Text);
+			port.Text = "8080";
+			save();
+
+			// The emptied setting opens again as an empty box.
+			open("Host settings");
+			Assert.Equal("", group.Controls.OfType<TextBox>().Single().Text);
 		}
 
 		XmlDocument saved = new XmlDocument();
 		saved.Load(settings);
-		Assert.Equal("example.org", saved.SelectSingleNode("Settings/Host/Text").InnerText);
+		Assert.Equal("", saved.SelectSingleNode("Settings/Host/Text").InnerText);
 		Assert.Equal("Slow", saved.SelectSingleNode("Settings/Mode/Text").InnerText);
+		saved.Load(other);
+		Assert.Equal("8080", saved.SelectSingleNode("Settings/Port/Text").InnerText);
 		Directory.Delete(dir, true);
 	}
 

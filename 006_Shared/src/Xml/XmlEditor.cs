@@ -3,8 +3,8 @@
  * a labelled text box or drop-down for each setting of the chosen file. ReadFiles fills FileNames
  * and FilePaths from the index and fills the list box. The double-click handler takes the path at
  * the same index and calls XmlToControls, which loads the file through XmlParser and keeps its
- * document in xmlDoc. Each control's Tag holds its setting's text node, so every edit changes
- * xmlDoc in memory at once. Save Changes then writes xmlDoc back to filePath, so a file must be
+ * document in xmlDoc, after taking away the controls made for the file opened before. Each
+ * control's Tag holds its setting's Text element, so every edit changes xmlDoc in memory at once. Save Changes then writes xmlDoc back to filePath, so a file must be
  * opened before saving.
  */
 using System;
@@ -271,6 +271,8 @@ namespace Shared.Xml
 
 		void XmlToControls()
 		{
+			gbEditor.Controls.Clear();
+			gbEditor.Controls.Add(btnSaveChanges);
 
 			XmlParser p = new XmlParser(filePath,null);
 
@@ -305,10 +307,10 @@ namespace Shared.Xml
                             left += labelWidth / 2 + labelsep / 2;
                             gbEditor.Controls.Add(txtLabelForTextBox);
                             TextBox txt = new TextBox();
-						    txt.Text = child.SelectSingleNode("Text/text()").Value;
-						    // The Tag keeps the text node itself, so txt_TextChanged writes each
+						    txt.Text = child.SelectSingleNode("Text").InnerText;
+						    // The Tag keeps the Text element itself, so txt_TextChanged writes each
 						    // edit straight into xmlDoc.
-						    txt.Tag = child.SelectSingleNode("Text/text()");
+						    txt.Tag = child.SelectSingleNode("Text");
 						    txt.TextChanged += new EventHandler(txt_TextChanged);
 						    txt.Size = new Size(labelWidth, labelHeight);
 						    txt.Location = new Point(left, top);
@@ -331,8 +333,8 @@ namespace Shared.Xml
                                 {
                                     combo.Items.Add(item.Value);
                                 }
-						        combo.Text = child.SelectSingleNode("Text/text()").Value;
-						        combo.Tag = child.SelectSingleNode("Text/text()");
+						        combo.Text = child.SelectSingleNode("Text").InnerText;
+						        combo.Tag = child.SelectSingleNode("Text");
                                         // Both events write back, so picking an option and typing
                                         // free text both update the node.
                                         combo.SelectedIndexChanged += new EventHandler(cbo_SelectedItemChanged);
@@ -358,17 +360,17 @@ namespace Shared.Xml
 
 
 		/// <summary>
-		/// Setting Value on the text node changes the document in memory only; nothing reaches disk
+		/// Setting InnerText on the Text element changes the document in memory only; nothing reaches disk
 		/// until Save Changes.
 		/// </summary>
 		private void txt_TextChanged(object sender, EventArgs e)
 		{
-			((sender as TextBox).Tag as XmlNode).Value =  (sender as TextBox).Text;
+			((sender as TextBox).Tag as XmlNode).InnerText =  (sender as TextBox).Text;
 		}
 
 		private void cbo_SelectedItemChanged(object sender, EventArgs e)
 		{
-			((sender as ComboBox).Tag as XmlNode).Value =  (sender as ComboBox).Text;
+			((sender as ComboBox).Tag as XmlNode).InnerText =  (sender as ComboBox).Text;
 		}
 
 		private void btnSaveChanges_Click(object sender, EventArgs e)
