@@ -168,7 +168,7 @@ public class PublishTests
 			Assert.False(Constants.currentlyCompiling);
 			Assert.True(Ui.WaitFor(() => !worker.IsAlive && Ui.Messages.Count == 4));
 			// Lets what the stopped compile thread left for the UI thread arrive.
-			Ui.WaitFor(() => false, 500);
+			Application.DoEvents();
 			Assert.All(Ui.Messages, m => Assert.Contains("Thread was being aborted", m));
 			Assert.False(File.Exists(movie));
 
