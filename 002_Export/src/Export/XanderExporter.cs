@@ -236,9 +236,9 @@ namespace Export
             }
             finally
             {
+                Constants.currentlyCompiling = false;
                 System.GC.Collect();
                 System.GC.WaitForPendingFinalizers();
-                Constants.currentlyCompiling = false;
             }
         }
 
