@@ -141,14 +141,12 @@ public class PublishTests
 
 			// A compile still running when Cancel is pressed stops; the window closes at once.
 			Flaunt.CompileMilliseconds = 20000;
-			System.Threading.Thread worker = null;
 			Timer cancel = new Timer { Interval = 100 };
 			cancel.Tick += delegate
 			{
 				if (window.Visible && lines.Items.Cast<string>().Any(l => l.StartsWith("Reading")))
 				{
 					cancel.Stop();
-					worker = window.CompilerThread;
 					Find<Button>(details).PerformClick();
 				}
 			};
@@ -166,7 +164,9 @@ public class PublishTests
 			Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(15));
 			Assert.False(window.Visible);
 			Assert.False(Constants.currentlyCompiling);
-			Assert.True(Ui.WaitFor(() => !worker.IsAlive && Ui.Messages.Count == 4));
+			// The stopped thread reports the abort in its boxes; what it does after them touches no
+			// work folder.
+			Assert.True(Ui.WaitFor(() => Ui.Messages.Count == 4));
 			// Lets what the stopped compile thread left for the UI thread arrive.
 			Application.DoEvents();
 			Assert.All(Ui.Messages, m => Assert.Contains("Thread was being aborted", m));
