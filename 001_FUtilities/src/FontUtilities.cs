@@ -235,14 +235,14 @@ namespace FUtilities
 
 		public int GetEmSize(string familyName)
 		{
-			Font f = new Font(familyName, defSize);
-			return GetFontDetail(f, FontDetailsType.EmSquare);
+			using (Font f = new Font(familyName, defSize))
+				return GetFontDetail(f, FontDetailsType.EmSquare);
 		}
 
 		public int GetEmSize(FontFamily fontFamily)
 		{
-			Font f = new Font(fontFamily, defSize);
-			return GetFontDetail(f, FontDetailsType.EmSquare);
+			using (Font f = new Font(fontFamily, defSize))
+				return GetFontDetail(f, FontDetailsType.EmSquare);
 		}
 
 		public double GetTextSize(Font font, string text)
@@ -365,14 +365,16 @@ namespace FUtilities
 						System.IntPtr.Zero, 
 						ref mat2);
 
-					retVal = Marshal.AllocHGlobal(resultOutlineText);
+					// GDI_ERROR reads as -1 here: no bytes are asked for, and the check below ends
+					// the glyph once the DC and font are released.
+					retVal = Marshal.AllocHGlobal(Math.Max(resultOutlineText, 0));
 
 					uint resultGlyphOutline = GetGlyphOutlineW(
 						hDC, 
 						chr, 
 						GGO_deviceSpace, 
 						out gM, 
-						(uint)resultOutlineText,
+						(uint)Math.Max(resultOutlineText, 0),
 						retVal, 
 						ref mat2);
 
@@ -798,13 +800,14 @@ namespace FUtilities
 		{
 			// Creates or overwrites the file before any outline is generated. The output is always
 			// neither subscript nor superscript.
-			StreamWriter sw = new StreamWriter(fileName);
+			using (StreamWriter sw = new StreamWriter(fileName))
+			{
+				string text = GetXMLForFont(id, font, scale, curGlyphs, false, false);
+				sw.Write(text);
 
-			string text = GetXMLForFont(id, font, scale, curGlyphs, false, false);
-			sw.Write(text);
-
-			sw.Close();
-			return text;
+				sw.Close();
+				return text;
+			}
 		}
 	}
 

@@ -81,7 +81,7 @@ namespace RegEditor
 				throw new InstallException("Argument not supplied.");
 			}
 
-			RegistryKey key1 = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\ShellNoRoam\MUICache",true);
+			using (RegistryKey key1 = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\ShellNoRoam\MUICache",true))
 			if (key1 != null)
 			{
 				key1.DeleteValue(targetPath);

@@ -63,9 +63,8 @@ namespace DependencyInstaller
 				string exe = Context.Parameters["InstallerName"];
 				string path = Context.Parameters["Path"];
 				string args = Context.Parameters["Args"];
-				// Only an empty name throws here; a missing "InstallerName" parameter gives null
-				// and passes this check.
-				if (exe == "")
+				// An empty or missing "InstallerName" parameter throws here.
+				if (string.IsNullOrEmpty(exe))
 					throw new InstallException("Argument not supplied.");
 				string cmd;
 				// The folder is joined by plain concatenation, so it needs a trailing separator,

@@ -2069,12 +2069,14 @@ namespace Export
                     
                     // The score node is found anywhere in the document by its id attribute, and
                     // its variable name comes from GetScoreName applied to that node's default
-                    // name and id.
+                    // name and id; a node that is not found gives Constants.referenceNotAvailable.
                     XmlNode node = xmlDoc.DocumentElement.SelectSingleNode(string.Format("//Node[@id='{0}']", varname.ToString()));
-                    varname = DynamicContent.GetDefaultName(node, styleNode, xmlnsmgr);
-                    varname = EscapeString(DynamicContent.GetScoreName(varname, node.Attributes["id"].Value));
-
-                    if (varname == null)
+                    if (node != null)
+                    {
+                        varname = DynamicContent.GetDefaultName(node, styleNode, xmlnsmgr);
+                        varname = EscapeString(DynamicContent.GetScoreName(varname, node.Attributes["id"].Value));
+                    }
+                    else
                     {
                         varname = Constants.referenceNotAvailable;
                     }
