@@ -262,4 +262,18 @@ public class NodeTreeTests
 			Close(form);
 		});
 	}
+
+	[Fact]
+	public void StandardView_TheTreeFillsTheRoomLeftOfTheSplitterAndPane()
+	{
+		Ui.Run(() =>
+		{
+			StandardView view = new StandardView();
+			view.PerformLayout();
+			Control tree = view.Controls.OfType<NodeTreeView>().Single();
+			Control splitter = view.Controls.OfType<CollapsibleSplitter>().Single();
+			Assert.Equal(splitter.Left, tree.Right);
+			Assert.Equal(view.Controls.OfType<PanelPropertiesWindow>().Single().Left, splitter.Right);
+		});
+	}
 }

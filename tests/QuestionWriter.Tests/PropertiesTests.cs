@@ -169,6 +169,67 @@ public class PropertiesTests
 	}
 
 	[Fact]
+	public void GridEditor_ShiftDeleteOnTheSecondOfTwoRowsLeavesTheOneRowSelected()
+	{
+		WithSample((child, tv, file) =>
+		{
+			tv.SelectedNode = Find(tv.Nodes, "QEMultipleChoiceQuestion");
+			Ui.Dialog(() => tv.ShowPropertiesWindow(true), dialog =>
+			{
+				MyGrid grid = (MyGrid)typeof(MultipleChoice).GetField("grid", Private).GetValue(Editor<MultipleChoice>(dialog, "MCAnswers"));
+				// Shift is held as Mono's X11 keyboard state, which Control.ModifierKeys reads.
+				Type x11 = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+				object keyboard = x11.GetField("Keyboard", Private | BindingFlags.Static).GetValue(x11.GetField("Instance", Private | BindingFlags.Static).GetValue(null));
+				byte[] keys = (byte[])keyboard.GetType().GetField("key_state_table", Private).GetValue(keyboard);
+				keys[(int)Keys.ShiftKey] = 0x80;
+				try
+				{
+					foreach (int row in new[] { 0, 0, 1 })
+					{
+						grid.SelectionIndex = new Point(2, row);
+						grid.ShowCellEditor();
+						typeof(MyGrid).GetMethod("txtText_KeyUp", Private).Invoke(grid, new object[] { null, new KeyEventArgs(Keys.Delete) });
+					}
+				}
+				finally { keys[(int)Keys.ShiftKey] = 0; }
+				Assert.Equal(1, grid.Table.Rows.Count);
+				Assert.Equal(new Point(2, 0), grid.SelectionIndex);
+			});
+		});
+	}
+
+	[Fact]
+	public void CheckAnswer_ReloadsAFixedAnswerThatHoldsASemicolon()
+	{
+		WithSample((child, tv, file) =>
+		{
+			tv.SelectedNode = Find(tv.Nodes, "QEMultipleChoiceQuestion");
+			Ui.Dialog(() => tv.ShowPropertiesWindow(true), dialog =>
+			{
+				CheckAnswerControl check = new CheckAnswerControl();
+				Window(dialog).BodyPanel.Controls.Add(check);
+				check.PopulateControl("Value-;Answer contains;a;b");
+				Assert.Equal("a;b", ((TextBox)typeof(CheckAnswerControl).GetField("txtFixedAnswer", Private).GetValue(check)).Text);
+			});
+		});
+	}
+
+	[Fact]
+	public void KeywordsGrid_LoadsAgainAndSavesItsRows()
+	{
+		WithSample((child, tv, file) =>
+		{
+			tv.SelectMainNode();
+			Ui.Dialog(() => tv.ShowPropertiesWindow(true), dialog =>
+			{
+				AdDataGrid keywords = Editor<AdDataGrid>(dialog, "Keywords");
+				keywords.PopulateControl("capitals&cities");
+				Assert.Equal("capitals&cities", keywords.GetValueToSave());
+			});
+		});
+	}
+
+	[Fact]
 	public void FileEditor_AddsTheChosenFileAsAResourceNamedByTheFileNameAndUsesIt()
 	{
 		string picture = Path.Combine(Path.GetTempPath(), "properties-picture.jpg");
@@ -196,6 +257,38 @@ public class PropertiesTests
 			Assert.NotNull(tv.XmlDocument.SelectSingleNode("/Document/Resources/pair[@name='properties-picture.jpg']"));
 		});
 		File.Delete(picture);
+	}
+
+	[Fact]
+	public void FileEditor_DeletesAnUnusedResourceWhoseNameHoldsAnApostrophe()
+	{
+		WithSample((child, tv, file) =>
+		{
+			XmlElement pair = tv.XmlDocument.CreateElement("pair");
+			pair.SetAttribute("name", "it's.png");
+			using (Bitmap b = new Bitmap(4, 4))
+			using (MemoryStream png = new MemoryStream())
+			{
+				b.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+				pair.SetAttribute("value", Convert.ToBase64String(png.ToArray()));
+			}
+			tv.XmlDocument.SelectSingleNode("/Document/Resources").AppendChild(pair);
+			tv.SelectedNode = Find(tv.Nodes, "QEMultipleChoiceQuestion");
+			Ui.Dialog(() => tv.ShowPropertiesWindow(true), dialog =>
+			{
+				SimpleFileControlCB image = Editor<SimpleFileControlCB>(dialog, "QuestionImage");
+				All(image).OfType<CheckBox>().Single().Checked = true;
+				Ui.Dialog(() => image.TakeDefaultAction.PerformClick(), picker =>
+				{
+					ComplexFileControl files = picker.Controls.OfType<ComplexFileControl>().Single();
+					files.LstImages.SelectedItem = "it's.png";
+					Ui.Answer(DialogResult.Yes);
+					All(files).OfType<Button>().Single(b => b.Name == "btnDelete").PerformClick();
+					Assert.DoesNotContain("it's.png", files.LstImages.Items.Cast<string>());
+				});
+			});
+			Assert.Empty(tv.XmlDocument.SelectNodes("/Document/Resources/pair[@name=\"it's.png\"]"));
+		});
 	}
 
 	[Fact]

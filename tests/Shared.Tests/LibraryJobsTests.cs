@@ -187,4 +187,27 @@ public class LibraryJobsTests
 		Assert.Equal("", r.name.Text);
 		Assert.False(r.active.Checked);
 	}
+
+	// Library controls that the program's node system does not place.
+
+	[Fact]
+	public void LettersTextBox_RaisesInvalidUserEntryOnlyForASwallowedKey()
+	{
+		LettersTextBox box = new LettersTextBox();
+		int raised = 0;
+		box.InvalidUserEntry += delegate { raised++; };
+		foreach (char c in "a1")
+			typeof(LettersTextBox).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic)
+				.Invoke(box, new object[] { new KeyPressEventArgs(c) });
+		Assert.Equal(1, raised);
+	}
+
+	[Fact]
+	public void AdLabel_KeepsItsCaptionForANullStoredValue()
+	{
+		AdLabel label = new AdLabel();
+		label.Text = "Caption";
+		label.PopulateControl(DBNull.Value);
+		Assert.Equal("Caption", label.Text);
+	}
 }

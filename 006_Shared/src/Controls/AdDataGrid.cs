@@ -74,7 +74,7 @@ namespace Shared.Controls
 			}
 			string sbNew = sb.ToString();
 			// Drops the trailing '&' left by the loop; with no rows the result stays empty.
-			if (sb.Length > 1)
+			if (sb.Length > 0)
 			{	
 				sbNew = sbNew.Substring(0, sb.Length-1);
 			}
@@ -101,6 +101,7 @@ namespace Shared.Controls
 												? HttpUtility.UrlDecode(keyValue[1]) : ""});
 				}
 			}
+			this.TableStyles.Clear();
 			this.TableStyles.Add(CreateKeyValueTableStyle());
 			DataSource = table;
 		}

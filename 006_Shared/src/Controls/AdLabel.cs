@@ -41,7 +41,7 @@ namespace Shared.Controls
 
 		virtual public void PopulateControl(object val)
 		{
-			if (val != null || val == DBNull.Value)
+			if (val != null && val != DBNull.Value)
 			{
 				this.Text = val.ToString();
 			}

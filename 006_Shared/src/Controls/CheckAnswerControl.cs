@@ -380,7 +380,8 @@ namespace Shared.Controls
 					// cboCheckType is a drop-down list, so setting Text selects the matching
 					// label.
 					cboCheckType.Text = values[1];
-					txtFixedAnswer.Text = values[2];
+					// The fixed answer is the last field, so any ';' it holds is kept.
+					txtFixedAnswer.Text = String.Join(";", values, 2, values.Length - 2);
 
 					rbValue.Checked = gbValue.Enabled = true;
 					break;

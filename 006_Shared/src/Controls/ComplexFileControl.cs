@@ -608,7 +608,9 @@ namespace Shared.Controls
 			{
 				ownerPropWindow = (IPropertiesWindow )Parent.Parent;
 			}
-			System.Xml.XmlNode resouceNode = ownerPropWindow.StyleNode.SelectSingleNode(string.Format("Resources/pair[@name='{0}']", fileName));
+			// The name is passed as an XPath concat() of its parts around any apostrophe.
+			string nameLiteral = "concat('', '" + fileName.Replace("'", "', \"'\", '") + "')";
+			System.Xml.XmlNode resouceNode = ownerPropWindow.StyleNode.SelectSingleNode(string.Format("Resources/pair[@name={0}]", nameLiteral));
 			
 			if(resouceNode != null)
 			{
@@ -616,11 +618,11 @@ namespace Shared.Controls
 				return;
 			}
 
-			resouceNode = ownerPropWindow.ResourcesNode.SelectSingleNode(string.Format("pair[@name='{0}']", fileName));
+			resouceNode = ownerPropWindow.ResourcesNode.SelectSingleNode(string.Format("pair[@name={0}]", nameLiteral));
 
 			if(resouceNode == null) return;
 
-			if(ownerPropWindow.StructureNode.SelectNodes(string.Format("//Property[@value='{0}']", fileName)).Count > 0)
+			if(ownerPropWindow.StructureNode.SelectNodes(string.Format("//Property[@value={0}]", nameLiteral)).Count > 0)
 			{
 						MessageBox.Show("Sorry. This resource can't be deleted as it is being used as content somewhere in the assessment. To delete this resource, you must firstly make sure it is not being used anywhere.", "Referenced Resource", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						return;

@@ -53,9 +53,8 @@ namespace Shared.Controls
 			{
 				e.Handled = true;
 			}
-			// Raised for every key press, allowed or not, so handlers read Handled to tell which
-			// it was.
-			if (InvalidUserEntry != null)
+			// Raised only for a swallowed key press.
+			if (e.Handled && InvalidUserEntry != null)
 				InvalidUserEntry(this, e);			
 		}
 

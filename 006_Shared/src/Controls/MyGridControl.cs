@@ -431,6 +431,8 @@ namespace Shared.Controls
 				if(this.table.Rows.Count == 2)
 				{
 					this.ClearStuff();
+					this.selectionIndex.Y = 0;
+					this.UpdateControlSize();
 				}
 				if(this.table.Rows.Count > 2)
 				{

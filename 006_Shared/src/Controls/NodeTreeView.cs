@@ -108,8 +108,11 @@ namespace Shared.Controls{
 				XmlTextReader reader = new XmlTextReader(path);
 				// External DTDs and entities are not resolved while a user file loads.
 				reader.XmlResolver = null;
-				xmlDoc.Load(reader);
-				reader.Close();
+				try {
+					xmlDoc.Load(reader);
+				} finally {
+					reader.Close();
+				}
 			} else {
 				// With no path, the embedded template is loaded and FilePath keeps its earlier
 				// value.

@@ -73,8 +73,8 @@ namespace Shared.Controls {
 				|| e.KeyCode == Keys.Home 
 				|| e.KeyCode == Keys.End
 				|| e.KeyCode == Keys.Delete
-				|| (e.KeyCode == Keys.OemMinus && SelectionStart==0 && Text.IndexOf("-")==-1) // negative sign at beginning, single one allowed
-				|| ((e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemPeriod) 
+				|| (!e.Shift && e.KeyCode == Keys.OemMinus && SelectionStart==0 && Text.IndexOf("-")==-1) // negative sign at beginning, single one allowed
+				|| (!e.Shift && (e.KeyCode == Keys.Decimal || e.KeyCode == Keys.OemPeriod) 
 					&& Text.IndexOf(".")==-1 && allowDecimals));
 			
 			int asciiInteger = Convert.ToInt32(e.KeyCode);

@@ -119,6 +119,7 @@ namespace Shared.Controls
             this.checkBox.Text = HttpUtility.ExtractUrlEncodedValue(((DataRow) this.Tag)["Arguments"].ToString(), ";", 0);
             this.label1.Text = HttpUtility.ExtractUrlEncodedValue(((DataRow) this.Tag)["Arguments"].ToString(), ";", 1);
             this.txtData.Enabled = this.checkBox.Checked;
+            this.label1.Enabled = this.checkBox.Checked;
 		}
 
 		public string GetValueToSave()

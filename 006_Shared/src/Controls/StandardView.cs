@@ -95,9 +95,9 @@ namespace Shared.Controls
 			// 
 			// StandardView
 			// 
+			this.Controls.Add(this.tvNodes);
 			this.Controls.Add(this.collapsibleSplitter1);
 			this.Controls.Add(this.tvProperties);
-			this.Controls.Add(this.tvNodes);
 			this.Name = "StandardView";
 			this.Size = new System.Drawing.Size(832, 512);			
 			this.ResumeLayout(false);
