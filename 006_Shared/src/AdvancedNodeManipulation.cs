@@ -241,10 +241,10 @@ namespace Shared
 
 			//  if the source node contains the destination node then their is a recursive reference, and we can't go on with the
 			// Man Action, we have to display an error message and return.
-			if(IsParentDraggedIntoChild(Constants.sourceNode, destNode))
+			if(IsParentDraggedIntoChild(Constants.sourceNode, destNode) || (Constants.manAction == NodeManipulationAction.Cut && Constants.sourceNode == destNode))
 			{
-				// The check walks the whole subtree of the recorded node, so pasting into a
-				// sibling or an unrelated branch passes.
+				// The check walks the whole subtree of the recorded node, and a cut node is not
+				// pasted into itself; pasting into a sibling or an unrelated branch passes.
 				MessageBox.Show(MessageManager.GetString("ParentUnderChild"), MessageManager.GetString("NodeManError"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;
 			}
@@ -317,12 +317,12 @@ namespace Shared
 				// else call paste cut node
 			else
 			{
-				// After a cut, the node now at absIdx in the destination is recorded as a pending
-				// copy, so a second paste duplicates it instead of moving it again; the cut state
-				// does not outlive a paste.
-				PasteCutNode(xmlDoc, sourceNode, destNode, absIdx);
+				// After a cut, the moved node is recorded as a pending copy, so a second paste
+				// duplicates it instead of moving it again; the cut state does not outlive a paste.
+				// A rejected paste moves nothing and leaves the cut pending.
 				// once cut is performed, then switch the man action into copy, so that the next paste is for copy action.
-				DoManipuationAction(xmlDoc, destNode.Nodes[absIdx], NodeManipulationAction.Copy);	
+				if(PasteCutNode(xmlDoc, sourceNode, destNode, absIdx))
+					DoManipuationAction(xmlDoc, sourceNode, NodeManipulationAction.Copy);
 			}
 		}
 		
@@ -348,9 +348,9 @@ namespace Shared
 			{
 				// destNode.Nodes[absIdx] is the tree node LoadNodes built from the imported XML,
 				// and it becomes the new pending copy.
-				PasteCutNode(sourceDoc, destDoc, sourceNode, destNode, absIdx);
 				// once cut is performed, then switch the man action into copy, so that the next paste is for copy action.
-				DoManipuationAction(destDoc, destNode.Nodes[absIdx], NodeManipulationAction.Copy);	
+				if(PasteCutNode(sourceDoc, destDoc, sourceNode, destNode, absIdx))
+					DoManipuationAction(destDoc, destNode.Nodes[absIdx], NodeManipulationAction.Copy);
 			}
 		}
 
@@ -398,7 +398,8 @@ namespace Shared
 		/// <param name="sourceNode">Source Node - node to move.</param>
 		/// <param name="destNode">Destination Node - the new parent of node being moved.</param>
 		/// <param name="absIdx">Absolute position in the destination node where the copied node will reside.</param>
-		private void PasteCutNode(XmlDocument xmlDoc, TreeNode sourceNode, TreeNode destNode, int absIdx)
+		/// <returns>False when the node validation rejected the paste and nothing was moved.</returns>
+		private bool PasteCutNode(XmlDocument xmlDoc, TreeNode sourceNode, TreeNode destNode, int absIdx)
 		{
 			// get the node references from the visual controls
 			XmlNode srcNode = (XmlNode)sourceNode.Tag;
@@ -407,7 +408,7 @@ namespace Shared
 			XmlNode dstNode = (XmlNode)destNode.Tag;
 
 			// Node Validation for the source node against the destination node.
-			if(!CanAddChildNode(srcNode, dstNode)) return;
+			if(!CanAddChildNode(srcNode, dstNode)) return false;
 
 			// Check is the move is being performed on the same sub-tree..
 			bool bSameParent = false;
@@ -452,6 +453,7 @@ namespace Shared
 
 			// Again expand the visual node.
 			destNode.Expand();
+			return true;
 		}
 		
 		/// <summary>
@@ -503,7 +505,8 @@ namespace Shared
 		/// <param name="sourceNode">Source Node - node to move.</param>
 		/// <param name="destNode">Destination Node - the new parent of node being moved.</param>
 		/// <param name="absIdx">Absolute position in the destination node where the copied node will reside.</param>
-		private void PasteCutNode(XmlDocument sourceDoc, XmlDocument destDoc, TreeNode sourceNode, TreeNode destNode, int absIdx)
+		/// <returns>False when the node validation rejected the paste and nothing was moved.</returns>
+		private bool PasteCutNode(XmlDocument sourceDoc, XmlDocument destDoc, TreeNode sourceNode, TreeNode destNode, int absIdx)
 		{
 			// get node references from the visual controls.
 			XmlNode srcNode = (XmlNode)sourceNode.Tag;
@@ -515,7 +518,7 @@ namespace Shared
 			XmlNode dstNode = (XmlNode)destNode.Tag;
 
 			// Node Validation of the destination node against the new node..
-			if(!CanAddChildNode(srcNode, dstNode)) return;
+			if(!CanAddChildNode(srcNode, dstNode)) return false;
 			
 			// Create a clone of the source node..
 			XmlNode newNode = destDoc.ImportNode(srcNode, true);
@@ -551,6 +554,7 @@ namespace Shared
 			
 			// Again expand the visual node.
 			destNode.Expand();
+			return true;
 		}
 
 
@@ -782,7 +786,7 @@ namespace Shared
 			{
 				// A failed reference check on a child ends the walk immediately.
 				if(!CheckNodeReferences(childNode, sourceNode, manAction)) return false;
-				result = CheckAllNodes(childNode, sourceNode, manAction);
+				result = CheckAllNodes(childNode, sourceNode, manAction) && result;
 			}
 			return result;
 		}

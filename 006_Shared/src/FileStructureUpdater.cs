@@ -139,8 +139,9 @@ namespace Shared
 
 				// The new chain ID is the old ID with the referenced node's score name appended.
 				// Every occurrence of the old ID in the property value is replaced, so a value
-				// holding it twice changes twice.
-				if(refProp != null)
+				// holding it twice changes twice. A reference whose referenced node is gone is left
+				// for the references pass to remove.
+				if(refProp != null && refedNode != null)
 				{
 					currScoreChainID = reference.Attributes[Constants.currentChainID].Value;
 					newScoreChainID = currScoreChainID + DynamicContent.GetScoreName("", refedNode.Attributes["id"].Value);
@@ -251,9 +252,9 @@ namespace Shared
 				try{
 					// The FontFamily constructor throws ArgumentException when no installed family
 					// has this name; under Mono it gives the nearest installed family instead.
-					FontFamily goodFont = new FontFamily(fontName);
-					if(string.Compare(goodFont.Name, fontName, true) == 0)
-						return true;
+					using(FontFamily goodFont = new FontFamily(fontName))
+						if(string.Compare(goodFont.Name, fontName, true) == 0)
+							return true;
 				}catch(ArgumentException)
 				{
 					/*If font not available, ask the user for a replacement. A common

@@ -169,7 +169,7 @@ namespace Shared
 				if(propertyRow["ControlTypeID"].ToString() == "16")
 				{
 					string propertyResourceName = propertyNode.Attributes["value"].Value;
-					XmlNode resourceNode = xmlDoc.DocumentElement.SelectSingleNode(String.Format("Style/Resources/pair[@name='{0}']", propertyResourceName));
+					XmlNode resourceNode = xmlDoc.DocumentElement.SelectSingleNode(String.Format("Style/Resources/pair[@name={0}]", XPathLiteral(propertyResourceName)));
 					if(resourceNode != null)
 					{
 						string newPropertyResourceName;
@@ -187,11 +187,17 @@ namespace Shared
 						if(newPropertyResourceName != propertyResourceName)
 						{
 							propertyNode.Attributes["value"].Value = newPropertyResourceName;
+							resourceNode.Attributes["name"].Value = newPropertyResourceName;
 							renamedAssetTable.Add(propertyResourceName, newPropertyResourceName);
 						}
 						// AppendChild within the same document detaches the pair from
 						// Style/Resources. It is moved, not copied.
 						xmlDoc.DocumentElement.SelectSingleNode("Resources").AppendChild(resourceNode);
+					}
+					else if(renamedAssetTable[propertyResourceName] != null)
+					{
+						// A later property using a pair already moved and renamed takes its new name.
+						propertyNode.Attributes["value"].Value = renamedAssetTable[propertyResourceName].ToString();
 					}
 				}
 			}
@@ -218,7 +224,7 @@ namespace Shared
 			{
 				string resourceName = resourceNode.Attributes["name"].Value;
 
-				XmlNode realResourceNode = xmlDoc.DocumentElement.SelectSingleNode(String.Format("Resources/pair[@name='{0}']", resourceName));
+				XmlNode realResourceNode = xmlDoc.DocumentElement.SelectSingleNode(String.Format("Resources/pair[@name={0}]", XPathLiteral(resourceName)));
 				if(realResourceNode != null)
 				{
 					string newResourceName = GetResourceName(xmlDoc, resourceName, false);
@@ -254,7 +260,7 @@ namespace Shared
 			XmlNode styleResourceNode;
 			foreach(XmlNode resourceNode in resourcesNode.ChildNodes)
 			{
-				 styleResourceNode = styleResourcesNode.SelectSingleNode(String.Format("pair[@name='{0}']", resourceNode.Attributes["name"].Value));
+				 styleResourceNode = styleResourcesNode.SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(resourceNode.Attributes["name"].Value)));
 				if(styleResourceNode != null)
 				{
 					redundantNodes.Add(resourceNode);
@@ -313,11 +319,11 @@ namespace Shared
 							// The leading // searches the whole source document, so the first pair
 							// in document order with that name is taken, even if it sits in
 							// Style/Resources.
-							XmlNode realResNode = sourceDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("//pair[@name='{0}']", propValue));
+							XmlNode realResNode = sourceDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("//pair[@name={0}]", XPathLiteral(propValue)));
 							
 							// Need to make sure that the resource is being maintained
 							// in the style resources as well as the source document resources
-							string pathToStyleResources = String.Format("pair[@name='{0}']", realResNode.Attributes["name"].Value);
+							string pathToStyleResources = String.Format("pair[@name={0}]", XPathLiteral(realResNode.Attributes["name"].Value));
 							
 							// A pair is added only when no pair of that name is already in the
 							// export, so one resource used by several labels is written once.
@@ -338,8 +344,8 @@ namespace Shared
 			// "default" uses its name as a value.
 			foreach(XmlNode styleResourceNode in styleResourceNodes)
 			{
-				string pathToStyleMapping = String.Format("xsi:style[@id='{0}']/xsi:pair[@value='{1}']", "default", styleResourceNode.Attributes["name"].Value);
-				string pathToStyleResources = String.Format("pair[@name='{0}']", styleResourceNode.Attributes["name"].Value);
+				string pathToStyleMapping = String.Format("xsi:style[@id='{0}']/xsi:pair[@value={1}]", "default", XPathLiteral(styleResourceNode.Attributes["name"].Value));
+				string pathToStyleResources = String.Format("pair[@name={0}]", XPathLiteral(styleResourceNode.Attributes["name"].Value));
 				
 				XmlNode realStyleMappingNode = cascadingStyles.SelectSingleNode(pathToStyleMapping, xmlnsmgr);
 				if(realStyleMappingNode != null)
@@ -796,19 +802,20 @@ namespace Shared
 
 		public static void CopyRequiredResource(XmlDocument sourceDoc, XmlDocument destDoc, XmlNode node, XmlNode property, string resourceName, Hashtable nameMapping)
 		{
-			// A name already in nameMapping was copied earlier in this walk, so nothing more is
-			// done.
+			// A name already in nameMapping was copied earlier in this walk, so only the property
+			// is pointed at the name it got.
 			if(nameMapping[resourceName] != null)
 			{
 				// It's already been copied over
+				property.Attributes["value"].Value = nameMapping[resourceName].ToString();
 				return;
 			}
 
 			// find in from either the assessment section, or if not there, the style section
-			XmlNode realResNode = sourceDoc.DocumentElement.SelectSingleNode(String.Format("Resources/pair[@name='{0}']", resourceName));
+			XmlNode realResNode = sourceDoc.DocumentElement.SelectSingleNode(String.Format("Resources/pair[@name={0}]", XPathLiteral(resourceName)));
 			if(realResNode == null)
 			{
-				realResNode = sourceDoc.DocumentElement.SelectSingleNode(String.Format("Style/Resources/pair[@name='{0}']", resourceName));
+				realResNode = sourceDoc.DocumentElement.SelectSingleNode(String.Format("Style/Resources/pair[@name={0}]", XPathLiteral(resourceName)));
 			}
 
 			// searchStyles is true, so a clash with either destDoc's Resources or its
@@ -1103,11 +1110,11 @@ namespace Shared
 		public static void ExtractResourceFromProperty(XmlNode propertyNode, string path)
 		{
 			XmlDocument xmlDoc = propertyNode.OwnerDocument;
-			XmlNode resNode = xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name='{0}']", propertyNode.Attributes["value"].Value));
+			XmlNode resNode = xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(propertyNode.Attributes["value"].Value)));
 			if (resNode == null)
 			{
 				// If not found in eXe, then try the Style
-				resNode = xmlDoc.DocumentElement.SelectSingleNode("Style/Resources").SelectSingleNode(String.Format("pair[@name='{0}']", propertyNode.Attributes["value"].Value));
+				resNode = xmlDoc.DocumentElement.SelectSingleNode("Style/Resources").SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(propertyNode.Attributes["value"].Value)));
 			}
 			
 			ExtractResource(resNode, path);
@@ -1131,11 +1138,11 @@ namespace Shared
 				return;
 			}
 
-			XmlNode resNode = xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name='{0}']", fileName));
+			XmlNode resNode = xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(fileName)));
 			if(resNode == null)
 			{
 				// Search in the style section
-				resNode = xmlDoc.DocumentElement.SelectSingleNode("Style/Resources").SelectSingleNode(String.Format("pair[@name='{0}']", fileName));
+				resNode = xmlDoc.DocumentElement.SelectSingleNode("Style/Resources").SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(fileName)));
 			}
 			
 			ExtractResource(resNode, path + fileName);
@@ -1210,8 +1217,8 @@ namespace Shared
 		/// <summary>
 		/// Returns fileName unchanged if it is free. Otherwise it inserts "-NNN" before the last
 		/// dot and counts up until a name is free. For example, if "photo.jpg" and "photo-001.jpg"
-		/// are taken, the result is "photo-002.jpg". A taken name with no dot makes Substring
-		/// throw.
+		/// are taken, the result is "photo-002.jpg". A taken name with no dot gets the number at
+		/// its end.
 		/// </summary>
 		public static string GetResourceName(XmlDocument xmlDoc, string fileName, bool searchStyles)
 		{
@@ -1221,8 +1228,8 @@ namespace Shared
 			}
 			
 			int resourceNameCounter = 1;
-			string rootFileName = fileName.Substring(0, fileName.LastIndexOf("."));
-			string extension = fileName.Substring(fileName.LastIndexOf("."));
+			string rootFileName = fileName.LastIndexOf(".") < 0 ? fileName : fileName.Substring(0, fileName.LastIndexOf("."));
+			string extension = fileName.LastIndexOf(".") < 0 ? "" : fileName.Substring(fileName.LastIndexOf("."));
 
 			string newName;
 			do
@@ -1248,17 +1255,26 @@ namespace Shared
 		}
 
 		/// <summary>
+		/// The text as one XPath string literal, whatever quotes it holds. For example, it's.png
+		/// gives concat('', 'it', "'", 's.png').
+		/// </summary>
+		private static string XPathLiteral(string text)
+		{
+			return "concat('', '" + text.Replace("'", "', \"'\", '") + "')";
+		}
+
+		/// <summary>
 		/// True when a pair with this name exists in Resources, or in Style/Resources when
 		/// searchStyles is set. The style check needs a Style element to be present.
 		/// </summary>
 		public static bool IsReservedName(XmlDocument xmlDoc, string name, bool searchStyles)
 		{
-			bool uniqueLocally = (xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name='{0}']", name)) != null);
+			bool uniqueLocally = (xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(name))) != null);
 			bool uniqueInStyle = false;
 			
 			if(searchStyles)
 			{
-				uniqueInStyle = (xmlDoc.DocumentElement.SelectSingleNode("Style").SelectSingleNode(String.Format("Resources/pair[@name='{0}']", name)) != null);
+				uniqueInStyle = (xmlDoc.DocumentElement.SelectSingleNode("Style").SelectSingleNode(String.Format("Resources/pair[@name={0}]", XPathLiteral(name))) != null);
 			}
 
 			if(uniqueLocally || uniqueInStyle)

@@ -124,6 +124,8 @@ public class DocumentTests
 			old.Load(file);
 			XmlNode marker = old.SelectSingleNode("Document/Settings/StructureUpdates/ScoreReference");
 			marker.ParentNode.RemoveChild(marker);
+			// A score reference to a node deleted since: the update drops it.
+			old.SelectSingleNode("Document/References").InnerXml = "<Reference ReferencerID=\"70001-5\" ReferencedID=\"70001-99\" ContentType=\"ScoresOnly\" PropertyName=\"QuestionText\" CurrentChainID=\"70001-99\" />";
 			old.Save(file);
 			MainForm form = Ui.NewMainForm();
 			Ui.Messages.Clear();
@@ -136,6 +138,7 @@ public class DocumentTests
 			Ui.AnswerFile(file);
 			Ui.Click(form, "File", "OpenAssessment");
 			Assert.NotNull(Child(form).SimpleView.NodeTreeView.XmlDocument.SelectSingleNode("Document/Settings/StructureUpdates/ScoreReference"));
+			Assert.Null(Child(form).SimpleView.NodeTreeView.XmlDocument.SelectSingleNode("Document/References/Reference"));
 			form.Close();
 		});
 	}

@@ -108,6 +108,13 @@ public class NodeTreeTests
 
 	static XmlNode Xml(TreeNode node) { return (XmlNode)node.Tag; }
 
+	static void Set(TreeNode node, string property, string value)
+	{
+		XmlNode p = PropertyShared.CreatePropertyNode(Xml(node).OwnerDocument, property);
+		p.Attributes["value"].Value = value;
+		Xml(node).SelectSingleNode("Properties").AppendChild(p);
+	}
+
 	static string Id(TreeNode node) { return Xml(node).Attributes["id"].Value; }
 
 	static string Value(TreeNode node, string property)
@@ -207,6 +214,13 @@ public class NodeTreeTests
 			Choose(question, "Copy");
 			Choose(page, "Paste");
 			Assert.Equal(Message("NodeCantBePasted", "NodeValidationFailed"), Ui.Messages.Last());
+			Choose(question, "Cut");
+			Choose(page, "Paste");
+			Assert.Equal(Message("NodeCantBePasted", "NodeValidationFailed"), Ui.Messages.Last());
+			Choose(root, "Paste");
+			Assert.Same(root, question.Parent);
+			Choose(question, "Cut");
+			Choose(section, "Paste");
 			tree.SelectedNode = root;
 			tree.DeleteSelectedNode();
 			Assert.Equal(Message("CantDelete", "CantDeleteTitle"), Ui.Messages.Last());
@@ -243,10 +257,16 @@ public class NodeTreeTests
 			Assert.Equal(new[] { Id(q1) + ">" + Id(q2), Id(q1) + ">" + Id(q3), Id(copy.FirstNode) + ">" + Id(copy.LastNode), Id(copy.FirstNode) + ">" + Id(q3) }, References(a));
 
 			NodeTreeView b = NewDocument(form);
+			a.XmlDocument.DocumentElement["Resources"].InnerXml += "<pair name=\"Sam's.png\" value=\"QQ==\" />";
+			b.XmlDocument.DocumentElement["Resources"].InnerXml += "<pair name=\"Sam's.png\" value=\"Qg==\" />";
+			Set(copy.FirstNode, "QuestionImage", "Sam's.png");
+			Set(copy.LastNode, "QuestionImage", "Sam's.png");
 			Choose(copy, "Cut");
 			Choose(b.Nodes[0], "Paste");
 			Assert.Equal(new[] { "SectionNode", "QEEssayQuestion" }, Types(a.Nodes[0]));
 			TreeNode moved = b.Nodes[0].FirstNode;
+			Assert.Equal("QQ==", b.XmlDocument.SelectSingleNode("//Resources/pair[@name=\"Sam's-001.png\"]/@value").Value);
+			Assert.Equal(new[] { "Sam's-001.png", "Sam's-001.png" }, new[] { Value(moved.FirstNode, "QuestionImage"), Value(moved.LastNode, "QuestionImage") });
 			Assert.StartsWith(b.XmlDocument.SelectSingleNode("//Settings/UniqueID").InnerText + "-", Id(moved.FirstNode));
 			Assert.Equal(Id(moved.LastNode), Value(moved.FirstNode, "Branch"));
 			Assert.Null(Value(moved.FirstNode, "Jump"));
@@ -259,6 +279,13 @@ public class NodeTreeTests
 			Assert.Same(section, q2.Parent);
 			Assert.Equal(new[] { "SectionNode", "QETrueFalseQuestion" }, Types(b.Nodes[0]));
 			Assert.True(a.HasChanges && b.HasChanges);
+
+			// A node cut and pasted last under its own parent moves there and is then copied.
+			Choose(q1, "Cut");
+			Choose(section, "Paste");
+			Assert.Equal(new[] { q3, q2, q1 }, section.Nodes.Cast<TreeNode>());
+			Choose(section, "Paste");
+			Assert.Equal(new[] { "QEEssayQuestion", "QETrueFalseQuestion", "QEMultipleChoiceQuestion", "QEMultipleChoiceQuestion" }, Types(section));
 			Close(form);
 		});
 	}

@@ -6,6 +6,7 @@
  */
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using QuestionWriter;
@@ -163,6 +164,31 @@ public class ThemeTests
 			Assert.Equal("T0xE", root.SelectSingleNode("Resources/pair[@name='bg.png']/@value").Value);
 			Assert.Equal("TkVX", root.SelectSingleNode("Style/Resources/pair[@name='bg-001.png']/@value").Value);
 			Assert.Equal("bg-001.png", Pair(child, "backgroundimage"));
+			Close(form);
+		});
+	}
+
+	[Fact]
+	public void AChangeRenamesTheOldStylesResourceInUseThatTheDocumentAlsoNames()
+	{
+		string oldTheme = Theme("old-named", "<Resources />", "<Resources><pair name=\"bg.png\" value=\"T0xE\" /></Resources>");
+		Ui.Run(() =>
+		{
+			MainForm form = Ui.NewMainForm();
+			SimpleChildForm child = NewDocument(form, oldTheme);
+			XmlElement root = Doc(child).DocumentElement;
+			root["Resources"].InnerXml += "<pair name=\"bg.png\" value=\"T1dO\" />";
+			SetProperty(child, "BackgroundImage", "bg.png");
+			NodeTreeView tree = child.SimpleView.NodeTreeView;
+			tree.SelectedNode = tree.Nodes[0];
+			tree.AddNode("SectionNode", "2");
+			((XmlNode)tree.SelectedNode.Tag)["Properties"].AppendChild(root.SelectSingleNode("Structure//Property[@Name='BackgroundImage']").CloneNode(true));
+
+			child.switchTheme(Ui.Dir + "Themes/Default.qws");
+
+			Assert.Equal("T1dO", root.SelectSingleNode("Resources/pair[@name='bg.png']/@value").Value);
+			Assert.Equal("T0xE", root.SelectSingleNode("Resources/pair[@name='bg-001.png']/@value").Value);
+			Assert.Equal(new[] { "bg-001.png", "bg-001.png" }, root.SelectNodes("Structure//Property[@Name='BackgroundImage']/@value").Cast<XmlNode>().Select(v => v.Value));
 			Close(form);
 		});
 	}
