@@ -226,6 +226,32 @@ public class DocumentTests
 	}
 
 	[Fact]
+	public void J6_ADocumentStaysOpenWhenTheSaveOnCloseIsCancelledOrFails()
+	{
+		Ui.Run(() =>
+		{
+			ProgramSettings.lastQwsPath = Ui.Dir + "Themes/Default.qws";
+			MainForm form = Ui.NewMainForm();
+			Ui.Click(form, "File", "NewAssessment");
+			Ui.Answer(DialogResult.Yes);
+			Ui.Click(form, "File", "Close");
+			Assert.Single(form.MdiChildren);
+			Ui.Answer(DialogResult.No);
+			Ui.Click(form, "File", "Close");
+			string file = Sample("gone.qwf");
+			Ui.AnswerFile(file);
+			Ui.Click(form, "File", "OpenAssessment");
+			Child(form).switchTheme(Ui.Dir + "Themes/Parchment.qws");
+			Directory.Delete(Path.GetDirectoryName(file), true);
+			Ui.Answer(DialogResult.Yes);
+			Ui.Click(form, "File", "Close");
+			Assert.True(Child(form).SimpleView.NodeTreeView.HasChanges);
+			Ui.Answer(DialogResult.No);
+			form.Close();
+		});
+	}
+
+	[Fact]
 	public void J6_ExitRemovesTheTemporaryFiles()
 	{
 		Ui.Run(() =>

@@ -865,7 +865,6 @@ namespace QuestionWriter
 
         public override String ToString()
         {
-            this.Preview();
             return base.ToString();
         }
 		#endregion

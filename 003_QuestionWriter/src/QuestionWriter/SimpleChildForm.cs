@@ -769,8 +769,9 @@ namespace QuestionWriter
 
 		/// <summary>
 		/// Asks only when the tree reports changes, and never in a scripted run, which leaves the file
-		/// as it was. Yes saves, prompting for a path if the document never had one; No closes without
-		/// saving; Cancel keeps the form open.
+		/// as it was. Yes saves, prompting for a path if the document never had one, and keeps the form
+		/// open when that save is cancelled or fails; No closes without saving; Cancel keeps the form
+		/// open.
 		/// </summary>
 		private void SimpleChildForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
@@ -780,6 +781,7 @@ namespace QuestionWriter
 				if (result == DialogResult.Yes)
 				{
 					mnuSave_Click(null, null);
+					e.Cancel = simpleView1.NodeTreeView.HasChanges;
 				}
 				else if (result == DialogResult.Cancel)
 				{
@@ -982,6 +984,7 @@ namespace QuestionWriter
 			}
 			catch (Exception ex) 
 			{
+				this.Cursor = Cursors.Arrow;
 				Shared.Miscellenous.Messages.ThrowGeneralError(ex);
 			}
 		}
@@ -1009,12 +1012,13 @@ namespace QuestionWriter
 			}
 			catch (Exception ex) 
 			{
+				this.Cursor = Cursors.Arrow;
 				Shared.Miscellenous.Messages.ThrowGeneralError(ex);
 			}
 		}
 
 		/// <summary>
-		/// Writes only when InitialSave yields a path, and HasChanges is cleared before the write.
+		/// Writes only when InitialSave yields a path, and HasChanges is cleared once the write succeeds.
 		/// The parent's recent-list refresh sits after the try block, so it runs even when the user
 		/// cancels the dialog or the save fails.
 		/// </summary>
@@ -1024,8 +1028,8 @@ namespace QuestionWriter
 			{
 				if (InitialSave())
 				{
-					simpleView1.NodeTreeView.HasChanges = false;
 					SimpleView.NodeTreeView.XmlDocument.Save(simpleView1.NodeTreeView.FilePath);
+					simpleView1.NodeTreeView.HasChanges = false;
 				}
 			}
 			catch (Exception ex) 
