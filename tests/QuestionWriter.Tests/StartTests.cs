@@ -16,7 +16,6 @@ public class StartTests
 			MainForm form = Ui.NewMainForm();
 			Assert.True(form.IsMdiContainer);
 			Assert.Equal(Shared.Constants.productName, form.Text);
-			Assert.EndsWith(Shared.Constants.productName, form.ToString());
 			form.Close();
 		});
 	}

@@ -865,6 +865,7 @@ namespace QuestionWriter
 
         public override String ToString()
         {
+            this.Preview();
             return base.ToString();
         }
 		#endregion
