@@ -9,6 +9,7 @@ using System.Xml;
 using QuestionWriter;
 using Shared;
 using Shared.Controls;
+using Shared.Dynamics;
 using Shared.Miscellenous;
 using Xunit;
 
@@ -196,6 +197,32 @@ public class PropertiesTests
 			Assert.NotNull(tv.XmlDocument.SelectSingleNode("/Document/Resources/pair[@name='properties-picture.jpg']"));
 		});
 		File.Delete(picture);
+	}
+
+	[Fact]
+	public void FileEditor_SizesAMovieWhoseNameHasMoreThanOneDot()
+	{
+		string movie = "properties.movie-" + Guid.NewGuid().ToString("N") + ".swf";
+		File.Copy(Ui.Dir + "Skins/QW.swf", Path.Combine(Application.StartupPath, movie));
+		try { Ui.Run(() => Assert.Equal(new Size(550, 400), Utilities.GetDefaultDimensions(movie))); }
+		finally { File.Delete(Path.Combine(Application.StartupPath, movie)); }
+	}
+
+	[Fact]
+	public void BranchTargets_AreThePagesAfterTheCurrentNode()
+	{
+		WithSample((child, tv, file) =>
+		{
+			XmlNode page = tv.XmlDocument.SelectSingleNode("//Node[@NID='3']");
+			page.ParentNode.AppendChild(page.CloneNode(true)).Attributes["id"].Value = "70001-9";
+			tv.SelectedNode = Find(tv.Nodes, "QEMultipleChoiceQuestion");
+			Ui.Dialog(() => tv.ShowPropertiesWindow(true), dialog =>
+			{
+				AdTreeCombo targets = new AdTreeCombo();
+				new DynamicContent().GenerateDynamicContent(Window(dialog), targets, DynamicContentType.ForwardPages);
+				Assert.Equal(new[] { "70001-9;3" }, targets.TreeDropDown.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Tag.ToString()));
+			});
+		});
 	}
 
 	[Fact]

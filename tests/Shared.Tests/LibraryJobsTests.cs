@@ -66,7 +66,7 @@ public class LibraryJobsTests
 		string settings = Path.Combine(dir, "Host.xml"), other = Path.Combine(dir, "Port.xml");
 		File.WriteAllText(settings, "<Settings><Host><Type>Textbox</Type><Text>localhost</Text></Host>"
 			+ "<Mode><Type>Combobox</Type><Items><Item>Fast</Item><Item>Slow</Item></Items><Text>Fast</Text></Mode></Settings>");
-		File.WriteAllText(other, "<Settings><Port><Type>Textbox</Type><Text>80</Text></Port></Settings>");
+		File.WriteAllText(other, "<Settings><!-- web --><Port><Type>Textbox</Type><Text>80</Text></Port><!-- end --></Settings>");
 		string index = Path.Combine(dir, "EditorFiles.xml");
 		File.WriteAllText(index, "<EditorFiles><Host><Name>Host settings</Name><Path>" + settings + "</Path></Host>"
 			+ "<Port><Name>Port settings</Name><Path>" + other + "</Path></Port></EditorFiles>");
@@ -83,6 +83,8 @@ public class LibraryJobsTests
 			};
 			Action save = () => group.Controls.OfType<Button>().Single(b => b.Text == "Save Changes").PerformClick();
 
+			// Saving before any file is open writes nothing.
+			save();
 			open("Host settings");
 			TextBox host = Find<TextBox>(group);
 			Assert.Equal("localhost", host.Text);
@@ -90,7 +92,7 @@ public class LibraryJobsTests
 			Find<ComboBox>(group).SelectedIndex = 1;
 			save();
 
-			// A second file replaces the first one's boxes.
+			// A second file, with comments among its settings, replaces the first one's boxes.
 			open("Port settings");
 			TextBox port = group.Controls.OfType<TextBox>().Single();
 			Assert.Equal("80", port.Text);
@@ -162,6 +164,50 @@ public class LibraryJobsTests
 		Answer(DialogResult.Yes);
 		edit.Delete();
 		Assert.Equal("Bob", r.table.Rows.Cast<DataRow>().Single()["Name"]);
+	}
+
+	[Fact]
+	public void J27_AddModeNavigationWritesNothing_AndAnEmptyTableMovesNowhere()
+	{
+		Record r = new Record();
+		UIDisconnectedControlAutomation add = r.Bind(ManipulationType.Add);
+		add.Move(MoveType.MoveFirst);
+		r.name.Text = "Cy";
+		Assert.Equal("Ann", r.table.Rows[0]["Name"]);
+
+		r.table.Rows.Clear();
+		add.Move(MoveType.MoveNext);
+		add.Move(MoveType.MoveLast);
+	}
+
+	[Fact]
+	public void J27_DeleteMarksALoadedRecordDeleted()
+	{
+		Record r = new Record();
+		r.table.AcceptChanges();
+		UIDisconnectedControlAutomation edit = r.Bind(ManipulationType.Edit);
+		edit.Move(MoveType.MoveFirst);
+		Answer(DialogResult.Yes);
+		edit.Delete();
+		Assert.Equal(DataRowState.Deleted, r.table.Rows[0].RowState);
+		Assert.Single(r.table.GetChanges(DataRowState.Deleted).Rows);
+		r.name.Text = "Di";
+		Answer(DialogResult.Yes);
+		edit.Delete();
+		Assert.Equal(2, r.table.Rows.Count);
+	}
+
+	[Fact]
+	public void J27_InsertInEditModeKeepsTheShownValues_AndADeleteRightAfterItDeletesNothing()
+	{
+		Record r = new Record();
+		UIDisconnectedControlAutomation edit = r.Bind(ManipulationType.Edit);
+		edit.Move(MoveType.MoveFirst);
+		edit.InsertRow();
+		Assert.Equal(new object[] { "Ann", "Oslo", true }, r.table.Rows[2].ItemArray);
+		Answer(DialogResult.Yes);
+		edit.Delete();
+		Assert.Equal(3, r.table.Rows.Count);
 	}
 
 	[Fact]

@@ -45,4 +45,17 @@ public class RulesTests
 		Assert.Equal("en-US", Constants.currentCulture);
 		File.Delete(path);
 	}
+
+	[Fact]
+	public void Settings_CommentsInTheFileAreReadPast()
+	{
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".set");
+		File.WriteAllText(path, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AppSettings.set"))
+			.Replace("<Culture>", "<!-- language --><Culture>").Replace("<CacheClearDays>", "<!-- days --><CacheClearDays>"));
+
+		ProgramSettings.ReadApplicationSettings(path);
+		Assert.Equal(TimeSpan.FromDays(7), ProgramSettings.cacheClearTimeSpan);
+		Assert.Equal("en-US", Constants.currentCulture);
+		File.Delete(path);
+	}
 }

@@ -2,7 +2,8 @@
  * Builds on the control-to-row binding with automatic row updates on each control change,
  * required-field marks, proper casing when a field is left, record navigation, checked insert and
  * confirmed delete. isUpdating decides whether control events write into drCurRow. It is false in
- * Add mode and is turned off while binding, so text set by code is not written back.
+ * Add mode and after an insert, and is turned off while binding, so text set by code is not
+ * written back.
  */
 using System.Windows.Forms;
 using System.Data;
@@ -222,11 +223,12 @@ namespace Shared.DAL
 
 		/// <summary>
 		/// With 5 rows, MoveNext from index 4 tries 5, which is not below 5, so it stays at 4.
-		/// MovePrevious from 0 tries -1 and clamps to 0. On an empty table every branch yields
-		/// index 0 or -1, and Rows[] throws.
+		/// MovePrevious from 0 tries -1 and clamps to 0. On an empty table it does nothing.
 		/// </summary>
 		public void Move(MoveType moveType)
 		{
+			if(dtCurTable.Rows.Count == 0)
+				return;
 			if(moveType == MoveType.MoveFirst)
 			{
 				currentRow = 0;
@@ -265,14 +267,14 @@ namespace Shared.DAL
 		}
 		
 		/// <summary>
-		/// Afterwards isUpdating is true whatever the manipulation type, so control edits after a
-		/// move write to the bound row even in Add mode.
+		/// Afterwards isUpdating is true in Edit mode only, so control edits after a move write to
+		/// the bound row in Edit mode and not in Add mode.
 		/// </summary>
 		private void Move()
 		{
 			isUpdating = false;
 			BindData();
-			isUpdating = true;
+			isUpdating = manType == ManipulationType.Edit;
 		}
 
 		/// <summary>
@@ -366,23 +368,26 @@ namespace Shared.DAL
 
 				firstCon.Focus() ;
 			
+				// The cleared fields are not written into the row just added.
+				isUpdating = false;
 				ClearFields() ;
 				drCurRow = null;
 			}			
 		}
 
 		/// <summary>
-		/// Rows.Remove takes the row out of the table instead of marking it Deleted, so the row
-		/// does not appear as a deletion in the table's changes. drCurRow still refers to the
-		/// removed row afterwards.
+		/// The row is marked Deleted, so it appears as a deletion in the table's changes; a row
+		/// added since the last AcceptChanges is taken out at once. Edits are not written to it
+		/// afterwards. With no current row, as right after an insert, nothing is deleted.
 		/// </summary>
 		public void Delete()
 		{
 			DialogResult dr = MessageBox.Show("Are you sure you want to delete current record?", "Delete Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-			if (dr == DialogResult.Yes)
+			if (dr == DialogResult.Yes && drCurRow != null)
 			{
-				dtCurTable.Rows.Remove(drCurRow);
+				DeleteRow();
+				isUpdating = false;
 			}
 		}		
 	}

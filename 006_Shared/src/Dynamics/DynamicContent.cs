@@ -101,8 +101,8 @@ namespace Shared.Dynamics
 				
 					case DynamicContentType.ScoresOnly:
 				case DynamicContentType.ScoresWithAggregation:
-					// Both score kinds pass false, so they produce the same content here.
-					scoresContent.GenerateContent(assessNode, propWindow, target, false);
+					// Only the aggregation kind adds the sections' aggregate entries.
+					scoresContent.GenerateContent(assessNode, propWindow, target, type == DynamicContentType.ScoresWithAggregation);
 					break;
 				case DynamicContentType.LocalScores:
 					localScoresContent.GenerateContent(propWindow.CurXmlNode, propWindow, target);

@@ -20,8 +20,8 @@ namespace Shared.Dynamics
 	{
 		private XmlNode targetNode;
 		/// <summary>
-		/// Controls whether NID 3 nodes are added. GenerateContent sets it to true before each
-		/// walk.
+		/// Controls whether NID 3 nodes are added. GenerateContent sets it to false before each
+		/// walk, and the walk sets it to true once it has passed the target node.
 		/// </summary>
 		private bool add;
 		private ArrayList nodeList;
@@ -38,7 +38,7 @@ namespace Shared.Dynamics
 		{
 			this.targetNode = targetNode;
 			this.propWindow = propWindow;
-			add = true;
+			add = false;
 
 			if(target is AdTreeCombo)
 			{

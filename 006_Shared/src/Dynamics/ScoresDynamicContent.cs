@@ -40,8 +40,8 @@ namespace Shared.Dynamics
 		/// </summary>
 		private TreeNode lastSectionNode;
 		/// <summary>
-		/// Suffix on the texts of aggregate entries; GetValue and UpdatePropertyBody search for it
-		/// to tell an aggregate from a plain score.
+		/// Suffix on the texts of aggregate entries; GetValue searches for it to tell an aggregate
+		/// from a plain score.
 		/// </summary>
 		private static string aggregateText = " (sum)";
 		private ArrayList	nodeList;
@@ -264,21 +264,24 @@ namespace Shared.Dynamics
 
 		public static string UpdatePropertyBody(XmlNode propertyNode,XmlNode referencedNode,string oldChainID)
 		{
-			bool isAggregate= ((XmlNode)propertyNode.Attributes["value"]).Value .LastIndexOf(aggregateText) != -1;
+			// A stored aggregate chain carries the "_" segment that GetValue inserted.
+			bool isAggregate= oldChainID.IndexOf("._.") != -1;
 			string newChainID = "";
 			Stack myChainStack = new Stack();
 			// Reads the score name without a style node or namespace manager, then builds the last
-			// chain segment the same way GenerateQuestionsTree tags plain scores.
+			// chain segment the same way GenerateQuestionsTree tags plain scores and
+			// GenerateAggregates tags aggregates.
 			string scName= PropertyShared.GetValue(referencedNode,null,drScoreRow,null,null ,false);
-			string scoreName = DynamicContent.GetScoreName(scName,referencedNode.Attributes["id"].Value);
+			string scoreName = isAggregate ? scName : DynamicContent.GetScoreName(scName,referencedNode.Attributes["id"].Value);
 			myChainStack .Push (scoreName);
 			XmlNode curNode = referencedNode.ParentNode.ParentNode ;
 			string curType = curNode.Attributes["Type"].Value ;
 			// Climbs two levels at a time up to the first "ExternalReference" ancestor, which is
-			// left out, pushing the ids of ancestors whose NID is 3 or lower.
+			// left out, pushing the ids of ancestors whose NID is 3 or lower; an aggregate, like
+			// GetValue, leaves the parts (NID 3) out.
 			while(curType != "ExternalReference")
 			{
-				if(int.Parse(curNode.Attributes["NID"].Value)<=3)
+				if(int.Parse(curNode.Attributes["NID"].Value)<=3 && !(isAggregate && curNode.Attributes["NID"].Value == "3"))
 					myChainStack .Push (curNode .Attributes["id"].Value);
 				curNode = curNode.ParentNode.ParentNode ;
 				curType = curNode.Attributes["Type"].Value ;

@@ -37,7 +37,7 @@ namespace Shared.Miscellenous
 				return size;
             
 			
-			string extension=fileName.Substring(fileName.IndexOf(".")+1);
+			string extension=fileName.Substring(fileName.LastIndexOf(".")+1);
 			extension=extension.ToLower();
 			
 			if(extension=="swf")

@@ -15,7 +15,7 @@ namespace Shared.Miscellenous
 		{
 			int charCode = System.Convert.ToInt32(e.KeyChar);
 			
-			if ((charCode >= 47 && charCode<=57) || charCode == 8 || charCode==32) 
+			if ((charCode >= 48 && charCode<=57) || charCode == 8 || charCode==32) 
 			{
 				e.Handled = false;
 			}

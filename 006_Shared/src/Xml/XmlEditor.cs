@@ -4,8 +4,8 @@
  * and FilePaths from the index and fills the list box. The double-click handler takes the path at
  * the same index and calls XmlToControls, which loads the file through XmlParser and keeps its
  * document in xmlDoc, after taking away the controls made for the file opened before. Each
- * control's Tag holds its setting's Text element, so every edit changes xmlDoc in memory at once. Save Changes then writes xmlDoc back to filePath, so a file must be
- * opened before saving.
+ * control's Tag holds its setting's Text element, so every edit changes xmlDoc in memory at once. Save Changes then writes xmlDoc back to filePath; before a file is
+ * opened it does nothing.
  */
 using System;
 using System.Drawing;
@@ -294,7 +294,10 @@ namespace Shared.Xml
 			{
 				foreach (XmlNode child in node.ChildNodes)
 				{
-					// Every child must carry a Type with text; a value other than Textbox or
+					// Comments between the settings get no row.
+					if (child.NodeType != XmlNodeType.Element)
+						continue;
+					// Every setting must carry a Type with text; a value other than Textbox or
 					// Combobox gets no control but still uses up a row.
 					switch (child.SelectSingleNode("Type/text()").Value)
 					{
@@ -377,7 +380,8 @@ namespace Shared.Xml
 		{
 			// Writes the whole document, with every edit the handlers pushed into it, over the
 			// file it was loaded from.
-			xmlDoc.Save(filePath);
+			if (xmlDoc != null)
+				xmlDoc.Save(filePath);
 		}
 
 		private void XmlEditor_Load(object sender, EventArgs e)

@@ -96,11 +96,11 @@ namespace Shared.Xml
 		{
 			XmlNode fn = headNode;
 			fullPath = headNode.Name + "/";
-			// Follows only the first child at each level; when a node has no children,
-			// ChildNodes[0] is null and null is returned.
+			// Follows only the first child element at each level, passing over comments; when a
+			// node has no child element, null is returned.
 			while(fn != null && fn.SelectSingleNode(xpath) == null)
 			{
-				fn = fn.ChildNodes[0];
+				fn = fn.SelectSingleNode("*");
 				if (fn == null)
 					return null;
 				fullPath += fn.Name + "/";
@@ -154,8 +154,8 @@ namespace Shared.Xml
 			foreach(XmlNode node in headNode.ChildNodes)
 			{
 				// Looks the name up from headNode, which finds the first child with that name,
-				// then stores its text.
-				if(headNode.SelectSingleNode(node.Name + "/text()") != null)
+				// then stores its text. Comments and other non-element children are passed over.
+				if(node.NodeType == XmlNodeType.Element && headNode.SelectSingleNode(node.Name + "/text()") != null)
 					tags.Add(node.Name,headNode.SelectSingleNode(node.Name + "/text()").Value);
 			}
 
