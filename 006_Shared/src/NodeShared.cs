@@ -1258,7 +1258,7 @@ namespace Shared
 		/// The text as one XPath string literal, whatever quotes it holds. For example, it's.png
 		/// gives concat('', 'it', "'", 's.png').
 		/// </summary>
-		private static string XPathLiteral(string text)
+		internal static string XPathLiteral(string text)
 		{
 			return "concat('', '" + text.Replace("'", "', \"'\", '") + "')";
 		}

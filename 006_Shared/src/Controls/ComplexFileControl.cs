@@ -608,8 +608,7 @@ namespace Shared.Controls
 			{
 				ownerPropWindow = (IPropertiesWindow )Parent.Parent;
 			}
-			// The name is passed as an XPath concat() of its parts around any apostrophe.
-			string nameLiteral = "concat('', '" + fileName.Replace("'", "', \"'\", '") + "')";
+			string nameLiteral = NodeShared.XPathLiteral(fileName);
 			System.Xml.XmlNode resouceNode = ownerPropWindow.StyleNode.SelectSingleNode(string.Format("Resources/pair[@name={0}]", nameLiteral));
 			
 			if(resouceNode != null)
