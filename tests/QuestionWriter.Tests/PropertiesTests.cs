@@ -85,6 +85,10 @@ public class PropertiesTests
 				AdTextBox title = Editor<AdTextBox>(dialog, "AssessmentTitle");
 				Assert.Equal("Sample Quiz", title.Text);
 				title.Text = "World Quiz";
+				// A loaded value that ticks the box saves with its own font.
+				FontControlCB font = Editor<FontControlCB>(dialog, "OverrideTextFont");
+				font.PopulateControl("True;DejaVu Serif");
+				Assert.Equal(font.GetValueToSave(), Value((XmlNode)tv.SelectedNode.Tag, "OverrideTextFont"));
 			});
 			Assert.Equal("World Quiz", HttpUtility.UrlDecode(Value((XmlNode)tv.SelectedNode.Tag, "AssessmentTitle")));
 			Assert.Equal("Assessment - World Quiz", tv.SelectedNode.Text);
@@ -171,9 +175,10 @@ public class PropertiesTests
 	[Fact]
 	public void FileEditor_AddsTheChosenFileAsAResourceNamedByTheFileNameAndUsesIt()
 	{
-		string picture = Path.Combine(Path.GetTempPath(), "properties-picture.jpg");
+		string picture = Path.Combine(Path.GetTempPath(), "properties-picture.jpg"), sound = Path.Combine(Application.StartupPath, "properties-sound.mp3");
 		using (Bitmap b = new Bitmap(40, 30))
 			b.Save(picture, System.Drawing.Imaging.ImageFormat.Jpeg);
+		File.WriteAllBytes(sound, new byte[1]);
 		WithSample((child, tv, file) =>
 		{
 			tv.SelectedNode = Find(tv.Nodes, "QEMultipleChoiceQuestion");
@@ -194,6 +199,44 @@ public class PropertiesTests
 			});
 			Assert.Equal("properties-picture.jpg", Value((XmlNode)tv.SelectedNode.Tag, "QuestionImage"));
 			Assert.NotNull(tv.XmlDocument.SelectSingleNode("/Document/Resources/pair[@name='properties-picture.jpg']"));
+
+			// Unticking drops the picture and an mp3 has no preview; the Flash player stays through both.
+			Ui.Dialog(() => tv.ShowPropertiesWindow(true), dialog =>
+			{
+				SimpleFileControlCB image = Editor<SimpleFileControlCB>(dialog, "QuestionImage");
+				All(image).OfType<CheckBox>().Single().Checked = false;
+				All(image).OfType<CheckBox>().Single().Checked = true;
+				image.PopulateControl("properties-picture.jpg");
+				image.PopulateControl("properties-sound.mp3");
+				image.PopulateControl("properties-picture.jpg");
+				Assert.True(image.Controls.ContainsKey("shock"));
+			});
+		});
+		File.Delete(picture);
+		File.Delete(sound);
+	}
+
+	[Fact]
+	public void ImageSize_TheDefaultSizeIsThePicturesAndNoPictureKeepsTheRatio()
+	{
+		string picture = Path.Combine(Application.StartupPath, "properties-size.png");
+		using (Bitmap b = new Bitmap(40, 30))
+			b.Save(picture, System.Drawing.Imaging.ImageFormat.Png);
+		WithSample((child, tv, file) =>
+		{
+			tv.SelectedNode = Find(tv.Nodes, "PageNode");
+			tv.AddNode("ImageNode", "14");
+			Ui.Dialog(() => tv.ShowPropertiesWindow(true), dialog =>
+			{
+				SizeControl size = Editor<SizeControl>(dialog, "MediaSize");
+				size.chkUseDefaultDimensions.Checked = false;
+				size.chkUseDefaultDimensions.Checked = true;
+				Assert.Equal("1", size.txtAspectRatio.Text);
+				size.chkUseDefaultDimensions.Checked = false;
+				Editor<SimpleFileControl>(dialog, "ImageFile").PopulateControl("properties-size.png");
+				size.chkUseDefaultDimensions.Checked = true;
+				Assert.Equal(new[] { "40", "30", "1.3333" }, new[] { size.txtWidth.Text, size.txtHeight.Text, size.txtAspectRatio.Text });
+			});
 		});
 		File.Delete(picture);
 	}

@@ -6,6 +6,7 @@
  */
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -109,6 +110,39 @@ public class LibraryJobsTests
 		saved.Load(other);
 		Assert.Equal("8080", saved.SelectSingleNode("Settings/Port/Text").InnerText);
 		Directory.Delete(dir, true);
+	}
+
+	[Fact]
+	public void RichTextEditor_ToolbarFollowsTheSelection_AndTheSavedValueKeepsTheFormatting()
+	{
+		using (Form form = new Form())
+		{
+			RichTextEditor editor = new RichTextEditor(), reloaded = new RichTextEditor();
+			form.Controls.AddRange(new Control[] { editor, reloaded });
+			form.Show();
+			RichTextBox text = Find<RichTextBox>(editor);
+			ToolBar bar = Find<ToolBar>(editor);
+			text.Text = "one\ntwo";
+			text.Select(4, 3);
+			text.SelectionAlignment = HorizontalAlignment.Center;
+			text.Select(0, 3);
+			text.SelectionFont = new Font(text.Font.FontFamily, 20, FontStyle.Bold);
+			text.Select(5, 0);
+			Assert.True(bar.Buttons[5].Pushed);
+			Assert.False(bar.Buttons[4].Pushed);
+
+			// A size that is no number above zero changes nothing.
+			ComboBox size = (ComboBox)typeof(RichTextEditor).GetField("cboSize", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+			size.Text = "big";
+			size.Text = "0";
+
+			reloaded.PopulateControl(editor.GetValueToSave());
+			RichTextBox copy = Find<RichTextBox>(reloaded);
+			Assert.StartsWith("one\ntwo", copy.Text);
+			copy.Select(1, 1);
+			Assert.True(copy.SelectionFont.Bold);
+			Assert.Equal(20, copy.SelectionFont.Size);
+		}
 	}
 
 	class Record

@@ -148,6 +148,7 @@ namespace Shared.Controls
 
                 PropertyShared.SaveValue(this);
             }
+            font.Dispose();
         }
         #endregion
     }

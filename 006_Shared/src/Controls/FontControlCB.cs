@@ -132,9 +132,6 @@ namespace Shared.Controls
         {
             if (val == null || val == DBNull.Value || val.ToString().Length < 1)
                 return;
-            // bool.Parse throws on anything but "True" or "False". If Initialize has run, setting
-            // Checked triggers a save before the font part below is applied.
-            this.checkBox.Checked = bool.Parse(HttpUtility.ExtractUrlEncodedValue(val.ToString(), ";", 0));
             // The caption is read from Tag again, so PopulateControl also needs Tag to be a
             // DataRow.
             this.checkBox.Text = HttpUtility.ExtractUrlEncodedValue(((System.Data.DataRow)this.Tag)["Arguments"].ToString(), ";", 0);
@@ -142,6 +139,9 @@ namespace Shared.Controls
             // The second part is the font family, and the button keeps its current size.
             this.btnFont.Font = new Font(HttpUtility.ExtractUrlEncodedValue(val.ToString(), ";", 1), this.btnFont.Font.Size);
             this.btnFont.Text = HttpUtility.ExtractUrlEncodedValue(val.ToString(), ";", 1);
+            // bool.Parse throws on anything but "True" or "False". If Initialize has run, setting
+            // Checked triggers a save, so it comes after the font part above is applied.
+            this.checkBox.Checked = bool.Parse(HttpUtility.ExtractUrlEncodedValue(val.ToString(), ";", 0));
         }
         #endregion
 
@@ -168,6 +168,7 @@ namespace Shared.Controls
 
                 PropertyShared.SaveValue(this);
             }
+            font.Dispose();
         }
         #endregion
     }

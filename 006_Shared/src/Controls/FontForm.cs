@@ -154,7 +154,9 @@ namespace Shared.Controls
 		{
 			// Keeps the label's current size, so every preview is shown at the same size and only
 			// the family changes.
-			lblPreview.Font = new Font(fontName, lblPreview.Font.Size);
+			Font previous = lblPreview.Font;
+			lblPreview.Font = new Font(fontName, previous.Size);
+			previous.Dispose();
 			lblPreview.Text = lblPreview.Font.Name;
 		}
 

@@ -243,15 +243,18 @@ namespace Shared.Controls
 
 		public string GetValueToSave()
 		{
-			// Returns the Text property, which holds only the characters, without the font or
-			// alignment applied in the editor.
-			return rtbText.Text;
+			// Returns the Rtf property, which keeps the fonts and alignment applied in the editor
+			// with the characters.
+			return rtbText.Rtf;
 		}
 
 		public void PopulateControl(object val)
 		{
-			// A null or empty value leaves the current text in place.
-			if (val!=null && val.ToString().Length>0)
+			// A null or empty value leaves the current text in place; a value that is not RTF is
+			// shown as plain text.
+			if (val!=null && val.ToString().StartsWith(@"{\rtf"))
+				rtbText.Rtf = val.ToString();
+			else if (val!=null && val.ToString().Length>0)
 				rtbText.Text = val.ToString();
 		}
 		#endregion
@@ -266,7 +269,7 @@ namespace Shared.Controls
 			// buttons; any other tag changes nothing.
 			if (tag[0]=='S')
 			{
-				if (cboFont.SelectedIndex==-1 || cboSize.Text=="")
+				if (cboFont.SelectedIndex==-1 || cboSize.Text=="" || rtbText.SelectionFont==null)
 				{
 					// The flag is cleared before leaving, because while it stays set every later
 					// click returns at once.
@@ -331,7 +334,7 @@ namespace Shared.Controls
 
 		private void cboFont_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (cboFont.SelectedIndex==-1 || cboSize.Text=="")
+			if (cboFont.SelectedIndex==-1 || cboSize.Text=="" || rtbText.SelectionFont==null)
 			{
 				return;
 			}
@@ -342,13 +345,15 @@ namespace Shared.Controls
 
 		private void cboSize_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (cboFont.SelectedIndex==-1 || cboSize.Text=="")
+			// A size that is not a number above zero changes nothing.
+			float size;
+			if (cboFont.SelectedIndex==-1 || !float.TryParse(cboSize.Text,out size) || size<=0 || rtbText.SelectionFont==null)
 			{
 				return;
 			}
 			FontStyle fs = rtbText.SelectionFont.Style;
 			string font = rtbText.SelectionFont.FontFamily.Name;
-			rtbText.SelectionFont = new Font(font,float.Parse(cboSize.Text),fs);
+			rtbText.SelectionFont = new Font(font,size,fs);
 		}
 
 		private void cboSize_TextChanged(object sender, System.EventArgs e)
@@ -359,6 +364,7 @@ namespace Shared.Controls
 		private void rtbText_SelectionChanged(object sender, System.EventArgs e)
 		{
 			disableUpdate = true;
+			tbAlignCenter.Pushed = tbAlignLeft.Pushed = tbAlignRight.Pushed = false;
 			switch (rtbText.SelectionAlignment)
 			{
 				case HorizontalAlignment.Left:
@@ -370,6 +376,13 @@ namespace Shared.Controls
 				case HorizontalAlignment.Right:
 					tbAlignRight.Pushed = true;
 					break;
+			}
+			// A selection over several fonts or sizes has no SelectionFont; the font controls then
+			// keep what they show.
+			if (rtbText.SelectionFont==null)
+			{
+				disableUpdate=false;
+				return;
 			}
 			tbBold.Pushed = rtbText.SelectionFont.Bold;
 			tbItalic.Pushed = rtbText.SelectionFont.Italic;

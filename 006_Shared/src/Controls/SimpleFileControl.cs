@@ -36,8 +36,8 @@ namespace Shared.Controls
 		private System.ComponentModel.Container components		= null;
 		protected string fileName								= "";
 		/// <summary>
-		/// Holds the PictureBox that Preview added last to Controls, or null after a Flash preview;
-		/// Preview removes the last control whenever this is non-null.
+		/// Holds the PictureBox that Preview added last to Controls, or null after a Flash or MP3
+		/// preview; Preview removes the last control whenever this is non-null.
 		/// </summary>
 		protected PictureBox objPreview							= null;
 		private string lastFile									= "";
@@ -246,9 +246,9 @@ namespace Shared.Controls
             Size dimen = Shared.Miscellenous.Utilities.GetDefaultDimensions( fileName );
             sizeControl.txtWidth.Text = sizeControl.lblDefaultWidth.Text = dimen.Width.ToString();
             sizeControl.txtHeight.Text = sizeControl.lblDefaultHeight.Text = dimen.Height.ToString();
-            // For 640 by 480 the ratio is 1.3333; float division means a zero height does not
-            // throw.
-            sizeControl.txtAspectRatio.Text = Math.Round( (float)dimen.Width / (float)dimen.Height, 4 ).ToString();
+            // For 640 by 480 the ratio is 1.3333; a zero height leaves the ratio as it was.
+            if( dimen.Height != 0 )
+                sizeControl.txtAspectRatio.Text = Math.Round( (float)dimen.Width / (float)dimen.Height, 4 ).ToString();
             sizeControl.chkMaintainAspectRatio.Checked = true;
 
             PropertyShared.SaveValue( sizeControl );
@@ -299,6 +299,7 @@ namespace Shared.Controls
 				this.PopulateControl( control.FileName );
 				this.SetSize();
 			}
+			cp.Dispose();
 
 			this.Parent.Parent.Refresh();
 		}
@@ -433,6 +434,8 @@ namespace Shared.Controls
 				}
 				else if( ext == "mp3")
 				{
+					// No preview; the picture removed above is no longer shown.
+					objPreview = null;
 				}
 				else
 				{					
@@ -447,9 +450,10 @@ namespace Shared.Controls
 					}
 					else
 					{
-						Stream input = File.OpenRead( fileName );
+						// The bitmap reads its stream for as long as it lives, so the file is read
+						// into memory, which stays open, and the file itself is not held.
+						Stream input = new MemoryStream( File.ReadAllBytes( fileName ) );
 						image	= new Bitmap( input );
-						input.Close(); 
 					}
 
 					objPreview				= new PictureBox();

@@ -218,6 +218,7 @@ namespace Shared.Controls
 				// chosen again.
 				fileName = "";
 				if(pbPreview != null) pbPreview.Dispose();
+				objPreview = null;
 			}
 		}
 
@@ -270,8 +271,10 @@ namespace Shared.Controls
 				Size size = Utilities.GetDefaultDimensions(fileName);
 				sc.txtWidth.Text = sc.lblDefaultWidth.Text = size.Width.ToString();
 				sc.txtHeight.Text = sc.lblDefaultHeight.Text = size.Height.ToString();
-				// The ratio is kept to four places, e.g. 640 by 480 gives 1.3333.
-				sc.txtAspectRatio.Text = Math.Round((float) size.Width / (float) size.Height, 4).ToString();
+				// The ratio is kept to four places, e.g. 640 by 480 gives 1.3333; a zero height
+				// leaves it as it was.
+				if(size.Height != 0)
+					sc.txtAspectRatio.Text = Math.Round((float) size.Width / (float) size.Height, 4).ToString();
 
 				// Reenable it after initializing it
 				sc.chkMaintainAspectRatio.Checked = true;
@@ -418,7 +421,8 @@ namespace Shared.Controls
 				}
 				else if(type == "mp3")
 				{
-					// MP3 files get no preview and leave the current one in place.
+					// MP3 files get no preview; the picture removed above is no longer shown.
+					objPreview = null;
 					return;
 				}
 				else
@@ -433,9 +437,10 @@ namespace Shared.Controls
 					}
 					else
 					{
-						Stream fileImage = File.OpenRead(fileName);
+						// The bitmap reads its stream for as long as it lives, so the file is read into
+						// memory, which stays open.
+						Stream fileImage = new MemoryStream(File.ReadAllBytes(fileName));
 						image = new Bitmap(fileImage);
-						fileImage.Close();
 					}
 
 					objPreview = new PictureBox();

@@ -258,7 +258,9 @@ namespace Shared.Controls
 				// e.g. 640 by 480 gives Math.Round(640/480, 4) = 1.3333.
 				aspectRatioEnabled = false;
 				CheckDefaultValues(true);
-				this.txtAspectRatio.Text = Math.Round((float.Parse(this.txtWidth.Text)/int.Parse(this.txtHeight.Text)),4).ToString();
+				// A zero height leaves the ratio as it was.
+				if(int.Parse(this.txtHeight.Text) != 0)
+					this.txtAspectRatio.Text = Math.Round((float.Parse(this.txtWidth.Text)/int.Parse(this.txtHeight.Text)),4).ToString();
 				aspectRatioEnabled = true;
 			}
 			
@@ -267,15 +269,15 @@ namespace Shared.Controls
 
 		/// <summary>
 		/// The hidden labels act as a cache: the default size is looked up again only when either
-		/// label fails to parse. They start as "0", which parses. With replace set, the boxes are
-		/// overwritten, which raises their TextChanged handlers.
+		/// label fails to parse or is zero, as they are at the start ("0"). With replace set, the
+		/// boxes are overwritten, which raises their TextChanged handlers.
 		/// </summary>
 		private void CheckDefaultValues(bool replace)
 		{			
 			try
 			{
-				Double.Parse(this.lblDefaultWidth.Text);
-				Double.Parse(this.lblDefaultHeight.Text);
+				if(Double.Parse(this.lblDefaultWidth.Text) == 0 || Double.Parse(this.lblDefaultHeight.Text) == 0)
+					throw new FormatException();
 			}
 			catch
 			{

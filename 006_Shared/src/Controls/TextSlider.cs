@@ -100,7 +100,8 @@ namespace Shared.Controls
 			txtValue.Text = val.ToString();
 			if (val.ToString().Length > 0)
 			{
-				tbValue.Value = int.Parse(val.ToString()) ;
+				// The text, capped at Maximum by txtValue_TextChanged, is what the slider takes.
+				tbValue.Value = int.Parse(txtValue.Text) ;
 			}
 		}
 
