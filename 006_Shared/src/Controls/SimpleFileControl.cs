@@ -385,7 +385,7 @@ namespace Shared.Controls
 					// reports the error.
 					XmlNode node = 
 						owner.ResourcesNode.SelectSingleNode(
-							string.Format( @"//pair[@name='{0}']", val) );
+							string.Format( @"//pair[@name={0}]", NodeShared.XPathLiteral( val ) ) );
 
 					string strData	= node.Attributes["value"].Value;
 

@@ -385,7 +385,7 @@ namespace Shared.Controls
 					else if(Parent.Parent is IPropertiesWindow) ipw = (IPropertiesWindow) Parent.Parent;
 					else if(Parent.Parent.Parent is IPropertiesWindow) ipw = (IPropertiesWindow) Parent.Parent.Parent;
 				
-					XmlNode n = ipw.ResourcesNode.SelectSingleNode( string.Format("//pair[@name='{0}']", val) );
+					XmlNode n = ipw.ResourcesNode.SelectSingleNode( string.Format("//pair[@name={0}]", NodeShared.XPathLiteral(val)) );
 					string srcFile = ((XmlAttribute) n.Attributes["value"]).Value;
 					buffer = Convert.FromBase64String(srcFile);
 							if (!Constants.tempFiles.Contains(val)) Constants.tempFiles.Add(val);
