@@ -446,8 +446,8 @@ namespace QuestionWriter
 		#region Windows Form Designer generated code
 		
 		/// <summary>
-		/// Disposes designer components such as imageList1 only on an explicit dispose, then defers
-		/// to the base form.
+		/// Disposes designer components such as imageList1 and the compile status form only on an
+		/// explicit dispose, then defers to the base form.
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
@@ -455,6 +455,7 @@ namespace QuestionWriter
 			{
 				if (components != null)
 					components.Dispose();
+				frmCompilationProgress.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -539,7 +539,7 @@ namespace Shared.Controls
 		}
 		private void rbScore_CheckedChanged(object sender, System.EventArgs e)
 		{
-			DynamicContent.RemoveOldReferences(this,DynamicContentType.Questions);
+			DynamicContent.RemoveOldReferences(this,DynamicContentType.QuestionsWithIndex);
 			setScoreType = SetScoreType.Score;
 			cboFromScore.Enabled = rbScore.Checked;
 			PropertyShared.SaveValue(this);

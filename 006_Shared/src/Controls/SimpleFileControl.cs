@@ -409,9 +409,14 @@ namespace Shared.Controls
 				else
 					createdByMe		= false;
 
-				// Relies on the previous PictureBox being the last control added.
+				// Relies on the previous PictureBox being the last control added; it and its
+				// bitmap are released.
 				if( objPreview != null )
+				{
 					this.Controls.RemoveAt( Controls.Count - 1 );
+					objPreview.Dispose();
+					image.Dispose();
+				}
 
 				// Takes the text after the last dot, lower-cased: "Clip.SWF" gives swf. A name
 				// with no dot gives 0 from -1 + 1, so the whole name is used.

@@ -400,7 +400,13 @@ namespace Shared.Controls
 				else
 					createdByMe = false;
 
-				if (objPreview != null) Controls.RemoveAt(Controls.Count - 1);
+				// The previous picture and its bitmap are released.
+				if (objPreview != null)
+				{
+					Controls.RemoveAt(Controls.Count - 1);
+					pbPreview.Dispose();
+					image.Dispose();
+				}
 				
 				// Text after the last dot, lowercased; a name without a dot is taken whole.
 				string type = val.Substring(val.LastIndexOf(".") + 1);
