@@ -2342,8 +2342,9 @@ namespace Export
                         identifier = Constants.referenceNotAvailable;
                     }
                     // For "Answer is greater than" with value 5 the result reads like <vargt
-                    // respident="S.3Unit 1a.P" index="2">5</vargt> outside QtiExport.
-                    returnXml = string.Format(returnXml, EscapeString(identifier), indexValue, EscapeString(actionParsed[2]));
+                    // respident="S.3Unit 1a.P" index="2">5</vargt> outside QtiExport; the value is the rest of
+                    // the fields, so a ";" it holds is kept, as CheckAnswerControl reloads it.
+                    returnXml = string.Format(returnXml, EscapeString(identifier), indexValue, EscapeString(string.Join(";", actionParsed, 2, actionParsed.Length - 2)));
                 }
             }
             rawXml = string.Format(rawXml, returnXml);
