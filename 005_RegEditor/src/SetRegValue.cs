@@ -59,12 +59,12 @@ namespace RegEditor
 
 			// The key is opened writable. If it is absent, nothing is written and the install
 			// still succeeds.
-			RegistryKey key1 = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\ShellNoRoam\MUICache",true);
-			if (key1 != null)
+			RegistryKey muiCacheKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\ShellNoRoam\MUICache",true);
+			if (muiCacheKey != null)
 			{
 				// The value name is the file path, and its data is the display name.
-				key1.SetValue(targetPath,productName);
-				key1.Close();
+				muiCacheKey.SetValue(targetPath,productName);
+				muiCacheKey.Close();
 			}
 		}
 
@@ -81,10 +81,10 @@ namespace RegEditor
 				throw new InstallException("Argument not supplied.");
 			}
 
-			using (RegistryKey key1 = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\ShellNoRoam\MUICache",true))
-			if (key1 != null)
+			using (RegistryKey muiCacheKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\ShellNoRoam\MUICache",true))
+			if (muiCacheKey != null)
 			{
-				key1.DeleteValue(targetPath);
+				muiCacheKey.DeleteValue(targetPath);
 			}
 			}
 			catch{}
