@@ -73,13 +73,13 @@ namespace Export
 
 			// These are parallel arrays: each media Type string is paired with the
 			// properties-table key at the same index, and the Hashtable maps Type to key.
-			int[] widthIDs = {123, 274, 279, 118};
+			int[] fileIDs = {123, 274, 279, 118};
 			string[] mediaNodes = {"FlashNode", "AudioNode", "VideoNode", "ImageNode"};
-			Hashtable widthAssociation = new Hashtable();
-			widthAssociation.Add(mediaNodes[0], widthIDs[0]);
-			widthAssociation.Add(mediaNodes[1], widthIDs[1]);
-			widthAssociation.Add(mediaNodes[2], widthIDs[2]);
-			widthAssociation.Add(mediaNodes[3], widthIDs[3]);
+			Hashtable fileAssociation = new Hashtable();
+			fileAssociation.Add(mediaNodes[0], fileIDs[0]);
+			fileAssociation.Add(mediaNodes[1], fileIDs[1]);
+			fileAssociation.Add(mediaNodes[2], fileIDs[2]);
+			fileAssociation.Add(mediaNodes[3], fileIDs[3]);
 
 			XmlNode nodeArea = xmlDoc.DocumentElement.SelectSingleNode("Structure/Node/Nodes/Node");
 			// Because the expression starts with //, it searches the whole document and not only
@@ -90,7 +90,7 @@ namespace Export
 			{
 				// The XPath selects only the four Types in the map, so every lookup here finds a
 				// key.
-				DataRow row = DataAccess.dsNodeSystem.Properties.Rows.Find(widthAssociation[assessNode.Attributes["Type"].Value]);
+				DataRow row = DataAccess.dsNodeSystem.Properties.Rows.Find(fileAssociation[assessNode.Attributes["Type"].Value]);
 				string value = PropertyShared.GetValue(assessNode, styleNode, row, xmlnsmgr, null, false);
 				// Each media value is handed to NodeShared.ExtractResource together with the
 				// export folder.
@@ -117,20 +117,20 @@ namespace Export
 
 			XmlNode styleNode = xmlDoc.DocumentElement.SelectSingleNode("Style");
 
-			int[] widthIDs = {123, 274, 279, 118};
+			int[] fileIDs = {123, 274, 279, 118};
 			string[] mediaNodes = {"FlashNode", "AudioNode", "VideoNode", "ImageNode"};
-			Hashtable widthAssociation = new Hashtable();
-			widthAssociation.Add(mediaNodes[0], widthIDs[0]);
-			widthAssociation.Add(mediaNodes[1], widthIDs[1]);
-			widthAssociation.Add(mediaNodes[2], widthIDs[2]);
-			widthAssociation.Add(mediaNodes[3], widthIDs[3]);
+			Hashtable fileAssociation = new Hashtable();
+			fileAssociation.Add(mediaNodes[0], fileIDs[0]);
+			fileAssociation.Add(mediaNodes[1], fileIDs[1]);
+			fileAssociation.Add(mediaNodes[2], fileIDs[2]);
+			fileAssociation.Add(mediaNodes[3], fileIDs[3]);
 
 			XmlNode nodeArea = xmlDoc.DocumentElement.SelectSingleNode("Structure/Node/Nodes/Node");
 			XmlNodeList nodeList = nodeArea.SelectNodes(String.Format("//Node[@Type='{0}' or @Type='{1}' or @Type='{2}' or @Type='{3}']", mediaNodes[0], mediaNodes[1], mediaNodes[2], mediaNodes[3]));
 
 			foreach (XmlNode assessNode in nodeList)
 			{
-				DataRow row = DataAccess.dsNodeSystem.Properties.Rows.Find(widthAssociation[assessNode.Attributes["Type"].Value]);
+				DataRow row = DataAccess.dsNodeSystem.Properties.Rows.Find(fileAssociation[assessNode.Attributes["Type"].Value]);
 				string value = PropertyShared.GetValue(assessNode, styleNode, row, xmlnsmgr, null, false);
 				NodeShared.ExtractResource(value, xmlDoc, directoryPath);
 			}
@@ -172,12 +172,12 @@ namespace Export
 
 			/**************  Width and Height ************************/
 			string width = "100%", height = "100%";
-			bool indentValue = true;
+			bool fixedSize = true;
 
-			// indentValue is true only when property 411 reads "false" in any letter case; only
+			// fixedSize is true only when property 411 reads "false" in any letter case; only
 			// then are width and height read from rows 33 and 32, otherwise both stay "100%".
-			indentValue = getEscapedValueForAssessmentStatic(assessNode, xmlnsmgr, styleNode, 411, false, ";", 0).ToLower().Equals("false");
-			if (indentValue)
+			fixedSize = getEscapedValueForAssessmentStatic(assessNode, xmlnsmgr, styleNode, 411, false, ";", 0).ToLower().Equals("false");
+			if (fixedSize)
 			{
 				row = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
 				width = PropertyShared.GetValue( assessNode, styleNode, row, xmlnsmgr, null, true ) ;
