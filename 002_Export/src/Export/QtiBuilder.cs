@@ -1204,10 +1204,10 @@ namespace Export
             DataRow dr = DataAccess.dsNodeSystem.Properties.Rows.Find(223);
             string title = PropertyShared.GetValue(parentNode, styleNode, dr, xmlnsmgr, null, true);
             title = EscapeString(title);
-            DataRow dr500 = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
-            string width = PropertyShared.GetValue(parentNode, styleNode, dr500, xmlnsmgr, null, true);
-            DataRow dr600 = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
-            string height = PropertyShared.GetValue(parentNode, styleNode, dr600, xmlnsmgr, null, true);
+            DataRow drWidth = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
+            string width = PropertyShared.GetValue(parentNode, styleNode, drWidth, xmlnsmgr, null, true);
+            DataRow drHeight = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
+            string height = PropertyShared.GetValue(parentNode, styleNode, drHeight, xmlnsmgr, null, true);
 
             // Placeholders: {0} node id, {1} title, {2} and {3} the style values of properties 33
             // and 32.
@@ -1228,10 +1228,10 @@ namespace Export
             DataRow dr = DataAccess.dsNodeSystem.Properties.Rows.Find(223);
             string title = PropertyShared.GetValue(parentNode, styleNode, dr, xmlnsmgr, null, true);
             title = EscapeString(title);
-            DataRow dr500 = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
-            string width = PropertyShared.GetValue(parentNode, styleNode, dr500, xmlnsmgr, null, true);
-            DataRow dr600 = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
-            string height = PropertyShared.GetValue(parentNode, styleNode, dr600, xmlnsmgr, null, true);
+            DataRow drWidth = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
+            string width = PropertyShared.GetValue(parentNode, styleNode, drWidth, xmlnsmgr, null, true);
+            DataRow drHeight = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
+            string height = PropertyShared.GetValue(parentNode, styleNode, drHeight, xmlnsmgr, null, true);
             // Only field 0 of property 330 is used, already escaped, and it fills {4}.
             string actionsXml = this.getEscapedValueForAssessment(styleNode, 330, false, ";", 0);
 
@@ -1252,10 +1252,10 @@ namespace Export
             DataRow dr = DataAccess.dsNodeSystem.Properties.Rows.Find(223);
             string title = PropertyShared.GetValue(parentNode, styleNode, dr, xmlnsmgr, null, true);
             title = EscapeString(title);
-            DataRow dr500 = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
-            string width = PropertyShared.GetValue(parentNode, styleNode, dr500, xmlnsmgr, null, true);
-            DataRow dr600 = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
-            string height = PropertyShared.GetValue(parentNode, styleNode, dr600, xmlnsmgr, null, true);
+            DataRow drWidth = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
+            string width = PropertyShared.GetValue(parentNode, styleNode, drWidth, xmlnsmgr, null, true);
+            DataRow drHeight = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
+            string height = PropertyShared.GetValue(parentNode, styleNode, drHeight, xmlnsmgr, null, true);
             // Same layout as the transmission node, with field 0 of property 331 in {4}.
             string actionsXml = this.getEscapedValueForAssessment(styleNode, 331, false, ";", 0);
             
@@ -1277,10 +1277,10 @@ namespace Export
             DataRow dr = DataAccess.dsNodeSystem.Properties.Rows.Find(222);
             string imageUrl = PropertyShared.GetValue(parentNode, styleNode, dr, xmlnsmgr, null, true);
             imageUrl = EscapeString(imageUrl);
-            DataRow dr500 = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
-            string width = PropertyShared.GetValue(parentNode, styleNode, dr500, xmlnsmgr, null, true);
-            DataRow dr600 = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
-            string height = PropertyShared.GetValue(parentNode, styleNode, dr600, xmlnsmgr, null, true);
+            DataRow drWidth = DataAccess.dsNodeSystem.Properties.Rows.Find(33);
+            string width = PropertyShared.GetValue(parentNode, styleNode, drWidth, xmlnsmgr, null, true);
+            DataRow drHeight = DataAccess.dsNodeSystem.Properties.Rows.Find(32);
+            string height = PropertyShared.GetValue(parentNode, styleNode, drHeight, xmlnsmgr, null, true);
 
             string titleXml = "";
             string identName = target.Attributes["id"].Value;
@@ -1582,18 +1582,18 @@ namespace Export
             
             // An empty minimum falls back to the InitialValue column of the property's own row;
             // the maximum below does the same.
-            DataRow dr501 = DataAccess.dsNodeSystem.Properties.Rows.Find(191);
-            string minSelection = PropertyShared.GetValue(target, styleNode, dr501, xmlnsmgr, null, false);
+            DataRow drMinSelection = DataAccess.dsNodeSystem.Properties.Rows.Find(191);
+            string minSelection = PropertyShared.GetValue(target, styleNode, drMinSelection, xmlnsmgr, null, false);
             if (minSelection.Length < 1)
             {
-                minSelection = dr501["InitialValue"].ToString();
+                minSelection = drMinSelection["InitialValue"].ToString();
             }
             
-            DataRow dr560 = DataAccess.dsNodeSystem.Properties.Rows.Find(192);
-            string maxSelection = PropertyShared.GetValue(target, styleNode, dr560, xmlnsmgr, null, false);
+            DataRow drMaxSelection = DataAccess.dsNodeSystem.Properties.Rows.Find(192);
+            string maxSelection = PropertyShared.GetValue(target, styleNode, drMaxSelection, xmlnsmgr, null, false);
             if (maxSelection.Length < 1)
             {
-                maxSelection = dr560["InitialValue"].ToString();
+                maxSelection = drMaxSelection["InitialValue"].ToString();
             }
 
             // Placeholders: {0} ident, {1} node id, {2} minimum, {3} maximum selections.
@@ -1720,23 +1720,23 @@ namespace Export
                 numOrStr = "response_str";
             }
 
-            DataRow dr501 = DataAccess.dsNodeSystem.Properties.Rows.Find(213);
-            string width = PropertyShared.GetValue(target, styleNode, dr501, xmlnsmgr, null, false);
+            DataRow drWidth = DataAccess.dsNodeSystem.Properties.Rows.Find(213);
+            string width = PropertyShared.GetValue(target, styleNode, drWidth, xmlnsmgr, null, false);
             width = GetUnit(width);
 
-            DataRow dr560 = DataAccess.dsNodeSystem.Properties.Rows.Find(214);
-            string height = PropertyShared.GetValue(target, styleNode, dr560, xmlnsmgr, null, false);
+            DataRow drHeight = DataAccess.dsNodeSystem.Properties.Rows.Find(214);
+            string height = PropertyShared.GetValue(target, styleNode, drHeight, xmlnsmgr, null, false);
             height = GetUnit(height);
 
-            DataRow dr561 = DataAccess.dsNodeSystem.Properties.Rows.Find(194);
-            string minChar = PropertyShared.GetValue(target, styleNode, dr561, xmlnsmgr, null, false);
+            DataRow drMinChar = DataAccess.dsNodeSystem.Properties.Rows.Find(194);
+            string minChar = PropertyShared.GetValue(target, styleNode, drMinChar, xmlnsmgr, null, false);
             if (minChar.Length < 1)
             {
-                minChar = dr561["InitialValue"].ToString();
+                minChar = drMinChar["InitialValue"].ToString();
             }
             
-            DataRow dr520 = DataAccess.dsNodeSystem.Properties.Rows.Find(195);
-            string maxChar = PropertyShared.GetValue(target, styleNode, dr520, xmlnsmgr, null, false);
+            DataRow drMaxChar = DataAccess.dsNodeSystem.Properties.Rows.Find(195);
+            string maxChar = PropertyShared.GetValue(target, styleNode, drMaxChar, xmlnsmgr, null, false);
             // An empty maximum leaves the maxchars attribute out entirely instead of writing a
             // default.
             if (maxChar.Length < 1)
@@ -1748,8 +1748,8 @@ namespace Export
                 maxChar = string.Format("maxchars=\"{0}\"", maxChar);
             }
 
-            DataRow dr521 = DataAccess.dsNodeSystem.Properties.Rows.Find(215);
-            string strCharType = PropertyShared.GetValue(target, styleNode, dr521, xmlnsmgr, null, false);
+            DataRow drCharType = DataAccess.dsNodeSystem.Properties.Rows.Find(215);
+            string strCharType = PropertyShared.GetValue(target, styleNode, drCharType, xmlnsmgr, null, false);
             string strCharType1 = strCharType;
             // The character-type value must contain a ';'; field 0 goes to {6} and field 1 to {7}.
             string[] strCharType2 = strCharType1.Split(';');
@@ -1803,8 +1803,8 @@ namespace Export
             string title = PropertyShared.GetValue(target, styleNode, dr, xmlnsmgr, null, false);
             title = EscapeString(title);
 
-            DataRow dr499 = DataAccess.dsNodeSystem.Properties.Rows.Find(196);
-            string media = PropertyShared.GetValue(target, styleNode, dr499, xmlnsmgr, null, false);
+            DataRow drMedia = DataAccess.dsNodeSystem.Properties.Rows.Find(196);
+            string media = PropertyShared.GetValue(target, styleNode, drMedia, xmlnsmgr, null, false);
             media = EscapeString(media);
             // if the filename has no content, exit here
             if (media.Length < 1)
@@ -1813,15 +1813,15 @@ namespace Export
                 return;
             }
 
-            DataRow dr500 = DataAccess.dsNodeSystem.Properties.Rows.Find(197);
-            string param = PropertyShared.GetValue(target, styleNode, dr500, xmlnsmgr, null, false);
+            DataRow drParam = DataAccess.dsNodeSystem.Properties.Rows.Find(197);
+            string param = PropertyShared.GetValue(target, styleNode, drParam, xmlnsmgr, null, false);
             param = EscapeString(param);
 
-            DataRow dr501 = DataAccess.dsNodeSystem.Properties.Rows.Find(198);
-            string outputAMLocation = PropertyShared.GetValue(target, styleNode, dr501, xmlnsmgr, null, false);
+            DataRow drOutputLocation = DataAccess.dsNodeSystem.Properties.Rows.Find(198);
+            string outputAMLocation = PropertyShared.GetValue(target, styleNode, drOutputLocation, xmlnsmgr, null, false);
 
-            DataRow dr560 = DataAccess.dsNodeSystem.Properties.Rows.Find(199);
-            string dimH = PropertyShared.GetValue(target, styleNode, dr560, xmlnsmgr, null, false);
+            DataRow drHeight = DataAccess.dsNodeSystem.Properties.Rows.Find(199);
+            string dimH = PropertyShared.GetValue(target, styleNode, drHeight, xmlnsmgr, null, false);
 
             // Height and width are separate properties here, each wrapped in its own attribute
             // only when non-empty.
@@ -1830,42 +1830,42 @@ namespace Export
                 dimH = string.Format("height=\"{0}\"", dimH);
             }
 
-            DataRow dr520 = DataAccess.dsNodeSystem.Properties.Rows.Find(200);
-            string dimW = PropertyShared.GetValue(target, styleNode, dr520, xmlnsmgr, null, false);
+            DataRow drWidth = DataAccess.dsNodeSystem.Properties.Rows.Find(200);
+            string dimW = PropertyShared.GetValue(target, styleNode, drWidth, xmlnsmgr, null, false);
             if (dimW.Length > 0)
             {
                 dimW = string.Format("width=\"{0}\"", dimW);
             }
 
-            DataRow dr522 = DataAccess.dsNodeSystem.Properties.Rows.Find(284);
-            string checkboxText = PropertyShared.GetValue(target, styleNode, dr522, xmlnsmgr, null, false);
+            DataRow drCheckboxText = DataAccess.dsNodeSystem.Properties.Rows.Find(284);
+            string checkboxText = PropertyShared.GetValue(target, styleNode, drCheckboxText, xmlnsmgr, null, false);
             checkboxText = EscapeString(checkboxText);
 
-            DataRow dr570 = DataAccess.dsNodeSystem.Properties.Rows.Find(204);
-            string checkBoxLabel = PropertyShared.GetValue(target, styleNode, dr570, xmlnsmgr, null, false);
+            DataRow drCheckBoxLabel = DataAccess.dsNodeSystem.Properties.Rows.Find(204);
+            string checkBoxLabel = PropertyShared.GetValue(target, styleNode, drCheckBoxLabel, xmlnsmgr, null, false);
 
-            DataRow dr571 = DataAccess.dsNodeSystem.Properties.Rows.Find(205);
-            string minSelection = PropertyShared.GetValue(target, styleNode, dr571, xmlnsmgr, null, false);
+            DataRow drMinSelection = DataAccess.dsNodeSystem.Properties.Rows.Find(205);
+            string minSelection = PropertyShared.GetValue(target, styleNode, drMinSelection, xmlnsmgr, null, false);
             if (minSelection.Length < 1)
             {
-                minSelection = dr571["InitialValue"].ToString();
+                minSelection = drMinSelection["InitialValue"].ToString();
             }
 
-            DataRow dr572 = DataAccess.dsNodeSystem.Properties.Rows.Find(206);
-            string maxSelection = PropertyShared.GetValue(target, styleNode, dr572, xmlnsmgr, null, false);
+            DataRow drMaxSelection = DataAccess.dsNodeSystem.Properties.Rows.Find(206);
+            string maxSelection = PropertyShared.GetValue(target, styleNode, drMaxSelection, xmlnsmgr, null, false);
             if (maxSelection.Length < 1)
             {
-                maxSelection = dr572["InitialValue"].ToString();
+                maxSelection = drMaxSelection["InitialValue"].ToString();
             }
 
-            DataRow dr580 = DataAccess.dsNodeSystem.Properties.Rows.Find(334);
-            string flashObject = PropertyShared.GetValue(target, styleNode, dr580, xmlnsmgr, null, false);
+            DataRow drFlashObject = DataAccess.dsNodeSystem.Properties.Rows.Find(334);
+            string flashObject = PropertyShared.GetValue(target, styleNode, drFlashObject, xmlnsmgr, null, false);
 
-            DataRow dr581 = DataAccess.dsNodeSystem.Properties.Rows.Find(335);
-            string flashVariable = PropertyShared.GetValue(target, styleNode, dr581, xmlnsmgr, null, false);
+            DataRow drFlashVariable = DataAccess.dsNodeSystem.Properties.Rows.Find(335);
+            string flashVariable = PropertyShared.GetValue(target, styleNode, drFlashVariable, xmlnsmgr, null, false);
 
-            DataRow dr582 = DataAccess.dsNodeSystem.Properties.Rows.Find(336);
-            string flashFunction = PropertyShared.GetValue(target, styleNode, dr582, xmlnsmgr, null, false);
+            DataRow drFlashFunction = DataAccess.dsNodeSystem.Properties.Rows.Find(336);
+            string flashFunction = PropertyShared.GetValue(target, styleNode, drFlashFunction, xmlnsmgr, null, false);
 
             // Placeholders: {0} ident, {1} id, {2} media, {3} parameters, {4} output location, {5}
             // height, {6} width, {7} checkbox text, {8} checkbox label, {9} minimum, {10} maximum,
