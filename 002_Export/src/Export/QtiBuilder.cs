@@ -1750,9 +1750,8 @@ namespace Export
 
             DataRow drCharType = DataAccess.dsNodeSystem.Properties.Rows.Find(215);
             string strCharType = PropertyShared.GetValue(target, styleNode, drCharType, xmlnsmgr, null, false);
-            string strCharType1 = strCharType;
             // The character-type value must contain a ';'; field 0 goes to {6} and field 1 to {7}.
-            string[] strCharType2 = strCharType1.Split(';');
+            string[] strCharType2 = strCharType.Split(';');
             string strCharType3 = strCharType2[0];
             strCharType = strCharType2[1];
 
@@ -2004,9 +2003,8 @@ namespace Export
             // empty value fills the placeholder with empty text.
             if (actionData.Length > 0)
             {
-                string action = actionData.ToString();
-                ActionType actionType = (ActionType)System.Enum.Parse(typeof(ActionType), action.Substring(0, action.IndexOf("-")), true);                
-                string actionValue = action.Substring(action.IndexOf("-") + 1);
+                ActionType actionType = (ActionType)System.Enum.Parse(typeof(ActionType), actionData.Substring(0, actionData.IndexOf("-")), true);                
+                string actionValue = actionData.Substring(actionData.IndexOf("-") + 1);
 
                 // An empty argument drops the node entirely.
                 if (actionValue.Length < 1)
@@ -2070,7 +2068,7 @@ namespace Export
                     // The score node is found anywhere in the document by its id attribute, and
                     // its variable name comes from GetScoreName applied to that node's default
                     // name and id; a node that is not found gives Constants.referenceNotAvailable.
-                    XmlNode node = xmlDoc.DocumentElement.SelectSingleNode(string.Format("//Node[@id='{0}']", varname.ToString()));
+                    XmlNode node = xmlDoc.DocumentElement.SelectSingleNode(string.Format("//Node[@id='{0}']", varname));
                     if (node != null)
                     {
                         varname = DynamicContent.GetDefaultName(node, styleNode, xmlnsmgr);
@@ -2123,21 +2121,21 @@ namespace Export
                             if (indexValue.Length > 0)
                                 indexValue = string.Format("index=\"{0}\"", indexValue);
 
-                            string index2 = DynamicContent.GetIdentChainFromIDChain(tempString,this.xmlDoc, styleNode, xmlnsmgr);
+                            string respIdent = DynamicContent.GetIdentChainFromIDChain(tempString,this.xmlDoc, styleNode, xmlnsmgr);
 
-                            if (index2 != null)
+                            if (respIdent != null)
                             {
                                 // The hidden section segment goes before the first dot of the
                                 // resolved chain, so the respident points inside the generated
                                 // section; the chain needs a dot for this.
-                                index2 = index2.Insert(index2.IndexOf("."), this.hiddenSectionIdent);
-                                index2 = EscapeString(index2);
+                                respIdent = respIdent.Insert(respIdent.IndexOf("."), this.hiddenSectionIdent);
+                                respIdent = EscapeString(respIdent);
                             }
                             else
                             {
-                                index2 = Constants.referenceNotAvailable;
+                                respIdent = Constants.referenceNotAvailable;
                             }
-                            actionXml = string.Format("<setvar action=\"{0}\" varname=\"{1}\" respident=\"{2}\" {3}/>", varOp, varname, index2, indexValue);
+                            actionXml = string.Format("<setvar action=\"{0}\" varname=\"{1}\" respident=\"{2}\" {3}/>", varOp, varname, respIdent, indexValue);
                             break;
                         case SetScoreType.Score:
                             if (this.buildType == BuildType.QtiExport)
@@ -2241,7 +2239,7 @@ namespace Export
                 {
                     // we only want to write the text if the variable is in the current page
                     string[] values = idVariable1.Split('.');
-                    string pageVarthing = values[values.Length - 2];
+                    string pageId = values[values.Length - 2];
                     
                     XmlNode parent = target.ParentNode.ParentNode;
 
@@ -2249,7 +2247,7 @@ namespace Export
                     {
                         if (parent.Attributes["Type"].Value == "PageNode")
                         {
-                            if (parent.Attributes["id"].Value == pageVarthing)
+                            if (parent.Attributes["id"].Value == pageId)
                             {
                                 break;
                             }
@@ -2430,15 +2428,14 @@ namespace Export
 
             // Same "chain.variable" form as in score actions: "3.5.SCORE" resolves "3.5", gets the
             // hidden section segment and keeps "SCORE".
-            string tempValue = varname;
-            string[] tempXml = tempValue.Split('.');
-            string identChain = String.Join(".", tempXml, 0, tempXml.Length - 1);
+            string[] varParsed = varname.Split('.');
+            string identChain = String.Join(".", varParsed, 0, varParsed.Length - 1);
             string identChain2 = DynamicContent.GetIdentChainFromIDChain(identChain, this.xmlDoc, styleNode, xmlnsmgr);
 
             if (identChain2 != null)
             {
                 identChain2 = identChain2.Insert(identChain2.IndexOf("."), this.hiddenSectionIdent);
-                varname = identChain2 + "." + tempXml[tempXml.Length - 1];
+                varname = identChain2 + "." + varParsed[varParsed.Length - 1];
             }
             else
             {
@@ -2507,15 +2504,15 @@ namespace Export
             if (actionType == ActionType.DisplayScore)
             {
                 string varname = actionData;
-                string[] actionValue = varname.Split(new char [] {'.'});
+                string[] varParsed = varname.Split(new char [] {'.'});
 
-                string actionValue2 = string.Join(".", actionValue, 0, actionValue.Length - 1);
-                string actionValue3 = DynamicContent.GetIdentChainFromIDChain(actionValue2, this.xmlDoc, styleNode, xmlnsmgr);
+                string identChain = string.Join(".", varParsed, 0, varParsed.Length - 1);
+                string identChainTranslated = DynamicContent.GetIdentChainFromIDChain(identChain, this.xmlDoc, styleNode, xmlnsmgr);
                 
-                if (actionValue3 != null)
+                if (identChainTranslated != null)
                 {
-                    actionValue3 = actionValue3.Insert(actionValue3.IndexOf("."), this.hiddenSectionIdent);
-                    varname = EscapeString(actionValue3 + "." + actionValue[actionValue.Length - 1]);
+                    identChainTranslated = identChainTranslated.Insert(identChainTranslated.IndexOf("."), this.hiddenSectionIdent);
+                    varname = EscapeString(identChainTranslated + "." + varParsed[varParsed.Length - 1]);
                 }
                 else
                 {
