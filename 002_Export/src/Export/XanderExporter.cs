@@ -481,7 +481,7 @@ namespace Export
             switch ( row["ControlTypeID"].ToString() )
             {
                 case "4" :
-                    return HttpUtility.ExtractUrlEncodedValue(val.ToString(), ";",0);
+                    return HttpUtility.ExtractUrlEncodedValue(val, ";",0);
                 default :
                     return val;
             }
