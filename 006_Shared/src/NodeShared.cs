@@ -610,11 +610,11 @@ namespace Shared
 				{
 					if(sourceDoc != destDoc)
 					{
-						importedRefNode = (XmlNode)destDoc.ImportNode(refNode, true);
+						importedRefNode = destDoc.ImportNode(refNode, true);
 					}
 					else
 					{
-						importedRefNode = (XmlNode)refNode.Clone();
+						importedRefNode = refNode.Clone();
 					}
 				}
 				else
@@ -954,9 +954,9 @@ namespace Shared
             DataRow dr = DataAccess.dsNodeSystem.Nodes.Rows.Find(sourceNode.Attributes["NID"].Value);
             if (Boolean.Parse(dr["InheritParent"].ToString()))
             {
-                bool flag = CheckAllSiblings(sourceNode, destRow);
+                bool allowed = CheckAllSiblings(sourceNode, destRow);
                 
-                if (!flag) return flag;
+                if (!allowed) return allowed;
             }
 
 			// No NodeFamilies row for the pair means the placement is not allowed at all.
@@ -1269,15 +1269,15 @@ namespace Shared
 		/// </summary>
 		public static bool IsReservedName(XmlDocument xmlDoc, string name, bool searchStyles)
 		{
-			bool uniqueLocally = (xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(name))) != null);
-			bool uniqueInStyle = false;
+			bool existsLocally = (xmlDoc.DocumentElement.SelectSingleNode("Resources").SelectSingleNode(String.Format("pair[@name={0}]", XPathLiteral(name))) != null);
+			bool existsInStyle = false;
 			
 			if(searchStyles)
 			{
-				uniqueInStyle = (xmlDoc.DocumentElement.SelectSingleNode("Style").SelectSingleNode(String.Format("Resources/pair[@name={0}]", XPathLiteral(name))) != null);
+				existsInStyle = (xmlDoc.DocumentElement.SelectSingleNode("Style").SelectSingleNode(String.Format("Resources/pair[@name={0}]", XPathLiteral(name))) != null);
 			}
 
-			if(uniqueLocally || uniqueInStyle)
+			if(existsLocally || existsInStyle)
 			{
 				return true;
 			}
