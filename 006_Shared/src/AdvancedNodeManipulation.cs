@@ -157,7 +157,7 @@ namespace Shared
 				// node are scanned and the current node is the reference target checked against.
 				otherNodes = otherNode.SelectNodes("Nodes//Node[@NID=24]");
 				refNode = otherNode;
-				refNodeID = ((XmlNode)curNode.Attributes["id"]).Value;
+				refNodeID = curNode.Attributes["id"].Value;
 			}
 			else if(moveAction == MoveAction.MoveDown)
 			{
@@ -165,18 +165,18 @@ namespace Shared
 				// are scanned against the id of the node below.
 				otherNodes = curNode.SelectNodes("Nodes//Node[@NID=24]");
 				refNode = curNode;
-				refNodeID = ((XmlNode)otherNode.Attributes["id"]).Value;
+				refNodeID = otherNode.Attributes["id"].Value;
 			}
 
 			// Each scanned node is looked up as the referencer of a ForwardPages reference whose
 			// referenced id is refNodeID; a single match refuses the swap. Example: if a scanned
 			// descendant with id 7 has a Reference with ReferencerID 7, ReferencedID equal to the
 			// lower node's id and ContentType ForwardPages, false is returned.
-			foreach(XmlNode chainID in otherNodes)
+			foreach(XmlNode chainNode in otherNodes)
 			{
 				// for each node in the other node..
 				// check if there is a dynamic forward wiring for it...
-				XmlNode refN = xmlDoc.DocumentElement.SelectSingleNode(string.Format("References/Reference[@{0}='{1}' and @{2}='{3}' and @{4}='{5}']", Constants.referencerID, ((XmlNode)chainID.Attributes["id"]).Value, Constants.referencedID, refNodeID, Constants.contentType, DynamicContentType.ForwardPages));
+				XmlNode refN = xmlDoc.DocumentElement.SelectSingleNode(string.Format("References/Reference[@{0}='{1}' and @{2}='{3}' and @{4}='{5}']", Constants.referencerID, chainNode.Attributes["id"].Value, Constants.referencedID, refNodeID, Constants.contentType, DynamicContentType.ForwardPages));
 				if(refN != null) return false;
 			}
 			
@@ -566,31 +566,31 @@ namespace Shared
 		/// <param name="treeView">The TreeView object containing the node being moved</param>
 		private void UpdateSourceNodes(ArrayList updateSourceNodes, TreeView treeView)
 		{
-			// t is reused for every node and cleared each time; it holds the chain of XML nodes
+			// chain is reused for every node and cleared each time; it holds the chain of XML nodes
 			// between that node and the top node.
-			ArrayList t = new ArrayList();
+			ArrayList chain = new ArrayList();
 			
 			foreach(XmlNode updateNode in updateSourceNodes)
 			{
-				t.Clear();
+				chain.Clear();
 
 				// for each node, travel to its parent until we reach node 1 (sequence node).
-				for(XmlNode n = updateNode; ((XmlNode)n.Attributes["NID"]).Value != "1"; n = n.ParentNode.ParentNode)
+				for(XmlNode n = updateNode; n.Attributes["NID"].Value != "1"; n = n.ParentNode.ParentNode)
 				{
 					// Each step climbs two levels, past the child container to the owning node,
 					// and stops at the first node whose NID is "1", which is not added. Example:
-					// for X inside Y inside that node, t becomes X, Y, and after Reverse Y, X.
-					t.Add(n);
+					// for X inside Y inside that node, chain becomes X, Y, and after Reverse Y, X.
+					chain.Add(n);
 				}
 				
 				// reverse to enable a downwards depth first search
-				t.Reverse();
+				chain.Reverse();
 				
 				// locate visual node..
 				TreeNode srcNode = treeView.Nodes[0];
 				
 				// downwards depth first search.
-				foreach(XmlNode n in t)
+				foreach(XmlNode n in chain)
 				{
 					// Starting from the first root tree node, each level picks the child whose Tag
 					// is the same XmlNode object. If no child matches, srcNode stays at the last
@@ -683,20 +683,20 @@ namespace Shared
 			// reference selection string for locating reference - 3 cases are matched.
 			string xpath = string.Format("Reference[(@{0}='{1}' or @{7} = '{8}') and ({2} = '{3}' or {2} = '{4}' or {2} = '{5}' or {2} = '{6}')]",
 				Constants.referencerID, // attribute name
-				((XmlNode)sourceNode.Attributes["id"]).Value, // The id of the node being deleted being referenced by referencer or referenced 
+				sourceNode.Attributes["id"].Value, // The id of the node being deleted being referenced by referencer or referenced 
 				"@" + Constants.contentType, // contenttype attribute
 				DynamicContentType.ForwardPages.ToString(), 
 				DynamicContentType.LocalFeedbacks.ToString(), 
 				DynamicContentType.LocalScores.ToString(), 
 				DynamicContentType.ScoresWithAggregation.ToString(),
 				Constants.referencedID, // attribute name
-				((XmlNode)sourceNode.Attributes["id"]).Value);  // The id of the node being deleted being referenced by referencer or referenced 
+				sourceNode.Attributes["id"].Value);  // The id of the node being deleted being referenced by referencer or referenced 
 			
 			// Selects every Reference in the node's own document where the node is either
 			// referencer or referenced and the content type is one of the four listed. For id 9
 			// the filter reads Reference[(@ReferencerID='9' or @ReferencedID = '9') and
 			// (@ContentType = 'ForwardPages' or ...)].
-			XmlNodeList selectedRefs = ((XmlNode)sourceDoc.DocumentElement).SelectSingleNode("References").SelectNodes(xpath);
+			XmlNodeList selectedRefs = sourceDoc.DocumentElement.SelectSingleNode("References").SelectNodes(xpath);
 
 			// start removing all references..
 			foreach(XmlNode refNode in selectedRefs)
@@ -704,7 +704,7 @@ namespace Shared
 				if(validateReferences)
 				{
 					// The only case where we have to do special validation is locality..
-					DynamicContentType dct = (DynamicContentType)Enum.Parse(typeof(DynamicContentType), ((XmlNode)refNode.Attributes[Constants.contentType]).Value, true);
+					DynamicContentType dct = (DynamicContentType)Enum.Parse(typeof(DynamicContentType), refNode.Attributes[Constants.contentType].Value, true);
 					// ContentType is parsed ignoring case, and a value that names no
 					// DynamicContentType member makes Enum.Parse throw.
 					if(dct == DynamicContentType.LocalScores || dct == DynamicContentType.LocalFeedbacks)
@@ -712,7 +712,7 @@ namespace Shared
 						// Only LocalScores and LocalFeedbacks references on nodes with NID "18" or
 						// "33" stop the run; every other type and node kind falls through to
 						// removal.
-						switch(((XmlNode)sourceNode.Attributes["NID"]).Value) // if the node being deleted is either factor or DM
+						switch(sourceNode.Attributes["NID"].Value) // if the node being deleted is either factor or DM
 						{ // then we have to prompt a message box and enquire about the action taken.
 							case "18":
 							case "33":
@@ -802,13 +802,13 @@ namespace Shared
 		{
 			XmlDocument xDoc = node.OwnerDocument;
 
-			string nodeType = ((XmlNode)node.Attributes["Type"]).Value;
+			string nodeType = node.Attributes["Type"].Value;
 			// Every Reference with the node's id on either side is selected, whatever its content
 			// type.
 			string xpath = string.Format("Reference[@{0}='{2}' or @{1}='{2}']", 
-				Constants.referencerID, Constants.referencedID, ((XmlNode)node.Attributes["id"]).Value);
+				Constants.referencerID, Constants.referencedID, node.Attributes["id"].Value);
 
-			XmlNodeList selectedRefs = ((XmlNode)xDoc.DocumentElement).SelectSingleNode("References").SelectNodes(xpath);
+			XmlNodeList selectedRefs = xDoc.DocumentElement.SelectSingleNode("References").SelectNodes(xpath);
 			
 			foreach(XmlNode refNode in selectedRefs)
 			{
@@ -817,14 +817,14 @@ namespace Shared
 				// Example: root R holds C and C references D outside R, so no D is found under R's
 				// Nodes and false is returned. The root itself is not found either, since the
 				// search starts below it.
-				if(((XmlNode)refNode.Attributes[Constants.referencerID]).Value == ((XmlNode)node.Attributes["id"]).Value)
+				if(refNode.Attributes[Constants.referencerID].Value == node.Attributes["id"].Value)
 				{
-					XmlNode selectedNode = sourceNode.SelectSingleNode(string.Format("Nodes//Node[@id = '{0}']",((XmlNode)refNode.Attributes[Constants.referencedID]).Value));
+					XmlNode selectedNode = sourceNode.SelectSingleNode(string.Format("Nodes//Node[@id = '{0}']",refNode.Attributes[Constants.referencedID].Value));
 					if(selectedNode == null) return false;
 				}
 				else
 				{
-					XmlNode selectedNode = sourceNode.SelectSingleNode(string.Format("Nodes//Node[@id = '{0}']",((XmlNode)refNode.Attributes[Constants.referencerID]).Value));
+					XmlNode selectedNode = sourceNode.SelectSingleNode(string.Format("Nodes//Node[@id = '{0}']",refNode.Attributes[Constants.referencerID].Value));
 					if(selectedNode == null) return false;
 				}
 			}
