@@ -246,11 +246,11 @@ namespace Shared.Dynamics
 			// Unlike GetDefaultName, this does not check for -1 and does not pass the value
 			// through AnalyzeName, so the raw property value becomes the title.
 			int NID = int.Parse(xmlNode.Attributes["NID"].Value);
-			int marks = GetDefaultProperty(NID);
+			int propertyID = GetDefaultProperty(NID);
 			string id = xmlNode.Attributes["id"].Value;
 
 			// Rows.Find looks up the Properties table by its primary key.
-			DataRow dataRow = Shared.DAL.DataAccess.dsNodeSystem.Properties.Rows.Find(marks);
+			DataRow dataRow = Shared.DAL.DataAccess.dsNodeSystem.Properties.Rows.Find(propertyID);
 
 			string title = PropertyShared.GetValue(xmlNode , propWindow.StyleNode ,
 				dataRow , propWindow.StylesNamespaceManager , null, false);
@@ -286,14 +286,14 @@ namespace Shared.Dynamics
 			// lookup that found nothing.
 			if (xmlNode == null) return null;
 
-			int NID = int.Parse(((XmlAttribute)xmlNode.Attributes["NID"]).Value);
-			int marks = GetDefaultProperty(NID);
+			int NID = int.Parse(xmlNode.Attributes["NID"].Value);
+			int propertyID = GetDefaultProperty(NID);
 
 			// Node types without a default property get an empty name.
-			if(marks == -1)
+			if(propertyID == -1)
 				return "";
 
-			DataRow dataRow = DataAccess.dsNodeSystem.Properties.Rows.Find(marks);
+			DataRow dataRow = DataAccess.dsNodeSystem.Properties.Rows.Find(propertyID);
 
 			string defName = PropertyShared.GetValue(xmlNode, styleNode,
 				dataRow, xmlnsmgr , null, false);
@@ -333,7 +333,7 @@ namespace Shared.Dynamics
 				table.Add("25" , 15); // dhtml behaviour
 			}
 
-			string NID = ((XmlAttribute)xmlNode.Attributes["NID"]).Value;
+			string NID = xmlNode.Attributes["NID"].Value;
 			// The indexer returns null for a missing key. The switch maps that to -1, so the text
 			// falls through unchanged.
 			object tableIndex = (NID == null) ? null : table[NID];
@@ -431,7 +431,7 @@ namespace Shared.Dynamics
 							// The ID is searched for anywhere in the document and its name is
 							// built recursively. A node that is not found yields a null name after
 							// the prefix.
-							XmlNode dNode = ((XmlNode)xmlNode.OwnerDocument.DocumentElement).SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
+							XmlNode dNode = xmlNode.OwnerDocument.DocumentElement.SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
 							string dName = DynamicContent.GetDefaultName(dNode, styleNode, xmlnsmgr);
 							return MessageManager.GetString("QuestionName") + dName;
 						}
@@ -470,7 +470,7 @@ namespace Shared.Dynamics
 						case Shared.Controls.ActionType.ShowFeedback:
 						{
 							// Here the whole target is used as the feedback node ID.
-							XmlNode fbNode = ((XmlNode)xmlNode.OwnerDocument.DocumentElement).SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
+							XmlNode fbNode = xmlNode.OwnerDocument.DocumentElement.SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
 							string fbName = DynamicContent.GetDefaultName(fbNode, styleNode, xmlnsmgr);
 							return "Show feedback: " + fbName;
 						}
@@ -478,7 +478,7 @@ namespace Shared.Dynamics
 						{
 							// Only the last dot segment of the page chain is used as the page ID.
 							strText = strText.Substring ( strText.LastIndexOf(".") + 1 );
-							XmlNode fbNode = ((XmlNode)xmlNode.OwnerDocument.DocumentElement).SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
+							XmlNode fbNode = xmlNode.OwnerDocument.DocumentElement.SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
 							string fbName = DynamicContent.GetDefaultName(fbNode, styleNode, xmlnsmgr);
 							return MessageManager.GetString("BranchTo") + fbName;
 						}
@@ -490,7 +490,7 @@ namespace Shared.Dynamics
 							if(split[1].Length < 1) 
 								return "";
 							
-							XmlNode setScore = ((XmlNode)xmlNode.OwnerDocument.DocumentElement).SelectSingleNode( string.Format("//Node[@id = '{0}']", split[1]));
+							XmlNode setScore = xmlNode.OwnerDocument.DocumentElement.SelectSingleNode( string.Format("//Node[@id = '{0}']", split[1]));
 							string setScoreName = DynamicContent.GetDefaultName(setScore, styleNode, xmlnsmgr);
 							return MessageManager.GetString("SetScore") + setScoreName;
 						}										
@@ -519,8 +519,8 @@ namespace Shared.Dynamics
 					
 					strText = strText.Substring(strText.LastIndexOf(".") + 1);
 					
-					XmlNode node1 = ((XmlNode)xmlNode.OwnerDocument.DocumentElement).SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
-					string name = DynamicContent.GetDefaultName(node1, styleNode, xmlnsmgr);
+					XmlNode questionNode = xmlNode.OwnerDocument.DocumentElement.SelectSingleNode( string.Format("//Node[@id = '{0}']", strText));
+					string name = DynamicContent.GetDefaultName(questionNode, styleNode, xmlnsmgr);
 					return MessageManager.GetString("QuestionName") + name;
 			}
 			// Only the decoded, shortened or unmatched texts reach this line; every other case
@@ -571,7 +571,7 @@ namespace Shared.Dynamics
 
 			// Removes every reference recorded for the current node, whatever its content type.
 			RemoveOldReferences(propWindow.Document.XmlDocument , 
-				((XmlAttribute)propWindow.CurXmlNode.Attributes["id"]).Value);
+				propWindow.CurXmlNode.Attributes["id"].Value);
 		}
 
 		/// <summary>
@@ -591,7 +591,7 @@ namespace Shared.Dynamics
 				propWindow = (IPropertiesWindow)con.Parent.Parent;
 
 			RemoveOldReferences(propWindow.Document.XmlDocument , 
-				((XmlAttribute)propWindow.CurXmlNode.Attributes["id"]).Value , contentType);
+				propWindow.CurXmlNode.Attributes["id"].Value , contentType);
 		}
 
 		/// <summary>
@@ -659,11 +659,11 @@ namespace Shared.Dynamics
 			// referencer and type values written back are the same ones matched above.
 			if(refNode != null)
 			{
-				((XmlAttribute)refNode.Attributes[Constants.referencerID]).Value = referencerID;
-				((XmlAttribute)refNode.Attributes[Constants.referencedID]).Value = referencedID;
-				((XmlAttribute)refNode.Attributes[Constants.contentType]).Value = contentType.ToString();
-				((XmlAttribute)refNode.Attributes[Constants.propertyName]).Value = propertyName;
-				((XmlAttribute)refNode.Attributes[Constants.currentChainID]).Value = currentChainID;
+				refNode.Attributes[Constants.referencerID].Value = referencerID;
+				refNode.Attributes[Constants.referencedID].Value = referencedID;
+				refNode.Attributes[Constants.contentType].Value = contentType.ToString();
+				refNode.Attributes[Constants.propertyName].Value = propertyName;
+				refNode.Attributes[Constants.currentChainID].Value = currentChainID;
 
 				return;
 			}
