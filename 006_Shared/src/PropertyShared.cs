@@ -110,12 +110,12 @@ namespace Shared
 			// labels and editors it governs.
 			XmlNode curNode = ((IPropertiesWindow)((Control)sender).Parent.Parent).CurXmlNode;
 			CheckBox ckbInheritParent = (CheckBox)sender;
-			Control[] array = (Control[])((Control)sender).Tag;
+			Control[] governedControls = (Control[])((Control)sender).Tag;
 
 			XmlNode propertyNode;
 			XmlNode removePropertyNode;
 			IPropertiesWindow owner;
-			foreach(Control control in array)
+			foreach(Control control in governedControls)
 			{
 				// With a null e only enabled state and label colours are refreshed; labels never
 				// change data.

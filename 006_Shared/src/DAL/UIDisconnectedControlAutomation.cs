@@ -283,7 +283,7 @@ namespace Shared.DAL
 		/// </summary>
 		protected bool ApplyErrorChecking()
 		{
-			bool ok = false;
+			bool hasErrors = false;
 			
 			if(controlsToCheck != null)
 			{
@@ -294,7 +294,7 @@ namespace Shared.DAL
 						if(ctrl.Text == "")
 						{
 							errorProvider.SetError(ctrl, MessageManager.GetString("EmptyField")) ;
-							ok = true;
+							hasErrors = true;
 						}
 						else
 						{
@@ -306,7 +306,7 @@ namespace Shared.DAL
 						if(((ComboBox) ctrl).SelectedIndex == -1)
 						{
 							errorProvider.SetError(ctrl, MessageManager.GetString("EmptyField")) ;
-							ok = true;
+							hasErrors = true;
 						}
 						else
 						{
@@ -318,7 +318,7 @@ namespace Shared.DAL
 						if(((ListBox)ctrl).SelectedIndex == -1)
 						{
 							errorProvider.SetError(ctrl, MessageManager.GetString("EmptyField")) ;
-							ok = true;
+							hasErrors = true;
 						}
 						else
 						{
@@ -327,7 +327,7 @@ namespace Shared.DAL
 					}
 				}
 			}
-			return ok;
+			return hasErrors;
 		}
 
 		
@@ -357,8 +357,8 @@ namespace Shared.DAL
 		/// </summary>
 		public void InsertRow()
 		{
-			bool ok = ApplyErrorChecking();
-			if(ok)
+			bool hasErrors = ApplyErrorChecking();
+			if(hasErrors)
 				Messages.Show("FieldError", "FieldErrorTitle", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			else
 			{
