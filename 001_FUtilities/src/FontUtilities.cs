@@ -181,7 +181,7 @@ namespace FUtilities
 				
 					IntPtr hDCPrevFont = SelectObject(hDC, hFont);
 
-					bool resultOutlineText = GetTextMetrics(
+					GetTextMetrics(
 						hDC, 
 						out tM);
 
@@ -323,7 +323,7 @@ namespace FUtilities
 
 			// 2 is GGO_NATIVE: the buffer holds TTPOLYGONHEADER records, each followed by
 			// TTPOLYCURVE records and their points.
-			uint GGO_deviceSpace = 2;
+			uint GGO_NATIVE = 2;
 
 			GLYPHMETRICS gM = new GLYPHMETRICS();
 			MAT2 mat2 = new MAT2();
@@ -347,8 +347,8 @@ namespace FUtilities
 			using (Bitmap bitmap = new Bitmap(1, 1))
 			using (Graphics g = Graphics.FromImage(bitmap))
 			{
-				IntPtr retVal = System.IntPtr.Zero;
-				int resultOutlineText;
+				IntPtr outlineBuffer = System.IntPtr.Zero;
+				int outlineSize;
 				try
 				{
 					IntPtr hDC = g.GetHdc();
@@ -356,10 +356,10 @@ namespace FUtilities
 
 					IntPtr hDCPrevFont = SelectObject(hDC, hFont);
 
-					resultOutlineText = (int)GetGlyphOutlineW(
+					outlineSize = (int)GetGlyphOutlineW(
 						hDC, 
 						chr, 
-						GGO_deviceSpace, 
+						GGO_NATIVE, 
 						out gM, 
 						0, 
 						System.IntPtr.Zero, 
@@ -367,19 +367,19 @@ namespace FUtilities
 
 					// GDI_ERROR reads as -1 here: no bytes are asked for, and the check below ends
 					// the glyph once the DC and font are released.
-					retVal = Marshal.AllocHGlobal(Math.Max(resultOutlineText, 0));
+					outlineBuffer = Marshal.AllocHGlobal(Math.Max(outlineSize, 0));
 
 					uint resultGlyphOutline = GetGlyphOutlineW(
 						hDC, 
 						chr, 
-						GGO_deviceSpace, 
+						GGO_NATIVE, 
 						out gM, 
-						(uint)Math.Max(resultOutlineText, 0),
-						retVal, 
+						(uint)Math.Max(outlineSize, 0),
+						outlineBuffer, 
 						ref mat2);
 
 					// The DC and font are released before parsing, because the outline has already
-					// been copied into retVal.
+					// been copied into outlineBuffer.
 					SelectObject(hDC, hDCPrevFont);
 					DeleteObject(hFont);
 
@@ -395,7 +395,7 @@ namespace FUtilities
 
 					// On failure the glyph element is closed with no steps and without resetting
 					// the rounding fields, which no outline rounding has touched yet.
-					if (resultOutlineText < 0)
+					if (outlineSize < 0)
 					{
 						return strBuilder.Append("</glyph>").ToString();
 					}
@@ -410,10 +410,10 @@ namespace FUtilities
 						int polyCurveSize = Marshal.SizeOf(typeof(TTPOLYCURVE));
 						int pfxSize = Marshal.SizeOf(typeof(POINTFX));
 
-						while (offset < resultOutlineText)
+						while (offset < outlineSize)
 						{
 							TTPOLYGONHEADER polyGonHeader = 
-								(TTPOLYGONHEADER)Marshal.PtrToStructure(new IntPtr(retVal.ToInt64() + offset), 
+								(TTPOLYGONHEADER)Marshal.PtrToStructure(new IntPtr(outlineBuffer.ToInt64() + offset), 
 								typeof(TTPOLYGONHEADER));
 
 
@@ -439,13 +439,13 @@ namespace FUtilities
 
 							while (offset < shapeMaxOffset) // one shape
 							{
-								TTPOLYCURVE curve = (TTPOLYCURVE)Marshal.PtrToStructure(new IntPtr(retVal.ToInt64() + offset), 
+								TTPOLYCURVE curve = (TTPOLYCURVE)Marshal.PtrToStructure(new IntPtr(outlineBuffer.ToInt64() + offset), 
 									typeof(TTPOLYCURVE));
 
 								// The POINTFX just before this record is either the header's
 								// pfxStart or the last point of the previous curve, which is where
 								// this curve starts.
-								pfxA = (POINTFX)Marshal.PtrToStructure(new IntPtr(retVal.ToInt64() + offset - pfxSize), 
+								pfxA = (POINTFX)Marshal.PtrToStructure(new IntPtr(outlineBuffer.ToInt64() + offset - pfxSize), 
 									typeof(POINTFX));
 
 								offset += polyCurveSize;
@@ -453,7 +453,7 @@ namespace FUtilities
 
 								for (int i = 0; i < curve.cpfx; i++)
 								{
-									pfxPoints[i] = (POINTFX)Marshal.PtrToStructure(new IntPtr(retVal.ToInt64() + offset), 
+									pfxPoints[i] = (POINTFX)Marshal.PtrToStructure(new IntPtr(outlineBuffer.ToInt64() + offset), 
 										typeof(POINTFX));
 									offset += pfxSize;
 								}
@@ -476,8 +476,7 @@ namespace FUtilities
 										strBuilder.Append(string.Format(
 											"<line dx=\"{0}\" dy=\"{1}\"/>\n", 
 											Round(dx), 
-											Round(dy + 0
-											)));
+											Round(dy)));
 									}
 								}
 								else // TT_PRIM_QSPLINE
@@ -498,7 +497,7 @@ namespace FUtilities
 				{
 					// FreeHGlobal of IntPtr.Zero does nothing, so this also runs cleanly if
 					// allocation never happened.
-					Marshal.FreeHGlobal(retVal);
+					Marshal.FreeHGlobal(outlineBuffer);
 				}
 			}
 
@@ -540,25 +539,23 @@ namespace FUtilities
 				double toXDouble = RoundX(DoubleFromFixed(to.x));
 				double toYDouble = RoundY(-DoubleFromFixed(to.y));
 
-				double syX = toXDouble - fromXDouble;
-				double syY = toYDouble - fromYDouble;
+				double dx = toXDouble - fromXDouble;
+				double dy = toYDouble - fromYDouble;
 
 				// cx/cy is the control relative to the pen and dx/dy is the end relative to the
 				// control. Adding both gives the end point, which becomes the new pen.
-				double sdx = fromXDouble - lastX;
-				double sdy = fromYDouble - lastY;
+				double cx = fromXDouble - lastX;
+				double cy = fromYDouble - lastY;
 
 				lastX = toXDouble;
 				lastY = toYDouble;
 
 				text.Append(string.Format(
 					"<curve cx=\"{0}\" cy=\"{1}\" dx=\"{2}\" dy=\"{3}\"/>\n", 
-					Round(sdx), 
-					Round(sdy + 0
-					), 
-					Round(syX), 
-					Round(syY + 0
-					)
+					Round(cx), 
+					Round(cy), 
+					Round(dx), 
+					Round(dy)
 					));
 			}
 		}
@@ -578,8 +575,7 @@ namespace FUtilities
 
 			text.Append(string.Format("<line dx=\"{0}\" dy=\"{1}\"/>\n", 
 				Round(dx), 
-				Round(dy + 0
-				)
+				Round(dy)
 				)
 				);
 		}
@@ -592,8 +588,8 @@ namespace FUtilities
 		private int IntFromFixed(FIXED f)
 		{
 			if (f.fract >= 0x8000)
-				return (int) (f.val + 1);
-			return (int)f.val;
+				return f.val + 1;
+			return f.val;
 		}
 
 		/// <summary>
