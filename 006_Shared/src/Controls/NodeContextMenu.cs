@@ -227,7 +227,7 @@ namespace Shared.Controls
 			// is reused.
 			XmlNode curNode = (XmlNode)curTreeView.SelectedNode.Tag;
 
-			if(int.Parse(((XmlNode)curNode.Attributes["NID"]).Value) == 1)
+			if(int.Parse(curNode.Attributes["NID"].Value) == 1)
 			{
 				mnuDuplicateNode.Visible = false;
 				mnuDeleteNode.Visible = false;
@@ -271,18 +271,18 @@ namespace Shared.Controls
 			if(addRows.Length > 0)
 			{
 				MenuCommand mnuTempComm;
-				DataRow nxtRow;
+				DataRow childKindRow;
 				int maxNodeCount;
 
 				//create a hashtable of categories that we can add this node into
                 Hashtable catHash = new Hashtable();
                 // Creates one submenu per category, keyed by CategoryID as a string; a repeated
                 // CategoryID would make Hashtable.Add throw.
-                DataRow[] catRows2 = DataAccess.dsNodeSystem.Categories.Select("", "CategoryName");
-                foreach (DataRow cr2 in catRows2)
+                DataRow[] categoryRows = DataAccess.dsNodeSystem.Categories.Select("", "CategoryName");
+                foreach (DataRow categoryRow in categoryRows)
                 {
-                    mnuTempComm = new MenuCommand(cr2["CategoryName"].ToString());
-                    catHash.Add(cr2["CategoryID"].ToString(), mnuTempComm);
+                    mnuTempComm = new MenuCommand(categoryRow["CategoryName"].ToString());
+                    catHash.Add(categoryRow["CategoryID"].ToString(), mnuTempComm);
                 }
 				
 
@@ -296,53 +296,52 @@ namespace Shared.Controls
 					// Find looks the child kind up by the Nodes primary key; MaxNodeCount is
 					// passed to CanAddChildNode, which decides from the selected XML node whether
 					// one more child of that name fits.
-					nxtRow = DataAccess.dsNodeSystem.Nodes.Rows.Find(addRow["ChildNodeID"]);
+					childKindRow = DataAccess.dsNodeSystem.Nodes.Rows.Find(addRow["ChildNodeID"]);
                     maxNodeCount = int.Parse(addRow["MaxNodeCount"].ToString());
-					if(NodeShared.CanAddChildNode((XmlNode)curTreeView.SelectedNode.Tag, nxtRow["NodeName"].ToString(), maxNodeCount))
+					if(NodeShared.CanAddChildNode((XmlNode)curTreeView.SelectedNode.Tag, childKindRow["NodeName"].ToString(), maxNodeCount))
 					{
 						// The command carries the Nodes row in Tag, so mnuAddNode_Click can read
 						// NodeName and NodeID from it later.
 						mnuTempComm = new MenuCommand();
-						mnuTempComm.Text = NodeShared.GetNodeName(nxtRow);
-						mnuTempComm.Tag = nxtRow;
+						mnuTempComm.Text = NodeShared.GetNodeName(childKindRow);
+						mnuTempComm.Tag = childKindRow;
 						mnuTempComm.ImageList = Constants.nodeContextIconList;
-						object tmpInt = Constants.htNodeContextIconList[nxtRow["NodeID"]];
+						object iconIndex = Constants.htNodeContextIconList[childKindRow["NodeID"]];
 						// The icon is optional: only child kinds listed in htNodeContextIconList
 						// get an image index.
-						if(tmpInt != null)
+						if(iconIndex != null)
 						{
-							int tmpI = int.Parse(tmpInt.ToString());
-							mnuTempComm.ImageIndex = tmpI;
+							mnuTempComm.ImageIndex = int.Parse(iconIndex.ToString());
 						}
 						
 						// The child's CategoryID must be among the Categories rows, or the lookup
 						// gives null and adding to it throws.
 						mnuTempComm.Click += new EventHandler(this.mnuAddNode_Click);
-						((MenuCommand)catHash[nxtRow["CategoryID"].ToString()]).MenuCommands.Add(mnuTempComm);
+						((MenuCommand)catHash[childKindRow["CategoryID"].ToString()]).MenuCommands.Add(mnuTempComm);
 					}
 				}
 				
 				{
 					//add all of the category menu items
-					MenuCommand[] tempCommands = new MenuCommand[catHash.Count];
+					MenuCommand[] categoryCommands = new MenuCommand[catHash.Count];
                     {
                         // The category submenus are added in Hashtable enumeration order, which
                         // Hashtable does not tie to insertion order or to the CategoryName sort.
-                        IDictionaryEnumerator ide = catHash.GetEnumerator();
+                        IDictionaryEnumerator categories = catHash.GetEnumerator();
                         {
                             int outCount = 0;
-                            while (ide.MoveNext())
+                            while (categories.MoveNext())
                             {
-                                tempCommands[outCount++] = (MenuCommand)ide.Value;
+                                categoryCommands[outCount++] = (MenuCommand)categories.Value;
                             }
-                            mnuAddNode.MenuCommands.AddRange(tempCommands);
-                            foreach (MenuCommand mndtmpc in mnuAddNode.MenuCommands)
+                            mnuAddNode.MenuCommands.AddRange(categoryCommands);
+                            foreach (MenuCommand categoryCommand in mnuAddNode.MenuCommands)
                             {
                                 // Categories left with no addable child are hidden rather than
                                 // removed.
-                                if (mndtmpc.MenuCommands.Count < 1)
+                                if (categoryCommand.MenuCommands.Count < 1)
                                 {
-                                    mndtmpc.Visible = false;
+                                    categoryCommand.Visible = false;
                                 }
                             }
                         }
@@ -398,11 +397,11 @@ namespace Shared.Controls
 			// NIDs from 4 to 41 have no table entry, so the loop climbs two XML levels at a time
 			// until it meets one that does. For example, a node with NID 10 whose grandparent has
 			// NID 3 is labelled Question. Each grandparent met must carry an NID attribute.
-			while(int.Parse(((XmlNode)curNode.Attributes["NID"]).Value) > 3 && int.Parse(((XmlNode)curNode.Attributes["NID"]).Value) < 42)
+			while(int.Parse(curNode.Attributes["NID"].Value) > 3 && int.Parse(curNode.Attributes["NID"].Value) < 42)
 			{
 				curNode = curNode.ParentNode.ParentNode;
 			}
-			string curValue = ((XmlNode)curNode.Attributes["NID"]).Value;
+			string curValue = curNode.Attributes["NID"].Value;
 			// An NID still missing from the table, such as 50, leaves previewString null, and
 			// string.Format then fills {0} with empty text.
 			object previewIndex = curValue != null ? Constants.previewTable[curValue] : null;
@@ -473,7 +472,7 @@ namespace Shared.Controls
 			XmlNode xNode = (XmlNode)curTreeView.SelectedNode.Tag;
 			// Repeats TrackPopup's NID 1 test as a string comparison, because this public method
 			// can also be called without going through the menu.
-			if(((XmlNode)xNode.Attributes["NID"]).Value == "1")
+			if(xNode.Attributes["NID"].Value == "1")
 			{
 				MessageBox.Show(MessageManager.GetString("CantDelete"), MessageManager.GetString("CantDeleteTitle"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
