@@ -73,8 +73,7 @@ namespace Shared.Controls{
 		protected override void WndProc(ref Message m) {
 			int guesstimateNodeLeft,guesstimateNodeRight,upperBound,lowerBound;
 
-			int msg = m.Msg;
-			switch (msg) {
+			switch (m.Msg) {
 				case WM_LBUTTONDBLCLK:
 					if (this.SelectedNode==null)
 						break;
@@ -254,8 +253,7 @@ namespace Shared.Controls{
 		/// </summary>
 		private void NodeTreeView_AfterSelect(object sender, TreeViewEventArgs e) {
 			if (SelectedNode != null) {
-                var curNode = (XmlNode) SelectedNode.Tag;
-                var node = curNode;
+                var node = (XmlNode) SelectedNode.Tag;
 				while (int.Parse(node.Attributes["NID"].Value)>3
 					&& !(int.Parse(node.Attributes["NID"].Value)>41 && int.Parse(node.Attributes["NID"].Value)<51.0))
 					node = node.ParentNode.ParentNode;
@@ -281,8 +279,8 @@ namespace Shared.Controls{
 							if (toolTip.Active) {
 									toolTip.Active = false;
 								}
-							XmlNode aNode = (XmlNode)curNode.Tag;
-							string help =  Shared.Globalization.Utilities.GetNodeHelp(aNode);
+							XmlNode xmlNode = (XmlNode)curNode.Tag;
+							string help =  Shared.Globalization.Utilities.GetNodeHelp(xmlNode);
 							toolTip.SetToolTip(this, help );
 						}
 					toolTip.Active = true;
@@ -340,8 +338,8 @@ namespace Shared.Controls{
 					// determine whether mouse pointer is higher or lower in target
 					// if higher, add new node before target node. if lower, after
 					
-					int upper = p.Y - targetNode.Bounds.Top;
-					if (upper>= targetNode.Bounds.Height/2) {
+					int offsetFromTop = p.Y - targetNode.Bounds.Top;
+					if (offsetFromTop>= targetNode.Bounds.Height/2) {
 						targetAbsIndex = targetNode.Index+1;
 					} else {
 						if (targetNode!=null) {
@@ -465,8 +463,7 @@ namespace Shared.Controls{
 				return;
 			if (SelectedNode==null)
 				return;
-			var curNode = (XmlNode) SelectedNode.Tag;
-			var node = curNode;
+			var node = (XmlNode) SelectedNode.Tag;
 			// Climbs while NID is from 4 to 41, a different range than AfterSelect's. NID 55 stays
 			// here but keeps climbing in AfterSelect.
 			while (int.Parse(node.Attributes["NID"].Value) > 3
@@ -499,22 +496,22 @@ namespace Shared.Controls{
 				} else {
 					frmThemeProps.Text = MessageManager.GetString("PropertiesWindow");
 				}
-				PanelPropertiesWindow p = new PanelPropertiesWindow();
+				PanelPropertiesWindow propertiesPanel = new PanelPropertiesWindow();
 				// Pointing HeaderTreeView at the dialog's tree lets later selections retarget it.
-				HeaderTreeView = p.HeaderTreeView;
+				HeaderTreeView = propertiesPanel.HeaderTreeView;
 
-				p.HeaderTreeView.ParentNode = SelectedNode;
-				p.Initialize(XmlDocument, StylesNamespaceManager, this, showIndividualPropertiesOnly, savePreview);
-				p.HeaderTreeView.PopulateHeaders(showIndividualPropertiesOnly);
-				p.Dock = DockStyle.Fill;
-				frmThemeProps.Controls.Add(p);
+				propertiesPanel.HeaderTreeView.ParentNode = SelectedNode;
+				propertiesPanel.Initialize(XmlDocument, StylesNamespaceManager, this, showIndividualPropertiesOnly, savePreview);
+				propertiesPanel.HeaderTreeView.PopulateHeaders(showIndividualPropertiesOnly);
+				propertiesPanel.Dock = DockStyle.Fill;
+				frmThemeProps.Controls.Add(propertiesPanel);
 				// Escape closes the dialog through the OK button.
-				frmThemeProps.CancelButton = p.btnOK;
+				frmThemeProps.CancelButton = propertiesPanel.btnOK;
 				frmThemeProps.StartPosition = FormStartPosition.CenterParent;
 				frmThemeProps.ShowInTaskbar=false;
 				// The dialog opens only if at least one header was populated; it is disposed in
 				// either case.
-				if (p.HeaderTreeView.Nodes.Count>0)
+				if (propertiesPanel.HeaderTreeView.Nodes.Count>0)
 					frmThemeProps.ShowDialog(FindForm());
 				frmThemeProps.Dispose();
 			} catch (Exception e) {
