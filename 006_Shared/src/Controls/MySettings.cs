@@ -23,10 +23,10 @@ namespace Shared.Controls
 			rowSelectionBackColor, rowSelectionForeColor,
 			cellSelectionBackColor, gridColor;
 		/// <summary>
-		/// choiceHeight is the backing field of RowHeight (default 36); headerHeight backs
+		/// rowHeight is the backing field of RowHeight (default 36); headerHeight backs
 		/// HeaderHeight (default 24).
 		/// </summary>
-		private int choiceHeight, headerHeight;
+		private int rowHeight, headerHeight;
 		private MySettingsColumnsCollection columns;
 		/// <summary>
 		/// Stays null until the Icon setter runs.
@@ -50,7 +50,7 @@ namespace Shared.Controls
 			rowSelectionForeColor = Color.DarkBlue;
 			cellSelectionBackColor = Color.Azure;
 			gridColor = Color.FromArgb(172, 168, 153);
-			choiceHeight = 36;
+			rowHeight = 36;
 			headerHeight = 24;
 			columns = columns_;
 			icon = null;
@@ -117,11 +117,11 @@ namespace Shared.Controls
 		{
 			get
 			{
-				return choiceHeight;
+				return rowHeight;
 			}
 			set
 			{
-				choiceHeight = value;
+				rowHeight = value;
 				VisualSettingsChanged();
 			}
 		}
