@@ -1,6 +1,6 @@
 /*
  * Limits a text box to signed numbers and saves its trimmed text as a property value. OnKeyDown
- * decides whether the key is an allowed control or editing key and stores that in key, and
+ * decides whether the key is an allowed control or editing key and stores that in isAllowedKey, and
  * OnKeyPress, which follows it for the same keystroke, rejects any other character that
  * IsValidCharacter refuses and raises InvalidUserEntry. Initialize sets the size and hooks saving
  * on each text change.
@@ -15,8 +15,8 @@ namespace Shared.Controls {
 	[ToolboxBitmap(typeof(TextBox))]
 	public class NumericTextBox : TextBox,IPropertyChild {
 		public delegate void InvalidUserEntryEvent(object sender, KeyPressEventArgs e);
-		private InvalidUserEntryEvent p;
-		private bool key=false;
+		private InvalidUserEntryEvent invalidUserEntry;
+		private bool isAllowedKey=false;
 		private bool allowDecimals=true;
 		private string propertyName;
 
@@ -26,11 +26,11 @@ namespace Shared.Controls {
 		public event InvalidUserEntryEvent InvalidUserEntry {
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add { 
-				p+=value;
+				invalidUserEntry+=value;
 			} 
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove {
-				p-=value;
+				invalidUserEntry-=value;
 			}
 		}
 
@@ -50,12 +50,12 @@ namespace Shared.Controls {
 				base.OnKeyPress (e);
 			int asciiInteger = Convert.ToInt32(e.KeyChar);
 
-				// Allowed when the preceding KeyDown set key, or when the character is a digit,
+				// Allowed when the preceding KeyDown set isAllowedKey, or when the character is a digit,
 				// backspace, space, or a leading minus.
-				e.Handled = (!key && !IsValidCharacter(asciiInteger));
-				if (e.Handled &&  p!= null) {
+				e.Handled = (!isAllowedKey && !IsValidCharacter(asciiInteger));
+				if (e.Handled &&  invalidUserEntry!= null) {
 			//Invoke the appropriate method.
-					p(this,e);
+					invalidUserEntry(this,e);
 				}
 
 		}
@@ -66,7 +66,7 @@ namespace Shared.Controls {
 			
 			// Ctrl combinations, arrow, Home, End and Delete keys pass. One minus passes only at
 			// position 0, and one decimal point passes only when AllowDecimals is true.
-			key = (e.Control || e.KeyCode == Keys.Left 
+			isAllowedKey = (e.Control || e.KeyCode == Keys.Left 
 				|| e.KeyCode == Keys.Right 
 				|| e.KeyCode == Keys.Up
 				|| e.KeyCode == Keys.Down
@@ -78,7 +78,7 @@ namespace Shared.Controls {
 					&& Text.IndexOf(".")==-1 && allowDecimals));
 			
 			int asciiInteger = Convert.ToInt32(e.KeyCode);
-			e.Handled = (!key && !IsValidCharacter(asciiInteger));
+			e.Handled = (!isAllowedKey && !IsValidCharacter(asciiInteger));
 		}
 
 		private bool IsValidCharacter(int asciiInteger ) {
