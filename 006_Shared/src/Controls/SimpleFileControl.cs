@@ -243,12 +243,12 @@ namespace Shared.Controls
             sizeControl.chkMaintainAspectRatio.Checked = false;
             sizeControl.chkUseDefaultDimensions.Checked = true;
 
-            Size dimen = Shared.Miscellenous.Utilities.GetDefaultDimensions( fileName );
-            sizeControl.txtWidth.Text = sizeControl.lblDefaultWidth.Text = dimen.Width.ToString();
-            sizeControl.txtHeight.Text = sizeControl.lblDefaultHeight.Text = dimen.Height.ToString();
+            Size defaultSize = Shared.Miscellenous.Utilities.GetDefaultDimensions( fileName );
+            sizeControl.txtWidth.Text = sizeControl.lblDefaultWidth.Text = defaultSize.Width.ToString();
+            sizeControl.txtHeight.Text = sizeControl.lblDefaultHeight.Text = defaultSize.Height.ToString();
             // For 640 by 480 the ratio is 1.3333; a zero height leaves the ratio as it was.
-            if( dimen.Height != 0 )
-                sizeControl.txtAspectRatio.Text = Math.Round( (float)dimen.Width / (float)dimen.Height, 4 ).ToString();
+            if( defaultSize.Height != 0 )
+                sizeControl.txtAspectRatio.Text = Math.Round( (float)defaultSize.Width / (float)defaultSize.Height, 4 ).ToString();
             sizeControl.chkMaintainAspectRatio.Checked = true;
 
             PropertyShared.SaveValue( sizeControl );
@@ -267,30 +267,30 @@ namespace Shared.Controls
 			// an IPropertyForm parent.
 			IPropertiesWindow owner = (IPropertiesWindow)this.Parent.Parent;
 
-			ChildPropertyBaseForm cp = new ChildPropertyBaseForm();
-			cp.FormBorderStyle = FormBorderStyle.Fixed3D;
-			cp.MaximizeBox = false;
-			cp.MinimizeBox = false;
-			cp.OwnerPropertiesWindow = owner;
+			ChildPropertyBaseForm dialog = new ChildPropertyBaseForm();
+			dialog.FormBorderStyle = FormBorderStyle.Fixed3D;
+			dialog.MaximizeBox = false;
+			dialog.MinimizeBox = false;
+			dialog.OwnerPropertiesWindow = owner;
 
 			ComplexFileControl control = new ComplexFileControl();
 			control.Tag = this.Tag;
 			control.PropertyName = this.propertyName;
-			cp.Controls.Add( control );
+			dialog.Controls.Add( control );
 			// Loads the dialog's value from the owner's current node, using the Inheritable flag
 			// of the owner's current row.
 			PropertyShared.LoadValue( owner.CurXmlNode, control, (DataRow)control.Tag, (bool)owner.CurDataRow["Inheritable"] );
 			control.Initialize();
-			cp.ClientSize = control.Size;
+			dialog.ClientSize = control.Size;
 			control.Dock = DockStyle.Fill;
 
 			control.OldValue = fileName;
-			cp.StartPosition = FormStartPosition.CenterScreen;
-			cp.ControlBox = true;
-			cp.Text = "File Resources";
-			cp.AcceptButton = control.btnApply;
-			cp.CancelButton = control.btnCancel;
-			DialogResult result = cp.ShowDialog();
+			dialog.StartPosition = FormStartPosition.CenterScreen;
+			dialog.ControlBox = true;
+			dialog.Text = "File Resources";
+			dialog.AcceptButton = control.btnApply;
+			dialog.CancelButton = control.btnCancel;
+			DialogResult result = dialog.ShowDialog();
 
 			if( result == DialogResult.OK)
 			{
@@ -299,7 +299,7 @@ namespace Shared.Controls
 				this.PopulateControl( control.FileName );
 				this.SetSize();
 			}
-			cp.Dispose();
+			dialog.Dispose();
 
 			this.Parent.Parent.Refresh();
 		}
@@ -381,13 +381,13 @@ namespace Shared.Controls
 					else if( this.Parent.Parent is IPropertiesWindow	)
 						owner	= (IPropertiesWindow)this.Parent.Parent;
 
-					// A missing pair makes node null, so the next line throws, and PopulateControl
+					// A missing pair makes pairNode null, so the next line throws, and PopulateControl
 					// reports the error.
-					XmlNode node = 
+					XmlNode pairNode = 
 						owner.ResourcesNode.SelectSingleNode(
 							string.Format( @"//pair[@name={0}]", NodeShared.XPathLiteral( val ) ) );
 
-					string strData	= node.Attributes["value"].Value;
+					string strData	= pairNode.Attributes["value"].Value;
 
 					data	= Convert.FromBase64String( strData );
 
@@ -462,14 +462,14 @@ namespace Shared.Controls
 					}
 
 					objPreview				= new PictureBox();
-					PictureBox pb			= (PictureBox)objPreview;
+					PictureBox pb			= objPreview;
 					pb.Size					= previewSize;
 					pb.Location				= previewLocation;
 					pb.SizeMode				= PictureBoxSizeMode.StretchImage;
 					pb.Image				= image;
 					pb.Visible				= true;
 
-					this.Controls.Add(objPreview as Control);
+					this.Controls.Add(objPreview);
 				}
 			}
 			// FileName view shows the name as given, not the resolved path.

@@ -292,33 +292,33 @@ namespace Shared.Controls
 			IPropertiesWindow ipw = (IPropertiesWindow) Parent.Parent;
 
 			// Create ImageForm
-			ChildPropertyBaseForm cpbf = new ChildPropertyBaseForm();
-			cpbf.OwnerPropertiesWindow = ipw;
+			ChildPropertyBaseForm dialog = new ChildPropertyBaseForm();
+			dialog.OwnerPropertiesWindow = ipw;
 
-			ComplexFileControl sfc2 = new ComplexFileControl();
-			sfc2.Tag = Tag;
-			sfc2.PropertyName = propertyName;
-			cpbf.Controls.Add(sfc2);
+			ComplexFileControl fileControl = new ComplexFileControl();
+			fileControl.Tag = Tag;
+			fileControl.PropertyName = propertyName;
+			dialog.Controls.Add(fileControl);
 			
 			// Populate current values
-			PropertyShared.LoadValue(ipw.CurXmlNode, sfc2, (DataRow) sfc2.Tag, (bool) ipw.CurDataRow["Inheritable"]);
-			sfc2.Initialize();
+			PropertyShared.LoadValue(ipw.CurXmlNode, fileControl, (DataRow) fileControl.Tag, (bool) ipw.CurDataRow["Inheritable"]);
+			fileControl.Initialize();
 
-			cpbf.ClientSize = sfc2.Size;
-			sfc2.Dock = DockStyle.Fill;
-			sfc2.OldValue = fileName;
-			cpbf.StartPosition = FormStartPosition.CenterScreen;
-			cpbf.ControlBox = false;
-			cpbf.Text = "File Resources";
-			cpbf.AcceptButton = sfc2.btnApply;
-			cpbf.CancelButton = sfc2.btnCancel;
+			dialog.ClientSize = fileControl.Size;
+			fileControl.Dock = DockStyle.Fill;
+			fileControl.OldValue = fileName;
+			dialog.StartPosition = FormStartPosition.CenterScreen;
+			dialog.ControlBox = false;
+			dialog.Text = "File Resources";
+			dialog.AcceptButton = fileControl.btnApply;
+			dialog.CancelButton = fileControl.btnCancel;
 
 			// wait for user to finish
-			DialogResult ret = cpbf.ShowDialog();
+			DialogResult ret = dialog.ShowDialog();
 			// Only OK applies the chosen file and its size; the owner is redrawn either way.
 			if(ret == DialogResult.OK)
 			{
-				PopulateControl(sfc2.FileName);
+				PopulateControl(fileControl.FileName);
 				SetSize();
 			}
 
@@ -336,7 +336,7 @@ namespace Shared.Controls
 					// raised in this method appear in a message box and are not thrown.
 					checkBox.Checked = false;
 					enableDisable();
-					return;;
+					return;
 				}
 
 				checkBox.Checked = true;
@@ -385,9 +385,9 @@ namespace Shared.Controls
 					else if(Parent.Parent is IPropertiesWindow) ipw = (IPropertiesWindow) Parent.Parent;
 					else if(Parent.Parent.Parent is IPropertiesWindow) ipw = (IPropertiesWindow) Parent.Parent.Parent;
 				
-					XmlNode n = ipw.ResourcesNode.SelectSingleNode( string.Format("//pair[@name={0}]", NodeShared.XPathLiteral(val)) );
-					string srcFile = ((XmlAttribute) n.Attributes["value"]).Value;
-					buffer = Convert.FromBase64String(srcFile);
+					XmlNode pairNode = ipw.ResourcesNode.SelectSingleNode( string.Format("//pair[@name={0}]", NodeShared.XPathLiteral(val)) );
+					string base64Value = pairNode.Attributes["value"].Value;
+					buffer = Convert.FromBase64String(base64Value);
 							if (!Constants.tempFiles.Contains(val)) Constants.tempFiles.Add(val);
 					Stream s = File.Open(fileName, FileMode.OpenOrCreate, FileAccess.Write);
 					BinaryWriter bw = new BinaryWriter(s);
