@@ -39,12 +39,12 @@ namespace Shared.Controls
 			grid.Table.Header.AddCell("Text", MySettingsCellTextAlignment.Left);
 
 			// add the rows
-			Shared.Controls.MyRow r = grid.Table.NewRow();
-			r.Cells[2].Value = "";
-			grid.Table.Rows.AddRow(r);
-			Shared.Controls.MyRow r2 = grid.Table.NewRow();
-			r2.Cells[2].Value = "";
-			grid.Table.Rows.AddRow(r2);
+			Shared.Controls.MyRow firstRow = grid.Table.NewRow();
+			firstRow.Cells[2].Value = "";
+			grid.Table.Rows.AddRow(firstRow);
+			Shared.Controls.MyRow secondRow = grid.Table.NewRow();
+			secondRow.Cells[2].Value = "";
+			grid.Table.Rows.AddRow(secondRow);
 
 			// set up the grid with an empty table for now
 			grid.UpdateControlSize();
@@ -125,15 +125,15 @@ namespace Shared.Controls
 		/// </summary>
 		public override void Initialize()
 		{
-			System.Collections.ArrayList savedArray= GetListOfFixedParameters();
+			System.Collections.ArrayList fixedParams= GetListOfFixedParameters();
 			grid.Table.Header[1].Value="";
 			grid.Table.Header[2].Value="";
 			
-			if(savedArray==null || savedArray.Count < 4)
+			if(fixedParams==null || fixedParams.Count < 4)
 				return;
 			
-			grid.Table.Header[1].Value=savedArray[0].ToString();
-			grid.Table.Header[2].Value=savedArray[1].ToString();
+			grid.Table.Header[1].Value=fixedParams[0].ToString();
+			grid.Table.Header[2].Value=fixedParams[1].ToString();
 			this.grid.Invalidate(); 
 			base.Initialize();
 		}
