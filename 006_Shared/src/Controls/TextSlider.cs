@@ -109,10 +109,10 @@ namespace Shared.Controls
 		{
 			if (this.txtValue.Text.Length > 0)
 			{
-				int num = int.Parse(this.txtValue.Text);
+				int typedValue = int.Parse(this.txtValue.Text);
 				// With Maximum 10, typing 25 sets the slider to 10 and rewrites the text to "10",
 				// which runs this handler once more with 10.
-				if (num > this.tbValue.Maximum)
+				if (typedValue > this.tbValue.Maximum)
 				{
 					this.tbValue.Value = this.tbValue.Maximum;
 					this.txtValue.Text = this.tbValue.Maximum.ToString();
