@@ -247,11 +247,11 @@ namespace Shared.Controls
 			string vals = val.ToString();
 			// Expects the fields in the order GetValueToSave writes them. A trailing empty width
 			// still splits into a fourth, empty entry.
-			string[] returnValues = vals.Split(';');
-			this.chkPlaceNext.Checked = bool.Parse(returnValues[0]);
-			this.txtX.Text = returnValues[1];
-			this.txtY.Text = returnValues[2];
-			this.txtRestrictWidth.Text = returnValues[3];
+			string[] fields = vals.Split(';');
+			this.chkPlaceNext.Checked = bool.Parse(fields[0]);
+			this.txtX.Text = fields[1];
+			this.txtY.Text = fields[2];
+			this.txtRestrictWidth.Text = fields[3];
 		}
 
 		#endregion
