@@ -40,7 +40,7 @@ namespace Shared.Controls
 		/// Set by any Ctrl or Alt key-down. The next TextChanged clears it and runs the selection
 		/// read-back once.
 		/// </summary>
-		private bool update = false;
+		private bool readBackPending = false;
 
 		public RichTextEditor()
 		{
@@ -324,9 +324,9 @@ namespace Shared.Controls
 
 		private void rtbText_TextChanged(object sender, System.EventArgs e)
 		{
-			if (update)
+			if (readBackPending)
 			{
-				update = false;
+				readBackPending = false;
 				rtbText_SelectionChanged(null,null);
 			}
 			PropertyShared.SaveValue(this);
@@ -422,7 +422,7 @@ namespace Shared.Controls
 			}
 			if (e.Control || e.Alt)
 			{
-				update = true;
+				readBackPending = true;
 			}
 		}
 	}
