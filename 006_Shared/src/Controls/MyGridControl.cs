@@ -243,9 +243,9 @@ namespace Shared.Controls
         //text editor key down
         private void txtText_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            // Works on a copy; selectionIndex changes only when key becomes 1.
+            // Works on a copy; selectionIndex changes only when keyAction becomes 1.
             Point index = new Point(this.selectionIndex.X, this.selectionIndex.Y);
-            int key = 0;
+            int keyAction = 0;
 
 			// When the whole text is selected, the first Left only collapses the selection and
 			// does not move.
@@ -272,7 +272,7 @@ namespace Shared.Controls
 					{
 						index.X -= 1;
 					}
-					key = 1;
+					keyAction = 1;
 				}
 			}
 			if (e.KeyCode == Keys.Right)
@@ -290,7 +290,7 @@ namespace Shared.Controls
 					{
 						index.X += 1;
 					}
-					key = 1;
+					keyAction = 1;
 				}
 			}
 
@@ -317,7 +317,7 @@ namespace Shared.Controls
 			}
 
 
-			if (key == 1)
+			if (keyAction == 1)
 			{
 				// The old cell's text is stored before the selection moves, except for check
 				// columns and locked cells.
@@ -355,7 +355,7 @@ namespace Shared.Controls
 				return;
 			}
 			Point index = new Point(selectionIndex.X, selectionIndex.Y);
-			int key = 0;
+			int keyAction = 0;
 			// Any key except Enter, Escape and Shift+Delete, typed into an editable non-check
 			// cell, may append a row when the last row is selected.
 			if (e.KeyCode != Keys.Enter && e.KeyCode != Keys.Escape )
@@ -372,23 +372,23 @@ namespace Shared.Controls
 
             if (e.KeyCode == Keys.Enter)
             {
-                key = 1;
+                keyAction = 1;
             }
             if (e.KeyCode == Keys.Escape)
             {
-                key = -1;
+                keyAction = -1;
             }
             // Steps back by the control height divided by HeaderHeight rows: a height of 248 and a
             // header of 24 give 10 rows (integer division).
             if (e.KeyCode == Keys.PageUp)
             {
-                key = 1;
+                keyAction = 1;
                 index.Y -= (base.Height / table.Styles.HeaderHeight);
             }
 
             if (e.KeyCode == Keys.PageDown)
             {
-                key = 1;
+                keyAction = 1;
                 // Steps forward by the rows visible below the header: a carrier of 248, a header
                 // of 24 and rows of 20 give (248-24)/20 = 11.
                 index.Y += ((this.pnlCarrier.Height - table.Styles.HeaderHeight) / table.Styles.RowHeight); 
@@ -397,12 +397,12 @@ namespace Shared.Controls
             if (e.KeyCode == Keys.Up)
             { 
                 index.Y -= 1;
-                key = 1;
+                keyAction = 1;
             }
             if (e.KeyCode == Keys.Down)
             {
                 index.Y += 1;
-                key = 1;
+                keyAction = 1;
             }
             //control the range of x and y
             if (index.Y < 0)
@@ -479,7 +479,7 @@ namespace Shared.Controls
 					componentChanged( null ,null );
 				return;
             }
-            else if (key == 0)
+            else if (keyAction == 0)
             {
                 // Non-navigation keys: a text cell takes the editor text on every key release,
                 // while other columns and locked cells get an empty editor, so typed text never
@@ -506,7 +506,7 @@ namespace Shared.Controls
 					componentChanged( null ,null );
                 return;
             }
-            else if (key == 1)
+            else if (keyAction == 1)
             {
                 if (table.Styles.Columns[selectionIndex.X].Style != MySettingsColumnStyle.CheckImage
                     && !this.table.Rows[this.selectionIndex.Y].Cells[this.selectionIndex.X].Locked)
