@@ -78,7 +78,7 @@ namespace Shared.Controls
 
         public override ArrayList GetSaveStuff()
         {
-            ArrayList arr = new ArrayList();
+            ArrayList saveStuff = new ArrayList();
             // The loop stops before the last row, which is the empty row that SetSaveStuff always
             // appends. Rows with both cells empty are skipped.
             for (int i = 0; i < grid.Table.Rows.Count -1; i++)
@@ -88,11 +88,11 @@ namespace Shared.Controls
                 {
                     // Each kept row adds exactly two entries. For example, rows ("cat","meow"),
                     // ("",""), ("dog","") give ["cat","meow","dog",""].
-                    arr.Add(grid.Table.Rows[i].Cells[1].Value);
-                    arr.Add(grid.Table.Rows[i].Cells[2].Value);
+                    saveStuff.Add(grid.Table.Rows[i].Cells[1].Value);
+                    saveStuff.Add(grid.Table.Rows[i].Cells[2].Value);
                 }
             }
-            return arr; 
+            return saveStuff; 
         }
 
         public override void SetSaveStuff(ArrayList saveStuff)

@@ -89,9 +89,9 @@ namespace Shared.Controls
 
         public override ArrayList GetSaveStuff()
         {
-            ArrayList arr = new ArrayList();
+            ArrayList saveStuff = new ArrayList();
             // The flag takes index 0, so SetSaveStuff starts its triples at index 1.
-            arr.Add(chkAllowFeedback.Checked.ToString());
+            saveStuff.Add(chkAllowFeedback.Checked.ToString());
             for (int i = 0; i < grid.Table.Rows.Count -1; i++)
             {
                 // A row is kept when its text or feedback cell has content, and its tick cell is
@@ -99,12 +99,12 @@ namespace Shared.Controls
                 if (grid.Table.Rows[i].Cells[2].Value != ""
                     || grid.Table.Rows[i].Cells[3].Value != "")
                 {
-                    arr.Add(grid.Table.Rows[i].Cells[1].Value);
-                    arr.Add(grid.Table.Rows[i].Cells[2].Value);
-                    arr.Add(grid.Table.Rows[i].Cells[3].Value);
+                    saveStuff.Add(grid.Table.Rows[i].Cells[1].Value);
+                    saveStuff.Add(grid.Table.Rows[i].Cells[2].Value);
+                    saveStuff.Add(grid.Table.Rows[i].Cells[3].Value);
                 }
             }
-            return arr; 
+            return saveStuff; 
         }
 
         public override void SetSaveStuff(ArrayList saveStuff)

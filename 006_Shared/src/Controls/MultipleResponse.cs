@@ -75,22 +75,22 @@ namespace Shared.Controls
 
         public override ArrayList GetSaveStuff()
         {
-            ArrayList arr = new ArrayList();
+            ArrayList saveStuff = new ArrayList();
             // Fills the flag slot so the list keeps the triple layout from index 1. SetSaveStuff
             // never reads it.
-            arr.Add("false");
+            saveStuff.Add("false");
             for (int i = 0; i < grid.Table.Rows.Count -1; i++)
             {
                 // Only rows with text are kept, so a ticked row without text is dropped. Three
                 // kept rows give 1 + 3 × 3 = 10 entries.
                 if (grid.Table.Rows[i].Cells[2].Value != "")
                 {
-                    arr.Add(grid.Table.Rows[i].Cells[1].Value);
-                    arr.Add(grid.Table.Rows[i].Cells[2].Value);
-                    arr.Add("");
+                    saveStuff.Add(grid.Table.Rows[i].Cells[1].Value);
+                    saveStuff.Add(grid.Table.Rows[i].Cells[2].Value);
+                    saveStuff.Add("");
                 }
             }
-            return arr; 
+            return saveStuff; 
         }
 
         public override void SetSaveStuff(ArrayList saveStuff)
