@@ -87,7 +87,7 @@ namespace QuestionWriter
         /// </summary>
         private string[] inputArguments;
         private ToolBar toolBar1;
-        private ToolBar currentToolBar1;
+        private ToolBar currentToolBar;
         private ImageList imageList1;
         private ToolBarButton toolBarButton1;
         private ToolBarButton toolBarButton2;
@@ -383,7 +383,7 @@ namespace QuestionWriter
                 this.Controls.Add(this.toolBar1);
                 this.Controls.Add(menuControl);
                 this.currentMenuControl = this.menuControl;
-                this.currentToolBar1 = this.toolBar1;
+                this.currentToolBar = this.toolBar1;
             }
             // Runs after the controls are in place, so documents opened here become MDI children
             // of a loaded form.
@@ -432,20 +432,20 @@ namespace QuestionWriter
                             showDialogs = false;
                             loadExternalFileMethod(inputArguments[1]);
                             // Relies on the load above having made the new document the active
-                            // child; if nothing opened, scf is null and the resulting failure is
+                            // child; if nothing opened, document is null and the resulting failure is
                             // caught below.
-                            SimpleChildForm scf = (SimpleChildForm)this.ActiveMdiChild;
+                            SimpleChildForm document = (SimpleChildForm)this.ActiveMdiChild;
                             if (inputArguments.Length >= 3 && File.Exists(inputArguments[2]))
                             {
-                                scf.switchTheme(inputArguments[2]);
+                                document.switchTheme(inputArguments[2]);
                             }
                             if (inputArguments[0].ToLower().Equals("-scorm"))
                             {
-                                scf.mnuPublishScorm_Click(null, null);
+                                document.mnuPublishScorm_Click(null, null);
                             }
                             else if (inputArguments[0].ToLower().Equals("-html"))
                             {
-                                scf.mnuPublishHtml_Click(null, null);
+                                document.mnuPublishHtml_Click(null, null);
                             }
                         }
                         catch (Exception)
@@ -504,26 +504,26 @@ namespace QuestionWriter
                     this.ResumeLayout();
                     return;
                 }
-                this.Controls.Remove(this.currentToolBar1);
+                this.Controls.Remove(this.currentToolBar);
                 this.Controls.Remove(this.currentMenuControl);
                 this.Controls.Add(form.toolBar1);
                 this.Controls.Add(form.menuControl);
                 this.currentMenuControl = form.menuControl;
-                this.currentToolBar1 = form.toolBar1;
+                this.currentToolBar = form.toolBar1;
             }
             else
             {               
-                this.Controls.Remove(this.currentToolBar1);
+                this.Controls.Remove(this.currentToolBar);
                 this.Controls.Remove(this.currentMenuControl);
                 this.Controls.Add(this.toolBar1);
                 this.Controls.Add(this.menuControl);
                 this.currentMenuControl = this.menuControl;
-                this.currentToolBar1 = this.toolBar1;
+                this.currentToolBar = this.toolBar1;
             }
             this.ResumeLayout();
             // Focus goes to the newly installed controls and ends on the toolbar.
             this.currentMenuControl.Focus();
-            this.currentToolBar1.Focus();
+            this.currentToolBar.Focus();
         }
 
         /// <summary>
@@ -635,25 +635,25 @@ namespace QuestionWriter
             ProgramSettings.lastQwsPath = qwsFileName;
 
             this.SuspendLayout();
-            SimpleChildForm newmdiChild = new SimpleChildForm();
+            SimpleChildForm newDocument = new SimpleChildForm();
 
             // New windows copy the state of the first existing child, or open maximized when there
             // is none.
             FormWindowState windowState = MdiChildren.Length > 0 ? MdiChildren[0].WindowState : FormWindowState.Maximized;
-            newmdiChild.WindowState = windowState;
-            newmdiChild.SimpleView.NodeTreeView.Initialize(null, newmdiChild.PagePreview);
+            newDocument.WindowState = windowState;
+            newDocument.SimpleView.NodeTreeView.Initialize(null, newDocument.PagePreview);
 
-            NodeShared.SetStyle(newmdiChild.SimpleView.NodeTreeView, qwsFileName, newmdiChild.SimpleView.NodeTreeView.StylesNamespaceManager);
-            NodeShared.SetUniqueID(newmdiChild.SimpleView.NodeTreeView.XmlDocument);
+            NodeShared.SetStyle(newDocument.SimpleView.NodeTreeView, qwsFileName, newDocument.SimpleView.NodeTreeView.StylesNamespaceManager);
+            NodeShared.SetUniqueID(newDocument.SimpleView.NodeTreeView.XmlDocument);
             // Marked unsaved because the document exists only in memory.
-            newmdiChild.DocumentSaved = false;
+            newDocument.DocumentSaved = false;
 
             // Menus are built before the child is attached and shown, so they exist when showing
             // it triggers OnMdiChildActivate.
-            newmdiChild.InitializeMenus(this);
-            newmdiChild.MdiParent = this;
-            newmdiChild.Text = Messages.MessageManager.GetString("Untitled" + typeOfDocument);
-            newmdiChild.Show();
+            newDocument.InitializeMenus(this);
+            newDocument.MdiParent = this;
+            newDocument.Text = Messages.MessageManager.GetString("Untitled" + typeOfDocument);
+            newDocument.Show();
 
             if (this.MdiChildren.Length > 1)
                 this.LayoutMdi(MdiLayout.Cascade);
