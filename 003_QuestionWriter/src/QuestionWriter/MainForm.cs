@@ -711,7 +711,7 @@ namespace QuestionWriter
                     bool shouldContinue = updater.Update(this);
                     if (!shouldContinue)
                     {
-                        ((IDisposable)newDocument).Dispose();
+                        newDocument.Dispose();
                         return;
                     }
                 }
@@ -719,7 +719,7 @@ namespace QuestionWriter
                 // disposed and nothing opens.
                 if (!fileUpdater.UpdateFileStructure(StructureUpdateType.UpdateXslPaths))
                 {
-                    ((IDisposable)newDocument).Dispose();
+                    newDocument.Dispose();
                     return;
                 }
                 newDocument.InitializeMenus(this);                                
