@@ -755,8 +755,8 @@ namespace QuestionWriter
 			string XPath = "Structure/Node/Nodes/Node";
 			// SelectSingleNode returns only the first match under the document element, so only
 			// that node gets seeded here.
-			XmlNode nodeNode = simpleView1.NodeTreeView.XmlDocument.DocumentElement.SelectSingleNode(XPath);
-			NodeShared.AddIndividualPropertiesInitialValues(nodeNode);
+			XmlNode firstNode = simpleView1.NodeTreeView.XmlDocument.DocumentElement.SelectSingleNode(XPath);
+			NodeShared.AddIndividualPropertiesInitialValues(firstNode);
 			
 			// Assumes the load produced at least one node; an empty tree makes Nodes[0] throw.
 			simpleView1.NodeTreeView.Nodes[0].Expand();
@@ -1232,7 +1232,7 @@ namespace QuestionWriter
 		#region Create Question menu
 		/// <summary>
 		/// Builds an Add Question submenu from the parallel arrays, skipping index 3, so seven
-		/// entries appear and that slot in layouts stays null. Each entry's icon is looked up by
+		/// entries appear and that slot in questionCommands stays null. Each entry's icon is looked up by
 		/// its type name, and all entries share menuAddQuestion_Click, which maps the caption back
 		/// to the type.
 		/// </summary>
@@ -1241,19 +1241,19 @@ namespace QuestionWriter
 			Crownwood.Magic.Menus.MenuCommand cmdAdd = new Crownwood.Magic.Menus.MenuCommand();
 			cmdAdd.Text = Messages.MenusManager.GetString("AddQuestion");
 
-			Crownwood.Magic.Menus.MenuCommand[] layouts = new Crownwood.Magic.Menus.MenuCommand[questionNames.Length];
+			Crownwood.Magic.Menus.MenuCommand[] questionCommands = new Crownwood.Magic.Menus.MenuCommand[questionNames.Length];
 			for (int i=0; i < questionNames.Length; i++) 
 			{
 				// 3 is an unneeded node in the list - as defined by questionNames array above
 				if(i != 3)
 				{
-					layouts[i] = new Crownwood.Magic.Menus.MenuCommand();
-					layouts[i].Text = questionDescriptions[i];
-					layouts[i].Click += new System.EventHandler(this.menuAddQuestion_Click);
-					layouts[i].ImageList = Constants.menuIconsList; 
-					layouts[i].ImageIndex = (int) Constants.htMenuIcons[questionNames[i]]; 
+					questionCommands[i] = new Crownwood.Magic.Menus.MenuCommand();
+					questionCommands[i].Text = questionDescriptions[i];
+					questionCommands[i].Click += new System.EventHandler(this.menuAddQuestion_Click);
+					questionCommands[i].ImageList = Constants.menuIconsList; 
+					questionCommands[i].ImageIndex = (int) Constants.htMenuIcons[questionNames[i]]; 
 
-					cmdAdd.MenuCommands.Add(layouts[i]);
+					cmdAdd.MenuCommands.Add(questionCommands[i]);
 				}
 			}
 			return cmdAdd;		
@@ -1291,8 +1291,8 @@ namespace QuestionWriter
 		{
 			NodeShared.SetStyle(simpleView1.NodeTreeView, fileName, this.simpleView1.NodeTreeView.StylesNamespaceManager);
 
-			FileStructureUpdater fsu = new FileStructureUpdater(this.simpleView1.NodeTreeView, StructureUpdateType.ConfiguredTheme);
-			fsu.UpdateFileStructure(StructureUpdateType.FileChange);
+			FileStructureUpdater updater = new FileStructureUpdater(this.simpleView1.NodeTreeView, StructureUpdateType.ConfiguredTheme);
+			updater.UpdateFileStructure(StructureUpdateType.FileChange);
 		}
 
 		/// <summary>
