@@ -397,7 +397,7 @@ namespace QuestionWriter
 		/// </summary>
 		private void splitter_SplitterMoved(object sender, System.Windows.Forms.SplitterEventArgs e)
 		{
-			previewRatio = (float) this.pnlPreview.Width / (float)this.Width;
+			previewRatio = (float) this.pnlPreview.Width / this.Width;
 		}
 
 		#region Generic Properties
@@ -1402,8 +1402,7 @@ namespace QuestionWriter
 				this.btnQuestion_Click(questionNames[btnIndex-6], questionNumbers[btnIndex - 6]);
 				return;
 			}
-			int index = btnIndex;
-			switch( index )
+			switch( btnIndex )
 			{
 				case 0:
 					this.mainForm.mnuNew_Click(sender,e);
