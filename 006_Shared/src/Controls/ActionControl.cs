@@ -452,7 +452,7 @@ namespace Shared.Controls
 			actionType = (ActionType)Enum.Parse(typeof(ActionType),data.Substring(0,data.IndexOf("-")),true);
 			data = data.Substring(data.IndexOf("-")+1,(data.Length-data.IndexOf("-")-1));
 			Control controlToLoad=null;
-			DynamicContentType TypeToLoad = DynamicContentType.Questions;
+			DynamicContentType typeToLoad = DynamicContentType.Questions;
 			// disable all the panels so that only the needed action's details will be displayed
 			gbBrachTo.Enabled = gbSetScore.Enabled = gbShowFeedback.Enabled = false;
 			// All three groups were just disabled, so only the loaded action's group ends up
@@ -462,52 +462,52 @@ namespace Shared.Controls
 				case ActionType.ShowFeedback:
 				{
 					controlToLoad = cboFeedback;
-					TypeToLoad = DynamicContentType.LocalFeedbacks;
+					typeToLoad = DynamicContentType.LocalFeedbacks;
 					// If Initialize has run and the button was unchecked, checking it raises its
 					// CheckedChanged handler, which also saves.
 					rbShowFeedback.Checked = gbShowFeedback.Enabled = true;
-					dynamicContent.LoadDynamicContent(data,controlToLoad,TypeToLoad);
+					dynamicContent.LoadDynamicContent(data,controlToLoad,typeToLoad);
 					break;
 				}
 				case ActionType.BranchToPage:
 				{
 					controlToLoad = cboBranchTo;
-					TypeToLoad = DynamicContentType.ForwardPages;
+					typeToLoad = DynamicContentType.ForwardPages;
 					rbBranchTo.Checked = gbBrachTo.Enabled = true;
-					dynamicContent.LoadDynamicContent(data,controlToLoad,TypeToLoad);
+					dynamicContent.LoadDynamicContent(data,controlToLoad,typeToLoad);
 					break;
 				}
 				case ActionType.SetScore:
 				{
-					// arr[0] is the source, arr[1] the target score, arr[2] the operation and
-					// arr[3] the operand, in GetValueToSave's order.
-					string[] arr = data.Split(';');
-					setScoreType = (SetScoreType)Enum.Parse(typeof(SetScoreType),arr[0],true);
+					// fields[0] is the source, fields[1] the target score, fields[2] the operation and
+					// fields[3] the operand, in GetValueToSave's order.
+					string[] fields = data.Split(';');
+					setScoreType = (SetScoreType)Enum.Parse(typeof(SetScoreType),fields[0],true);
 					controlToLoad = cboScore;
-					TypeToLoad = DynamicContentType.LocalScores;
-					dynamicContent.LoadDynamicContent(arr[1],controlToLoad,TypeToLoad);
+					typeToLoad = DynamicContentType.LocalScores;
+					dynamicContent.LoadDynamicContent(fields[1],controlToLoad,typeToLoad);
 					rbSetScore.Checked = gbSetScore.Enabled = true;
 					// All operand inputs start disabled; the case below re-enables only the one
 					// matching setScoreType.
 					txtConstant.Enabled = cboFromScore.Enabled = cboFromQuestion.Enabled = false;
-					cboScoreType.Text = arr[2];
+					cboScoreType.Text = fields[2];
 					switch (setScoreType)
 					{
 						case SetScoreType.Constant:
 						{
-							txtConstant.Text = arr[3];
+							txtConstant.Text = fields[3];
 							rbConstant.Checked = txtConstant.Enabled = true;
 							break;
 						}
 						case SetScoreType.Question:
 						{
-							dynamicContent.LoadDynamicContent(arr[3],cboFromQuestion,DynamicContentType.QuestionsWithIndex);
+							dynamicContent.LoadDynamicContent(fields[3],cboFromQuestion,DynamicContentType.QuestionsWithIndex);
 							rbQuestion.Checked = cboFromQuestion.Enabled = true;
 							break;
 						}
 						case SetScoreType.Score:
 						{
-							dynamicContent.LoadDynamicContent(arr[3],cboFromScore,DynamicContentType.ScoresWithAggregation);
+							dynamicContent.LoadDynamicContent(fields[3],cboFromScore,DynamicContentType.ScoresWithAggregation);
 							rbScore.Checked = cboFromScore.Enabled = true;
 							break;
 						}
