@@ -45,7 +45,7 @@ namespace Shared.Controls
 			// Sorting on ValueName is what lets PopulateControl find the stored name with
 			// DataView.Find, which searches the sort column; a Tag row with PropertyID 7 gives the
 			// filter "PropertyID = 7".
-			DataView view = new DataView((DataTable) DataAccess.dsNodeSystem.PossibleValues,
+			DataView view = new DataView(DataAccess.dsNodeSystem.PossibleValues,
 				"PropertyID = " + ((DataRow) Tag)["PropertyID"].ToString(),
 				"ValueName", DataViewRowState.CurrentRows);
 
