@@ -72,13 +72,13 @@ namespace Shared.Controls
 						+ "=" + HttpUtility.UrlEncode(row["Value"].ToString()) + "&"); 
 				}
 			}
-			string sbNew = sb.ToString();
+			string result = sb.ToString();
 			// Drops the trailing '&' left by the loop; with no rows the result stays empty.
 			if (sb.Length > 0)
 			{	
-				sbNew = sbNew.Substring(0, sb.Length-1);
+				result = result.Substring(0, sb.Length-1);
 			}
-			return sbNew;
+			return result;
 		}
 		
 		private void Bind(object val)
@@ -154,12 +154,12 @@ namespace Shared.Controls
 
 			if (row["AlternateArguments"] != DBNull.Value) 
 			{
-				string [] columnWidths = row["AlternateArguments"].ToString().Split(';');
-				for (int i = 0; i < columnWidths.Length; i++)
+				string [] headerTexts = row["AlternateArguments"].ToString().Split(';');
+				for (int i = 0; i < headerTexts.Length; i++)
 				{
 					// AlternateArguments holds header texts in column order, replacing the
 					// message-table Name and Value headers.
-					ts.GridColumnStyles[i].HeaderText = columnWidths[i];
+					ts.GridColumnStyles[i].HeaderText = headerTexts[i];
 				}
 			}
 			else
