@@ -31,9 +31,7 @@ namespace Shared.Controls
 		{
 			get
 			{
-				CreateParams cp = null;
-				cp = new CreateParams();
-				cp = base.CreateParams;
+				CreateParams cp = base.CreateParams;
 				// CreateParams is read when the window handle is created, so mirroring applies to
 				// handles created after Mirrored is set.
 				if (Mirrored)
