@@ -64,17 +64,17 @@ namespace Shared.Controls
 
 		public string GetValueToSave()
 		{
-			ArrayList arGot = GetSaveStuff();
-			string sGot = "";
-			for (int i = 0; i < arGot.Count; i++)
+			ArrayList saveStuff = GetSaveStuff();
+			string joined = "";
+			for (int i = 0; i < saveStuff.Count; i++)
 			{
 				if (i > 0) 
 				{
-					sGot += ";";
+					joined += ";";
 				}
-				sGot += HttpUtility.UrlEncode((string) arGot[i]);
+				joined += HttpUtility.UrlEncode((string) saveStuff[i]);
 			}
-			return sGot;
+			return joined;
 		}
 
 		public void PopulateControl(object val)
@@ -85,16 +85,16 @@ namespace Shared.Controls
 			{
 				return;
 			}
-			ArrayList arTaken = new ArrayList();
-			string sTaken = val.ToString();
+			ArrayList saveStuff = new ArrayList();
+			string text = val.ToString();
 			// One entry per ';' segment: "x;y;z" makes three ExtractUrlEncodedValue calls, with
 			// indices 0, 1 and 2.
-			int iCount = sTaken.Split(';').Length;
+			int iCount = text.Split(';').Length;
 			for (int i = 0; i < iCount; i++)
 			{
-				arTaken.Add(HttpUtility.ExtractUrlEncodedValue(val.ToString(), ";", i));
+				saveStuff.Add(HttpUtility.ExtractUrlEncodedValue(val.ToString(), ";", i));
 			}
-			SetSaveStuff(arTaken);
+			SetSaveStuff(saveStuff);
 		}
 		
 		public ArrayList GetListOfFixedParameters()
