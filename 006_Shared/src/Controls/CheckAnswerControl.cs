@@ -352,17 +352,17 @@ namespace Shared.Controls
 				return;
 
 			// retrieve the checkType
-			string tempValue = val.ToString();
+			string text = val.ToString();
 			// Only the text before the first '-' names the mode, and it is matched without regard
 			// to case. Field 0 is always the question.
-			checkType = (CheckType)Enum.Parse(typeof(CheckType), tempValue.Substring(0, tempValue.IndexOf("-")), true) ;
+			checkType = (CheckType)Enum.Parse(typeof(CheckType), text.Substring(0, text.IndexOf("-")), true) ;
 
-			string[] values = tempValue.Substring(tempValue.IndexOf("-") + 1).Split(';');
+			string[] fields = text.Substring(text.IndexOf("-") + 1).Split(';');
 
 			gbOption.Enabled = gbValue.Enabled = false;
 
 
-			dynamicContent.LoadDynamicContent( values[0], cboQuestions, DynamicContentType.QuestionsWithIndex);
+			dynamicContent.LoadDynamicContent( fields[0], cboQuestions, DynamicContentType.QuestionsWithIndex);
 
 			switch( checkType)
 			{
@@ -372,16 +372,16 @@ namespace Shared.Controls
 					rbOption.Checked = gbOption.Enabled = true;
 					// The option list is rebuilt before field 1 is selected in it.
 					dynamicContent.GenerateDynamicContent( parentWindow, cboOptions, DynamicContentType.Options);
-					dynamicContent.LoadDynamicContent( values[1], cboOptions, DynamicContentType.Options);
+					dynamicContent.LoadDynamicContent( fields[1], cboOptions, DynamicContentType.Options);
 					break;
 				}
 				case(CheckType.Value):
 				{
 					// cboCheckType is a drop-down list, so setting Text selects the matching
 					// label.
-					cboCheckType.Text = values[1];
+					cboCheckType.Text = fields[1];
 					// The fixed answer is the last field, so any ';' it holds is kept.
-					txtFixedAnswer.Text = String.Join(";", values, 2, values.Length - 2);
+					txtFixedAnswer.Text = String.Join(";", fields, 2, fields.Length - 2);
 
 					rbValue.Checked = gbValue.Enabled = true;
 					break;
