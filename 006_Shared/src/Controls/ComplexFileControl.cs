@@ -506,7 +506,7 @@ namespace Shared.Controls
 		private void SetDialogFilter()
 		{
 			string filter = "";
-			string temp = null;
+			string bitFilter = null;
 			if(this.previewType == PreviewType.ImageNFlash)
 			{
 				openDialog.Filter = imageOrFlashFilter;
@@ -516,16 +516,16 @@ namespace Shared.Controls
 			{
 				for(int i = 0; i < 4; i++)
 				{
-					int t = (int)Math.Pow(2, i);
-					temp = "";
-					if( ((int)previewType & t) == t)
+					int bit = (int)Math.Pow(2, i);
+					bitFilter = "";
+					if( ((int)previewType & bit) == bit)
 					{
-						if( t == 1) temp = imageFilter;
-						else if( t == 2) temp = flashFilter;
-						else if( t == 4) temp = audioFilter;
-						else if( t == 8) temp = videoFilter;
+						if( bit == 1) bitFilter = imageFilter;
+						else if( bit == 2) bitFilter = flashFilter;
+						else if( bit == 4) bitFilter = audioFilter;
+						else if( bit == 8) bitFilter = videoFilter;
 					}
-					if(temp != "")	filter += "|" + temp;
+					if(bitFilter != "")	filter += "|" + bitFilter;
 				
 				}
 			}
@@ -609,17 +609,17 @@ namespace Shared.Controls
 				ownerPropWindow = (IPropertiesWindow )Parent.Parent;
 			}
 			string nameLiteral = NodeShared.XPathLiteral(fileName);
-			System.Xml.XmlNode resouceNode = ownerPropWindow.StyleNode.SelectSingleNode(string.Format("Resources/pair[@name={0}]", nameLiteral));
+			System.Xml.XmlNode resourceNode = ownerPropWindow.StyleNode.SelectSingleNode(string.Format("Resources/pair[@name={0}]", nameLiteral));
 			
-			if(resouceNode != null)
+			if(resourceNode != null)
 			{
 				MessageBox.Show(Shared.Miscellenous.Messages.MessageManager.GetString("StyleResource"), Shared.Miscellenous.Messages.MessageManager.GetString("StyleResourceTitle"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 				return;
 			}
 
-			resouceNode = ownerPropWindow.ResourcesNode.SelectSingleNode(string.Format("pair[@name={0}]", nameLiteral));
+			resourceNode = ownerPropWindow.ResourcesNode.SelectSingleNode(string.Format("pair[@name={0}]", nameLiteral));
 
-			if(resouceNode == null) return;
+			if(resourceNode == null) return;
 
 			if(ownerPropWindow.StructureNode.SelectNodes(string.Format("//Property[@value={0}]", nameLiteral)).Count > 0)
 			{
@@ -640,7 +640,7 @@ namespace Shared.Controls
 				// lastIdx 3, deleting index 1 makes it 2.
 				if(lastIdx > lstFiles.SelectedIndex)
 					lastIdx--;
-				ownerPropWindow.ResourcesNode.RemoveChild(resouceNode);
+				ownerPropWindow.ResourcesNode.RemoveChild(resourceNode);
 				int idx = lstFiles.SelectedIndex;
 				lstFiles.Items.Remove(lstFiles.SelectedItem);
 				// Selects the item that moved into the removed slot, or the new last item if the
