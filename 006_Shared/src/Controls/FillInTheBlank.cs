@@ -117,17 +117,17 @@ namespace Shared.Controls
 		
 		public override ArrayList GetSaveStuff()
 		{
-			ArrayList aList = new ArrayList();
+			ArrayList answers = new ArrayList();
 			
 			// The loop stops before the last row, so the blank entry row is left out. Rows with an
 			// empty text cell are skipped, so no blank answers are stored.
 			for(int i=0; i < grid.Table.Rows.Count - 1; i++)
 			{
 				if(grid.Table.Rows[i].Cells[1].Value != "")
-					aList.Add(grid.Table.Rows[i].Cells[1].Value);
+					answers.Add(grid.Table.Rows[i].Cells[1].Value);
 			}
 		
-			return aList;
+			return answers;
 		}
 
 		/// <summary>
