@@ -137,18 +137,18 @@ namespace Shared.Controls
         private void btnFont_Click(object sender, System.EventArgs e)
         {
             // Passes the current caption to FontForm.
-            FontForm font = new FontForm(this.btnFont.Text);
+            FontForm fontForm = new FontForm(this.btnFont.Text);
 
-            DialogResult dr = font.ShowDialog();
+            DialogResult dr = fontForm.ShowDialog();
             if (dr == DialogResult.OK)
             {
                 // Goes through PopulateControl so that a picked font updates the button the same
                 // way a loaded value does. It then saves.
-                this.PopulateControl(font.FontFamilyName);
+                this.PopulateControl(fontForm.FontFamilyName);
 
                 PropertyShared.SaveValue(this);
             }
-            font.Dispose();
+            fontForm.Dispose();
         }
         #endregion
     }

@@ -124,8 +124,7 @@ namespace Shared.Controls
         {
             // Checked is formatted as "True" or "False", which bool.Parse reads back in
             // PopulateControl. Only the font name is encoded.
-            string str = string.Format("{0};{1}", this.checkBox.Checked, HttpUtility.UrlEncode(this.btnFont.Text));
-            return str;
+            return string.Format("{0};{1}", this.checkBox.Checked, HttpUtility.UrlEncode(this.btnFont.Text));
         }
 
         public void PopulateControl(object val)
@@ -156,19 +155,19 @@ namespace Shared.Controls
 
         private void btnFont_Click(object sender, System.EventArgs e)
         {
-            FontForm font = new FontForm(this.btnFont.Text);
+            FontForm fontForm = new FontForm(this.btnFont.Text);
 
-            DialogResult dr = font.ShowDialog();
+            DialogResult dr = fontForm.ShowDialog();
             if (dr == DialogResult.OK)
             {
                 // Sets the font and caption directly, because PopulateControl expects the whole
                 // "flag;font" string, not a bare family name.
-                this.btnFont.Font = new Font(font.FontFamilyName, this.btnFont.Font.Size);
-                this.btnFont.Text = font.FontFamilyName;
+                this.btnFont.Font = new Font(fontForm.FontFamilyName, this.btnFont.Font.Size);
+                this.btnFont.Text = fontForm.FontFamilyName;
 
                 PropertyShared.SaveValue(this);
             }
-            font.Dispose();
+            fontForm.Dispose();
         }
         #endregion
     }
