@@ -195,8 +195,7 @@ namespace Shared.Controls
         {
             // For example, checked with X "10" and Y "20" gives "True;10;20". The flag is written
             // as True or False, which Boolean.Parse accepts on reload.
-            string pyTmpStr = string.Format("{0};{1};{2}", chkPlaceNext.Checked, txtX.Text, txtY.Text);
-            return pyTmpStr;
+            return string.Format("{0};{1};{2}", chkPlaceNext.Checked, txtX.Text, txtY.Text);
         }
         public void PopulateControl(object val)
         {
@@ -205,12 +204,12 @@ namespace Shared.Controls
             // FormatException.
             if (val == null || val == DBNull.Value) return;
 
-            string[] strTmp = val.ToString().Split(';');
+            string[] parts = val.ToString().Split(';');
             // Setting Checked fires CheckedChanged, which updates the panel and saves once
             // Initialize has run.
-            chkPlaceNext.Checked = Boolean.Parse(strTmp[0]);
-            txtX.Text = strTmp[1];
-            txtY.Text = strTmp[2];
+            chkPlaceNext.Checked = Boolean.Parse(parts[0]);
+            txtX.Text = parts[1];
+            txtY.Text = parts[2];
         }
 
         #endregion
