@@ -151,7 +151,7 @@ namespace Shared.Controls
 				// The type name is matched against NodeName with single quotes doubled, as
 				// DataTable filter strings require, and the first matching row is used.
 				DataRow drNode = DataAccess.dsNodeSystem.Nodes.Select(string.Format("NodeName = '{0}'", 
-				((XmlNode)xmlNode.Attributes["Type"]).Value.Replace("'", "''")) )[0];
+				xmlNode.Attributes["Type"].Value.Replace("'", "''")) )[0];
 
 				string nodeSelect = string.Format("NodeID = {0}", NodeShared.GetUsableRow(currentNode)["NodeID"].ToString() );	// Get properties for selected node
 				// When the type inherits from its parent, the filter also takes the type's own
@@ -164,10 +164,10 @@ namespace Shared.Controls
 			
 				// Rows come back sorted by Order descending, and headers are added in that
 				// sequence.
-				DataRow[] dr1 = DataAccess.dsNodeSystem.NodeProperties.Select(nodeSelect, "Order desc");
+				DataRow[] propertyRows = DataAccess.dsNodeSystem.NodeProperties.Select(nodeSelect, "Order desc");
 	
 				int nodeID = int.Parse(drNode["NodeID"].ToString());
-				foreach(DataRow drNodeProperty in dr1)
+				foreach(DataRow drNodeProperty in propertyRows)
 				{
 					int tabID = int.Parse(drNodeProperty["PropertyID"].ToString());
 
@@ -249,13 +249,13 @@ namespace Shared.Controls
 				nodeID == 13 || 
 				nodeID == 38);
 
-			DataRow properties = DataAccess.dsNodeSystem.Properties.Rows.Find(tabID);
+			DataRow property = DataAccess.dsNodeSystem.Properties.Rows.Find(tabID);
 
 			// The xor is false when the mode and the flag agree, so individual mode keeps only
 			// non-inheritable properties and the other mode keeps only inheritable ones. For
 			// example, individual mode with Inheritable true gives true xor true, which is false,
 			// and the property is dropped.
-			if (!(showIndividualPropertiesOnly ^ bool.Parse(properties["Inheritable"].ToString())))  // ^ = xor, get the right stuffs
+			if (!(showIndividualPropertiesOnly ^ bool.Parse(property["Inheritable"].ToString())))  // ^ = xor, get the right stuffs
 			{
 				return;
 			}
@@ -272,7 +272,7 @@ namespace Shared.Controls
 						// IDs listed here are dropped. Since individual mode keeps only
 						// non-inheritable properties, these node types show only their paired
 						// property in that mode.
-						if(properties == null || (fromSpecificNodeID && (!(bool)properties["Inheritable"] || tabInt == 6 || tabInt == 24	// for list nodes
+						if(property == null || (fromSpecificNodeID && (!(bool)property["Inheritable"] || tabInt == 6 || tabInt == 24	// for list nodes
 							|| tabInt == 7 || tabInt == 3 )))	
 						{
 							return;
@@ -281,14 +281,14 @@ namespace Shared.Controls
 				}
 			}
 
-			TreeNode tn = new TreeNode();
-			tn.Text = PropertyShared.GetPropertyName(properties);
-			tn.Tag = properties;
+			TreeNode propertyNode = new TreeNode();
+			propertyNode.Text = PropertyShared.GetPropertyName(property);
+			propertyNode.Tag = property;
 			
 			//Get children
-				string sqlChilname = "ParentPropertyID = " + tabID;
+				string childFilter = "ParentPropertyID = " + tabID;
 				// Only one level of children is read, so children of children are not added.
-				DataRow[] children = DataAccess.dsNodeSystem.PropertyFamilies.Select(sqlChilname);
+				DataRow[] children = DataAccess.dsNodeSystem.PropertyFamilies.Select(childFilter);
 			foreach(DataRow drPropertyFamily in children)				//Get the child properties
 			{
 				DataRow childProperty =	DataAccess.dsNodeSystem.Properties.Rows.Find(drPropertyFamily["ChildPropertyID"].ToString());
@@ -296,13 +296,13 @@ namespace Shared.Controls
 				// skipped.
 				if( int.Parse(childProperty["ControlTypeID"].ToString()) == 1 )
 				{		
-					TreeNode tn2 = new TreeNode();
-					tn2.Text = PropertyShared.GetPropertyName(childProperty);
-					tn2.Tag = childProperty;
-					tn.Nodes.Add(tn2);				
+					TreeNode childNode = new TreeNode();
+					childNode.Text = PropertyShared.GetPropertyName(childProperty);
+					childNode.Tag = childProperty;
+					propertyNode.Nodes.Add(childNode);				
 				}				
 			}			
-			this.Nodes.Add(tn);				//add the property
+			this.Nodes.Add(propertyNode);				//add the property
 		}		
 	}
 }
